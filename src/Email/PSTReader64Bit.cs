@@ -1,0 +1,1028 @@
+using System;
+using System.Text;
+using System.Collections;
+using System.Data;
+using log4net;
+using System.Collections.Generic;
+using PrinoVex;
+using System.Runtime.CompilerServices;
+using System.IO.Compression;
+using PrinoVex.Recovery.Email;
+
+namespace PrinoVex.Recovery.Email
+{
+    [Serializable]
+    public partial class PSTReader64Bit : PSTReaderManager
+    {
+        private System.Collections.ArrayList m_arrListmissingFolderIds = null;
+        private AdvSettings m_AdvSettingsObj = null;
+
+        bool m_bNameToIDSuccess = false;
+        Folder[] m_FolderObj = null;
+        
+        // the number of threads to use
+        private int m_iNoOfThreads = 0;
+        private int m_iThreadProgressBar = 0;
+        private long m_iThreadBytesRead = 0;
+
+        /// <summary>
+        /// Returns last correct BTreeDescLeafNode, if last Normal block is modified
+        /// </summary>
+        BTreeDescLeafNode m_TempLastValidObj = null;
+
+        /// <summary>
+        /// ArrayList to map nodes with N-ID. In case of BtreePageMarkForReset, 
+        /// in which case the data blocks map is lost.
+        /// </summary>
+        ArrayList m_arrAMapMarkLst = null;
+        ArrayList m_arrPMapMarkLst = null;
+
+        /// <summary>
+        /// ArrayList to contain pointers to Node blocks, which has lost its descriptor mapping.
+        /// related to BtreePageMarkForReset
+        /// </summary>
+         ArrayList m_arrBCTabNormalMarkLst = null;
+         ArrayList m_arrBCTabCompMarkLst = null;
+         ArrayList m_arrBCTabHighMarkLst = null;
+
+         ArrayList m_arr7CTabNormalMarkLst = null;
+         ArrayList m_arr7CTabCompMarkLst = null;
+         ArrayList m_arr7CTabHighMarkLst = null;
+
+        /// <summary>
+        /// Lists to maintain all the Data and Node blocks details, which has lost theier desc mapping.
+        /// </summary>
+        ArrayList m_arrXBlockMarkLst = null;
+        ArrayList m_arrXXBlockMarkLst = null;
+        ArrayList m_arrSLBlockMarkLst = null;
+        ArrayList m_arrSIBlockMarkLst = null;
+
+        ArrayList m_allFolderIDList = null;
+        ArrayList m_allMessageList = null;
+
+        /// <summary>
+        /// Encryption table used in crypting algorithm
+        /// </summary>
+        private static byte[] m_arrCompressibleEncryption;
+
+        //The encrytion table
+        private static byte[] m_arrHighEncryption1;
+
+        //the second encrytion table
+	    private static byte[] m_arrHighEncryption2;
+
+        #region Events
+        /// <summary>
+        /// OnItemFound event is recalled from start to end of recovery
+        /// o user interface knows about the recovery.
+        /// </summary>
+         private PSTReaderManager.OnItemFound av;
+        /// <summary>
+        /// OnExportProgress event is recalled while exporting.
+        /// o user interface knows about the state of export.
+        /// </summary>
+         private PSTReaderManager.OnExportProgress aw;
+
+         public override event PSTReaderManager.OnItemFound ItemFound
+         {
+             // Synchronized locks on the instance, so adding and removing handlers from different
+             // threads cannot lose a subscription.
+             [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
+             add
+             {
+                 av += value;
+             }
+             [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
+             remove
+             {
+                 av -= value;
+             }
+         }
+
+         public override event PSTReaderManager.OnExportProgress ExportProgress
+         {
+             [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
+             add
+             {
+                 aw += value;
+             }
+             [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
+             remove
+             {
+                 aw -= value;
+             }
+         }
+        #endregion
+
+        /// <summary>
+        /// IEmailReader interface property definition;
+        /// Returns AdvSettingObj; Publicly available 
+        /// property; contains all flags 
+        /// setting for recovery
+        /// </summary>
+        public AdvSettings AdvSettingsObj
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return m_AdvSettingsObj; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { m_AdvSettingsObj = value; }
+        }
+
+        /// <summary>
+        /// Returns Hex value of page at a particular offset (start value)
+        /// </summary>
+        /// <param name="p_Page"></param>
+        /// <param name="p_iStartPos"></param>
+        /// <param name="p_iLen"></param>
+        /// <param name="p_strBuilder"></param>
+        /// <returns></returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private bool hexBytesToString(byte[] p_Page, 
+            int p_iStartPos, int p_iLen, 
+            out StringBuilder p_strBuilder)
+        {
+            p_strBuilder = new StringBuilder();
+            try
+            {
+                // The loop stops at p_iLen as an absolute index, not a count from p_iStartPos, and
+                // it never reads past the end of the page.
+                for (int i = p_iStartPos; i < p_iLen && i < p_Page.Length; i++)
+                {
+                    p_strBuilder.Append(p_Page[i].ToString("X2"));
+                }
+            }
+            catch(Exception exp)
+            {
+                PSTReaderManager.m_objLogFile.Fatal(exp.Message);
+                PSTReaderManager.m_objLogFile.Fatal(exp.StackTrace);
+            }
+            // True is returned even when the conversion fails, so the caller can only see what was
+            // built before the error.
+            return true;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private bool readRefValue(int p_iRefValue, ref int p_iMapPageNo, 
+            ref int p_iMapRecordNo)
+        {
+            // Both outputs are reset to -1 first, so a caller can tell a failed parse from page 0
+            // or record 0.
+            p_iMapPageNo = -1; p_iMapRecordNo = -1;
+            try
+            {
+                // Bits 16-31 of the reference value give the map page number; for 0x00030040 the
+                // page is 3. Masking first keeps the sign bit out of the shift, since the cast to
+                // int of 0xFFFF0000 makes a negative value that an arithmetic shift would fill
+                // with ones.
+                int iTmp = (int)(p_iRefValue & 0xFFFF0000);
+                iTmp = iTmp >> 16;
+                p_iMapPageNo = iTmp;
+
+                // The low 16 bits, shifted right by 5, give the record number; for 0x00030040 the
+                // low word is 0x40, which gives record 2. The lowest 5 bits are dropped.
+                iTmp = p_iRefValue & 0xFFFF;
+                iTmp = iTmp >> 5;
+                p_iMapRecordNo = iTmp;
+                return true;
+            }
+            catch(Exception exp)
+            {
+                PSTReaderManager.m_objLogFile.Fatal(exp.Message);
+                PSTReaderManager.m_objLogFile.Fatal(exp.StackTrace);
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Recover Mail Items from specified PST/OST file.
+        /// Method recovers all email, calendar, task, and notes 
+        /// like item types, and exports atminto specified location, 
+        /// saves .msg at same moment.
+        /// </summary>
+        /// <returns>true/false -- based on success of operation </returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private bool recoverMails()
+        {
+            int iPercent = 0; int i = 0;
+            BTreeDescLeafNode val_objNode = null;
+            BTreeIndexLeafNode valNode = null, valListNode = null;
+            MessageItem mailItemObj = null;
+            int iOffset = 0;
+
+            long iDataBlockOffset = 0;
+            long iDataListBlockOffset = 0;
+
+            int encryptionType = 0;
+
+            try
+            {
+
+                if (!initMailTable())
+                {
+                    return false;
+                }
+
+                // Descriptor 0x61 holds the name-to-ID map. It is read first, so named properties
+                // can be resolved when columns are renamed later.
+                if (PSTReaderManager.m_uniqueDescDictList.TryGetValue(0x61,out val_objNode))
+                {
+                    readNameToIDMapping(ref val_objNode);
+                }
+
+                if (av != null)
+                {
+                    // 35 percent is reported once the name-to-ID map has been read, before any
+                    // item is processed.
+                    av.Invoke(35, 0);
+                }
+
+                if (PSTReaderManager.m_uniqueDescDictList.TryGetValue(0x200064, out val_objNode))
+                {
+
+                    try
+                    {
+                        iOffset = 0;
+                        iDataBlockOffset = val_objNode.DescID;
+                        iDataListBlockOffset = val_objNode.ListID;
+                        mailItemObj = new MessageItem();
+
+                        if (iDataBlockOffset > 0 && PSTReaderManager.m_uniqueIndexDictList.TryGetValue(iDataBlockOffset, out valNode))
+                        {
+                            if (valNode.Offset + valNode.Size <= PSTReaderManager.m_fileStream.Length)
+                            {
+                                readDescBlock(ref iOffset, ref encryptionType, 
+                                    ref valNode, ref mailItemObj);
+                            }
+                        }
+
+                        if (iDataListBlockOffset > 0 && PSTReaderManager.m_uniqueIndexDictList.TryGetValue(iDataListBlockOffset, out valListNode))
+                        {
+                            if (valListNode.Offset + valListNode.Size <= PSTReaderManager.m_fileStream.Length)
+                            {
+                                mailItemObj.ListDNodesItemsData = new LeafNodeDictionary<long, MessageItem.ListDNodeItem>();
+
+                                readListBlock(ref encryptionType, ref valListNode, ref mailItemObj);
+                                
+                            }
+                        }
+
+                        DataTable p_tblAttachment = new DataTable();
+                        addRowToTable(ref mailItemObj, iOffset, p_tblAttachment);
+
+                        mailItemObj.ByteArrPages = null;
+
+                        if (av != null)
+                        {
+                            i++;
+                            // Recovery progress runs from 35 to 100 percent, and each processed
+                            // descriptor adds its share. With 130 descriptors, the first one gives
+                            // 35 + 1*65/130 = 35 with integer division, and the last one gives
+                            // 100.
+                            iPercent = 35 + i * 65 / PSTReaderManager.m_uniqueDescDictList.Count;
+                            av.Invoke(iPercent, 0);
+                        }
+                    }
+                    catch(Exception exp)
+                    {
+                        PSTReaderManager.m_objLogFile.Fatal(exp.Message);
+                        PSTReaderManager.m_objLogFile.Fatal(exp.StackTrace);
+                        return false;
+                    }
+                }
+
+                if (av != null)
+                {
+                    iPercent = 100;
+                    av.Invoke(iPercent, 0);
+                }
+
+                getEmailTblActualName();
+
+                DataTable p_tblRecovered = new DataTable();
+                reorderEmailTblColumn(p_tblRecovered);
+
+                // The count written to the log is always 0.
+                PSTReaderManager.m_objLogFile.Info("recoverMails : contact recovered successfully; Emails found = " + 0);
+                return true;
+            }
+            catch(Exception exp)
+            {
+                PSTReaderManager.m_objLogFile.Fatal(exp.Message);
+                PSTReaderManager.m_objLogFile.Fatal(exp.StackTrace);
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Steps to recover the contacts
+        /// a. get all the descriptor block from 
+        ///    Normal descriptor Btree.
+        /// b. all pointer to data block and its childs 
+        ///    are retrieved from index Btree
+        /// c. Create ContactItem and fill it as per its property
+        /// d. A new row adds to datatable, for every new contact
+        /// 
+        /// Please get details for field extraction from 
+        /// method readDescBlock, and its respective class
+        /// 
+        /// Unique Id : contactFieldMapping; 
+        /// getItemNameFrmItemType, populaterowToPSTReaderTbl
+        /// </summary>
+        /// <returns>true/false -- based on success of operation</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private bool recoverContacts()
+        {
+            int iRecPercent = 0, iCntContacts = 0;
+
+            BTreeDescLeafNode valObj = null;
+            BTreeIndexLeafNode valNode = null, valListNode = null;
+            MessageItem mailItemObj = null;
+            int iOffset = 0;
+
+            long iDataBlockOffset = 0;
+            long iDataListBlockOffset = 0;
+
+            int iEncrypType = 0;
+
+            try
+            {
+
+                if (PSTReaderManager.m_uniqueDescDictList.TryGetValue(0x61, out valObj))
+                {
+                    readNameToIDMapping(ref valObj);
+                }
+
+                if (av != null)
+                {
+                    av.Invoke(35, 0);
+                }
+
+                foreach (KeyValuePair<long, BTreeDescLeafNode> kvp in PSTReaderManager.m_uniqueDescDictList)
+                {
+                    valObj = kvp.Value;
+                    try
+                    {
+                        valObj = kvp.Value;
+                        iOffset = 0;
+                        iDataBlockOffset = valObj.DescID;
+                        iDataListBlockOffset = valObj.ListID;
+                        mailItemObj = new MessageItem();
+
+                        if (iDataBlockOffset > 0 && PSTReaderManager.m_uniqueIndexDictList.TryGetValue(iDataBlockOffset, out valNode))
+                        {
+                            if (valNode.Offset + valNode.Size <= PSTReaderManager.m_fileStream.Length)
+                            {
+                                // A contact whose descriptor block cannot be read is skipped, and
+                                // its list block is not read.
+                                if (!readDescBlock(ref iOffset, ref iEncrypType, ref valNode, ref mailItemObj))
+                                {
+                                    continue;
+                                }
+                            }
+                        }
+
+                        if (iDataListBlockOffset > 0 && PSTReaderManager.m_uniqueIndexDictList.TryGetValue(iDataListBlockOffset, out valListNode))
+                        {
+                            if (valListNode.Offset + valListNode.Size <= PSTReaderManager.m_fileStream.Length)
+                            {
+                                mailItemObj.ListDNodesItemsData = new LeafNodeDictionary<long, MessageItem.ListDNodeItem>();
+                                readListBlock(ref iEncrypType, ref valListNode, ref mailItemObj);
+                            }
+                        }
+
+                        mailItemObj.ByteArrPages = null;
+
+                        if (av != null)
+                        {
+                            iCntContacts++;
+                            // The progress formula is the same as in recoverMails: 35 percent plus
+                            // this contact's share of the remaining 65.
+                            iRecPercent = 35 + iCntContacts * 65 / PSTReaderManager.m_uniqueDescDictList.Count;
+                            av.Invoke(iRecPercent, 0);
+                        }
+                    }
+                    catch (Exception p_expTmp)
+                    {
+                        PSTReaderManager.m_objLogFile.Fatal(p_expTmp.Message);
+                        PSTReaderManager.m_objLogFile.Fatal(p_expTmp.StackTrace);
+                        return false;
+                    }
+                }
+
+                DataTable p_tblAttachment = new DataTable();
+                getContTblActualName(p_tblAttachment);
+
+                DataTable p_tblRecovered = new DataTable();
+                reorderContactTblColumn(p_tblRecovered);
+
+                if (av != null)
+                {
+                    iRecPercent = 100;
+                    av.Invoke(iRecPercent, 0);
+                }
+                PSTReaderManager.m_objLogFile.Info("recoverContacts : contact recovered successfully; Contacts found = " + 0);
+                return true;
+            }
+            catch (Exception exp)
+            {
+                PSTReaderManager.m_objLogFile.Fatal(exp.Message);
+                PSTReaderManager.m_objLogFile.Fatal(exp.StackTrace);
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Steps to recover the Item (ContactItem, EmailItem,....)
+        /// a. Based on p_columnName, getclsMapItemObj; from m_FieldSelectedList 
+        ///    and is particular to each item type (Look into the structure details
+        ///    for more indept)
+        /// b. .....
+        /// 
+        /// Please get details for field extraction from 
+        /// method readDescBlock, and its respective class
+        /// 
+        /// Unique Id : contactFieldMapping; 
+        /// getItemNameFrmItemType, populaterowToPSTReaderTbl
+        /// </summary>
+        /// <returns>true/false -- based on success of operation</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal bool recoverItem(BTreeDescLeafNode p_contactObj,
+            ref DataRow p_dataRowObj,
+            out DataTable p_allAttachments, out DataTable p_allRecipient, ref int p_iMailItemType)
+        {
+            bool bRetVal = false;
+            MessageItem contItemObj = null;
+
+            p_allAttachments = null;
+            p_allRecipient = null;
+
+            try
+            {
+                if(recoverItemBase(p_contactObj,ref p_dataRowObj,
+                    out p_allAttachments, out p_allRecipient,
+                    ref p_iMailItemType, ref contItemObj))
+                {
+                    bRetVal = true;
+                }
+                else
+                {
+                    // When the node itself cannot be read, its child descriptor nodes are tried
+                    // from last to first as copies, and the first success ends the loop.
+                    int iIndex = ((p_contactObj.ChildNodes != null) ? p_contactObj.ChildNodes.Count : 0);
+                    while (!bRetVal && iIndex > 0)
+                    {
+                        BTreeDescLeafNode objTmpNd = new BTreeDescLeafNode();
+                        objTmpNd.Id = ((BTreeDescLeafNode)p_contactObj.ChildNodes[iIndex - 1]).Id;
+                        objTmpNd.DescID = ((BTreeDescLeafNode)p_contactObj.ChildNodes[iIndex - 1]).DescID;
+                        objTmpNd.ListID = ((BTreeDescLeafNode)p_contactObj.ChildNodes[iIndex - 1]).ListID;
+                        objTmpNd.ParentID = ((BTreeDescLeafNode)p_contactObj.ChildNodes[iIndex - 1]).ParentID;
+                        objTmpNd.FileOffset = ((BTreeDescLeafNode)p_contactObj.ChildNodes[iIndex - 1]).FileOffset;
+                        objTmpNd.Unknown2 = ((BTreeDescLeafNode)p_contactObj.ChildNodes[iIndex - 1]).Unknown2;
+                        iIndex--;
+                        // The item is reset before each attempt, so the embedded-message check
+                        // below sees only the item from the attempt that succeeded.
+                        contItemObj = null;
+
+                        if (recoverItemBase(objTmpNd, ref p_dataRowObj,
+                            out p_allAttachments, out p_allRecipient,
+                            ref p_iMailItemType, ref contItemObj))
+                            bRetVal = true;
+                    }
+                }
+
+                // This is the last fallback: the descriptor block that recoverItemBase last
+                // recorded is used only when it was found (Id 100) and has a non-zero DescID.
+                if (!bRetVal && 100 == m_TempLastValidObj.Id && m_TempLastValidObj.DescID > 0)
+                {
+                    contItemObj = null;
+                    if (recoverItemBase(m_TempLastValidObj, ref p_dataRowObj,
+                        out p_allAttachments, out p_allRecipient,
+                        ref p_iMailItemType, ref contItemObj))
+                        bRetVal = true;
+                }
+
+                // Embedded messages come after the item itself, so their rows are appended to the
+                // attachment table that was just recovered.
+                if (contItemObj.m_dictEmbeddedMessagesNodes != null 
+                    && contItemObj.m_dictEmbeddedMessagesNodes.Count > 0)
+                {
+                    contItemObj = recoverEmbeddedAttachments(ref p_allAttachments,contItemObj);
+                }
+
+            }
+            catch (Exception exp)
+            {
+                PSTReaderManager.m_objLogFile.Fatal(exp.Message);
+                PSTReaderManager.m_objLogFile.Fatal(exp.StackTrace);
+            }
+            return bRetVal;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private MessageItem recoverEmbeddedAttachments(ref DataTable p_allAttachments, 
+            MessageItem f_contItemObj)
+        {
+            try
+            {
+                if (f_contItemObj.m_dictEmbeddedMessagesNodes != null 
+                    && f_contItemObj.m_dictEmbeddedMessagesNodes.Count > 0)
+                {
+                    // Column names hold a name and a type after a comma. Existing attachment rows
+                    // are marked false, and only rows added below for embedded messages are marked
+                    // true.
+                    string strValue = "Embedded,bool";
+                    if (p_allAttachments != null && !(p_allAttachments.Columns.Contains(strValue)))
+                    {
+                        p_allAttachments.Columns.Add(strValue,
+                                    typeof(bool));
+                    }
+                    if (p_allAttachments.Rows.Count > 0)
+                    {
+                        for (int iTmp = 0; iTmp < p_allAttachments.Rows.Count; iTmp++)
+                        {
+                            p_allAttachments.Rows[iTmp][strValue] = false;
+                        }
+                    }
+
+                    string strValue2 = "EmbeddedMessageObj,object";
+                    string strValue3 = "EmbeddedMessageType,int";
+                    foreach (KeyValuePair<long, BTreeDescLeafNode> kvpObj 
+                        in f_contItemObj.m_dictEmbeddedMessagesNodes)
+                    {
+                        BTreeDescLeafNode embeddedNodeId = kvpObj.Value;
+                        MessageItem mailItemObj = null;
+                        DataTable p_childAttachments = null;
+                        DataTable p_childRecipients = null; 
+                        DataTable p_tblTmp = null;
+                        DataRow f_childdataRowObj = null;
+                        int iItemType = (int)PSTReaderManager.MAPIItemType.MailItem;
+
+                        p_tblTmp = new DataTable();
+                        f_childdataRowObj = p_tblTmp.NewRow();
+                        iItemType = (int)PSTReaderManager.MAPIItemType.MailItem;
+
+                        // In preview mode, only the descriptor block of the embedded message is
+                        // read, straight into a row. Recipients, attachments and nested messages
+                        // are left out, and the child tables stay null.
+                        if (!PSTReaderManager.IsPreview)
+                        {
+                            recoverItemBase(embeddedNodeId, ref f_childdataRowObj,
+                                out p_childAttachments, out p_childRecipients,
+                                ref iItemType, ref mailItemObj);
+                        }
+                        else
+                        {
+                            long iDataBlockId = embeddedNodeId.DescID & 0x7FFFFFFFFFFFFFFE;
+                            int iOffset = 0;
+                            BTreeIndexLeafNode iNode = null;
+                            if (iDataBlockId > 0 && PSTReaderManager.m_uniqueIndexDictList.TryGetValue(iDataBlockId, out iNode))
+                            {
+                                if (iNode.Offset + iNode.Size <= PSTReaderManager.m_fileStream.Length)
+                                {
+                                    if (readDescBlock(ref iItemType, ref iOffset, ref iNode, ref f_contItemObj))
+                                    {
+                                        ReadDataRowFromMessageItem(ref f_contItemObj, ref f_childdataRowObj);
+                                    }
+                                }
+                            }
+                        }
+                        // Each embedded message gets its own one-row table, because a DataRow has
+                        // to belong to a table and the item classes below are built from the row.
+                        p_tblTmp.Rows.Add(f_childdataRowObj);
+
+                        if (mailItemObj != null && mailItemObj.m_dictEmbeddedMessagesNodes != null
+                            && mailItemObj.m_dictEmbeddedMessagesNodes.Count > 0)
+                        {
+                            // Nested embedded messages are added to the child attachment table, so
+                            // each item object carries its own embedded messages.
+                            for (int iIndex = 0; iIndex < mailItemObj.m_dictEmbeddedMessagesNodes.Count; iIndex++)
+                            {
+                                mailItemObj = recoverEmbeddedAttachments(ref p_childAttachments, mailItemObj);
+                            }
+                        }
+
+                        object Obj = null;
+                        // When the item type matches no case, Obj stays null. A row is still
+                        // added, with a null object and the raw item type.
+                        Obj = MapObjectByItemType(embeddedNodeId, p_childAttachments, p_childRecipients, f_childdataRowObj, iItemType, ref Obj);
+
+                        if (!p_allAttachments.Columns.Contains(strValue2))
+                            p_allAttachments.Columns.Add(strValue2, typeof(System.Object));
+
+                        if (!p_allAttachments.Columns.Contains(strValue3))
+                            p_allAttachments.Columns.Add(strValue3, typeof(int));
+
+                        DataRow newRow = p_allAttachments.NewRow();
+                        newRow[strValue2] = Obj;
+                        newRow[strValue3] = iItemType;
+                        newRow[strValue] = true;
+                        p_allAttachments.Rows.Add(newRow);
+                    }
+                }
+            }
+            catch (Exception exp)
+            {
+                PSTReaderManager.m_objLogFile.Fatal(exp.Message);
+                PSTReaderManager.m_objLogFile.Fatal(exp.StackTrace);
+            }
+            return f_contItemObj;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static object MapObjectByItemType(BTreeDescLeafNode embeddedNodeId, DataTable f_childAttachments, DataTable f_childRecipients, 
+            DataRow f_childdataRowObj, int iItemType, ref object p_GenericObj)
+        {
+            // Each case wraps the row and child tables in the item class for that MAPI item type
+            // and uses the node Id as the item id. Only mail and appointment items get the
+            // recipients.
+            switch ((PSTReaderManager.MAPIItemType)iItemType)
+            {
+                case PSTReaderManager.MAPIItemType.MailItem:
+                    EmailItem eMailObj = null;
+                        eMailObj = new EmailItem(embeddedNodeId.Id, f_childdataRowObj, f_childAttachments,
+                            f_childRecipients);
+                    System.Object eMailSysObj = eMailObj;
+                    p_GenericObj = eMailSysObj;
+                    break;
+
+                case PSTReaderManager.MAPIItemType.ContactItem:
+                    ContactItem COntactObj = null;
+                        COntactObj = new ContactItem(embeddedNodeId.Id, f_childdataRowObj, f_childAttachments);
+                    System.Object COntactSysObj = COntactObj;
+                    p_GenericObj = COntactSysObj;
+                    break;
+
+                case PSTReaderManager.MAPIItemType.AppointmentItem:
+                    AppointmentItem appnItemObj = null;
+                        appnItemObj = new AppointmentItem(embeddedNodeId.Id, f_childdataRowObj, 
+                            f_childAttachments, f_childRecipients);
+                    System.Object appnObj = appnItemObj;
+                    p_GenericObj = appnObj;
+                    break;
+
+                case PSTReaderManager.MAPIItemType.NoteItem:
+                    NoteItem noteItemObj = null;
+                        noteItemObj = new NoteItem(embeddedNodeId.Id, f_childdataRowObj, f_childAttachments);
+                    System.Object noteObj = noteItemObj;
+                    p_GenericObj = noteObj;
+                    break;
+
+                case PSTReaderManager.MAPIItemType.TaskItem:
+                    TaskItem taskItemObj = null;
+                        taskItemObj = new TaskItem(embeddedNodeId.Id, f_childdataRowObj, f_childAttachments);
+                    System.Object taskObj = taskItemObj;
+                    p_GenericObj = taskObj;
+                    break;
+
+                case PSTReaderManager.MAPIItemType.JournalItem:
+                    JournalItem jrnlItemObj = null;
+                        jrnlItemObj = new JournalItem(embeddedNodeId.Id, f_childdataRowObj, f_childAttachments);
+                    System.Object jnrlObj = jrnlItemObj;
+                    p_GenericObj = jnrlObj;
+                    break;
+
+                case PSTReaderManager.MAPIItemType.DistListItem:
+                    DistListItem distListItemObj = null;
+                        distListItemObj = new DistListItem(embeddedNodeId.Id, f_childdataRowObj, 
+                            f_childAttachments);
+                    System.Object distListObj = distListItemObj;
+                    p_GenericObj = distListObj;
+                    break;
+
+                default:
+                    break;
+            }
+            return p_GenericObj;
+        }
+
+        /// <summary>
+        /// used by second version of readdescblock method
+        /// </summary>
+        /// <param name="p_contactObj"></param>
+        /// <param name="p_dataRowObj"></param>
+        /// <param name="p_allAttachments"></param>
+        /// <param name="p_allRecipient"></param>
+        /// <param name="p_iMailItemType"></param>
+        /// <param name="p_contItemObj"></param>
+        /// <returns></returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal bool recoverItemBase(BTreeDescLeafNode p_contactObj,
+            ref DataRow p_dataRowObj, out DataTable p_allAttachments,
+            out DataTable p_allRecipient, ref int p_iMailItemType, ref MessageItem p_contItemObj)
+        {
+
+            BTreeIndexLeafNode valNode = null, valListNode = null;
+            long iDataBlockOffset = 0;
+            long iDataListBlockOffset = 0;
+            int iEncrypType = 0;
+
+            bool bRetVal = false;
+
+            p_allAttachments = null;
+            p_allRecipient = null;
+
+            // A fresh object is made on every call, so recoverItem reads only what this attempt
+            // set. Id 100 marks that a data block was found inside the file bounds, and DescID and
+            // ListID hold the block ids that last read without error.
+            m_TempLastValidObj = new BTreeDescLeafNode();
+
+            try
+            {
+
+                p_iMailItemType = 0;
+
+                // The mask clears the top bit and the lowest bit of the descriptor and list ids
+                // before they are looked up in the index dictionary. For example, an id of 0x25 is
+                // looked up as 0x24.
+                iDataBlockOffset = p_contactObj.DescID & 0x7FFFFFFFFFFFFFFE;
+                iDataListBlockOffset = p_contactObj.ListID & 0x7FFFFFFFFFFFFFFE;
+
+                p_contItemObj = new MessageItem();
+                if (iDataBlockOffset > 0 && PSTReaderManager.m_uniqueIndexDictList.TryGetValue(iDataBlockOffset, out valNode))
+                {
+                    if (valNode.Offset + valNode.Size <= PSTReaderManager.m_fileStream.Length)
+                    {
+                        // This is set before the read, so recoverItem may retry this node later
+                        // even when every read attempt here fails.
+                        m_TempLastValidObj.Id = 100;
+
+                        if (readDescBlock(ref p_iMailItemType, ref iEncrypType, ref valNode, ref p_contItemObj))
+                        {
+
+                        }
+                        else
+                        {
+                            bRetVal = false;
+                            // When the main descriptor block cannot be read, its child nodes are
+                            // tried from last to first, each as a copy with a clean item. The
+                            // first child that reads without error is used.
+                            int iIndex = ((valNode.ChildNodes != null) ? valNode.ChildNodes.Count : 0);
+                            while (!bRetVal && iIndex > 0)
+                            {
+                                BTreeIndexLeafNode valNode3 = new BTreeIndexLeafNode();
+                                valNode3.FileOffset = ((BTreeIndexLeafNode)valNode.ChildNodes[iIndex - 1]).FileOffset;
+                                valNode3.Id = ((BTreeIndexLeafNode)valNode.ChildNodes[iIndex - 1]).Id;
+                                valNode3.Unknown = ((BTreeIndexLeafNode)valNode.ChildNodes[iIndex - 1]).Unknown;
+                                valNode3.Offset = ((BTreeIndexLeafNode)valNode.ChildNodes[iIndex - 1]).Offset;
+                                valNode3.Size = ((BTreeIndexLeafNode)valNode.ChildNodes[iIndex - 1]).Size;
+                                valNode3.AllocTableOffset = ((BTreeIndexLeafNode)valNode.ChildNodes[iIndex - 1]).AllocTableOffset;
+                                iIndex--;
+                                // Both values are reset to -1, so a failed attempt cannot leave an
+                                // item type or encryption type for the next child to pick up.
+                                p_iMailItemType = -1; iEncrypType = -1;
+                                p_contItemObj = new MessageItem();
+                                if (readDescBlock(ref p_iMailItemType, ref iEncrypType, ref valNode3, ref p_contItemObj))
+                                {
+                                    m_TempLastValidObj.DescID = valNode.Id;
+                                    bRetVal = true;
+                                }
+                            }
+                            if (!bRetVal)
+                            {
+                                return false;
+                            }
+
+                        }
+                        // This line runs only on success, and iEncrypType is kept on the item
+                        // because readListBlock below reads with the same encryption type.
+                        m_TempLastValidObj.DescID = valNode.Id;
+                        p_contItemObj.EnryptionType = iEncrypType;
+                    }
+                }
+
+                if (iDataListBlockOffset > 0 && PSTReaderManager.m_uniqueIndexDictList.TryGetValue(iDataListBlockOffset, out valListNode))
+                {
+                    if (valListNode.Offset + valListNode.Size <= PSTReaderManager.m_fileStream.Length)
+                    {
+                        // The list data and its derived tables are cleared before each read, so a
+                        // partly read list block does not mix its entries with the next attempt.
+                        p_contItemObj.ListDNodesItemsData = new LeafNodeDictionary<long, MessageItem.ListDNodeItem>();
+                        p_contItemObj.recipientTable = null;
+                        p_contItemObj.attachmentTable = null;
+                        p_contItemObj.SLNodes = null;
+                        p_contItemObj.SINodes = null;
+                        if (readListBlock(ref iEncrypType, ref valListNode, ref p_contItemObj))
+                        {
+
+                        }
+                        else
+                        {
+                            bRetVal = false;
+                            // The list block uses the same fallback as the descriptor block: its
+                            // children are tried from last to first until one reads.
+                            int iIndex = ((valListNode.ChildNodes != null) ? valListNode.ChildNodes.Count : 0);
+                            while (!bRetVal && iIndex > 0)
+                            {
+                                BTreeIndexLeafNode valNode3 = new BTreeIndexLeafNode();
+                                valNode3.FileOffset = ((BTreeIndexLeafNode)valListNode.ChildNodes[iIndex - 1]).FileOffset;
+                                valNode3.Id = ((BTreeIndexLeafNode)valListNode.ChildNodes[iIndex - 1]).Id;
+                                valNode3.Unknown = ((BTreeIndexLeafNode)valListNode.ChildNodes[iIndex - 1]).Unknown;
+                                valNode3.Offset = ((BTreeIndexLeafNode)valListNode.ChildNodes[iIndex - 1]).Offset;
+                                valNode3.Size = ((BTreeIndexLeafNode)valListNode.ChildNodes[iIndex - 1]).Size;
+                                valNode3.AllocTableOffset = ((BTreeIndexLeafNode)valListNode.ChildNodes[iIndex - 1]).AllocTableOffset;
+                                iIndex--;
+                                p_contItemObj.ListDNodesItemsData = new LeafNodeDictionary<long, MessageItem.ListDNodeItem>();
+                                p_contItemObj.recipientTable = null;
+                                p_contItemObj.attachmentTable = null;
+                                p_contItemObj.SLNodes = null;
+                                p_contItemObj.SINodes = null;
+                                if (readListBlock(ref iEncrypType, ref valNode3, ref p_contItemObj))
+                                {
+                                    m_TempLastValidObj.ListID = valListNode.Id;
+                                    bRetVal = true;
+                                }
+                            }
+                            if (!bRetVal)
+                            {
+                                return false;
+                            }
+
+                        }
+                        m_TempLastValidObj.ListID = valListNode.Id;
+                    }
+                }
+
+                // The row is filled even when no data block or list block was found. In that case
+                // the row gets whatever an empty MessageItem gives.
+                ReadDataRowFromMessageItem(ref p_contItemObj, ref p_dataRowObj);
+
+                if (p_contItemObj.attachmentObjectTable != null)
+                {
+                    p_allAttachments = p_contItemObj.attachmentObjectTable;
+                }
+
+                if (p_contItemObj.recipientTable != null)
+                {
+                    p_allRecipient = p_contItemObj.recipientTable;
+                }
+                // The raw page bytes are released once the row and tables are built, so a
+                // recovered item does not keep file pages in memory.
+                p_contItemObj.ByteArrPages = null;
+            }
+            catch (Exception exp)
+            {
+                PSTReaderManager.m_objLogFile.Fatal(exp.Message);
+                PSTReaderManager.m_objLogFile.Fatal(exp.StackTrace);
+                return false;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Renames the columns of the email table, using the
+        /// Name-to-ID map, or the item name of the property;
+        /// unknown properties get a generated name.
+        /// </summary>
+        /// <returns></returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private bool getEmailTblActualName()
+        {
+            int iMissingName = 0;
+
+            try
+            {
+                if (PSTReaderManager.m_dTblEmail != null)
+                {
+                    for (int iIndex = 0; iIndex < PSTReaderManager.m_dTblEmail.Columns.Count; iIndex++)
+                    {
+                        DataColumn dCol = PSTReaderManager.m_dTblEmail.Columns[iIndex];
+                        int iColName = 0;
+                        try{
+                            // Column names are property tags in hex; for example, "3001" parses to
+                            // 0x3001. A name that cannot be parsed becomes 0 and is looked up as
+                            // tag 0.
+                            iColName = int.Parse(dCol.ColumnName, System.Globalization.NumberStyles.AllowHexSpecifier);
+                        }catch (Exception)
+                        {
+                            iColName = 0;
+                        }
+
+                        NameToIDEntry objTmp;
+                        string strVal = string.Empty;
+                        // A named property either maps to a numeric id, which is then resolved to
+                        // a name, or it carries its name as a string that is used directly.
+                        if (PSTReaderManager.m_IDToNameDictList.TryGetValue(iColName,out objTmp))
+                        {
+                            if (objTmp.iValue != -1)
+                            {
+                                iColName = objTmp.iValue;
+                            }
+                            else
+                            {
+                                strVal = objTmp.data;
+                            }
+                        }
+
+                        if (strVal == string.Empty)
+                        {
+                            if (!getItemNameFrmItemType(iColName, ref strVal))
+                            {
+                                iMissingName++;
+                                // The generated name keeps a running counter and the tag in hex,
+                                // for example "#PrinoVex_Recovered_Field_#2-8005", so that two
+                                // unknown columns never share a name.
+                                strVal = "#PrinoVex_Recovered_Field_#" + iMissingName + "-" + iColName.ToString("x");
+                            }
+                        }
+
+                        // The column is renamed only when no column already has that name, so a
+                        // duplicate keeps its hex name rather than throwing.
+                        if (PSTReaderManager.m_dTblEmail.Columns.IndexOf(strVal) == -1)
+                        {
+                            dCol.ColumnName = strVal;
+                        }
+                    }
+                    return true;
+                }
+                return false;
+
+            }
+            catch (Exception exp)
+            {
+                PSTReaderManager.m_objLogFile.Fatal(exp.Message);
+                PSTReaderManager.m_objLogFile.Fatal(exp.StackTrace);
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Renames the columns of the given table, using the
+        /// Name-to-ID map, or the item name of the property;
+        /// unknown properties get a generated name.
+        /// </summary>
+        /// <param name="p_dTblObj">DataTable recovered</param>
+        /// <returns></returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private bool getContTblActualName(DataTable p_dTblObj)
+        {
+            int iMissingName = 0;
+
+            try
+            {
+                if (p_dTblObj != null)
+                {
+                    for (int iIndex = 0; iIndex < p_dTblObj.Columns.Count; iIndex++)
+                    {
+                        DataColumn dCol = p_dTblObj.Columns[iIndex];
+                        int iColName = 0;
+                        try
+                        {
+                            iColName = int.Parse(dCol.ColumnName, System.Globalization.NumberStyles.AllowHexSpecifier);
+                        }
+                        catch (Exception)
+                        {
+                            // A name that cannot be parsed becomes -1 here, not 0, and the check
+                            // below then leaves that column unchanged.
+                            iColName = -1;
+                        }
+
+                        NameToIDEntry objTmp;
+                        string strVal = string.Empty;
+                        if (PSTReaderManager.m_IDToNameDictList.TryGetValue(iColName, out objTmp))
+                        {
+                            if (objTmp.iValue != -1)
+                            {
+                                iColName = objTmp.iValue;
+                            }
+                            else
+                            {
+                                strVal = objTmp.data;
+                            }
+                        }
+
+                        if (strVal == string.Empty)
+                        {
+                            if (!getItemNameFrmItemType(iColName, ref strVal))
+                            {
+                                iMissingName++;
+                                strVal = "#PrinoVex_Recovered_Field_#" + iMissingName + "-" + 
+                                    iColName.ToString("x");
+                            }
+                        }
+                        if (-1 != iColName)
+                        {
+                            // Here, unlike with the email table, a column that already has the
+                            // target name is removed first. The column being renamed wins, and
+                            // removing it shifts the indexes of the columns after it.
+                            if (p_dTblObj.Columns.IndexOf(strVal) != -1)
+                            {
+                                p_dTblObj.Columns.Remove(strVal);
+                            }
+                                dCol.ColumnName = strVal;
+                        }
+                    }
+                    return true;
+                }
+                return false;
+
+            }
+            catch (Exception exp)
+            {
+                PSTReaderManager.m_objLogFile.Fatal(exp.Message);
+                PSTReaderManager.m_objLogFile.Fatal(exp.StackTrace);
+            }
+            return false;
+        }
+
+    }
+}
