@@ -4,7 +4,6 @@ using System.Text;
 using System.Collections;
 using System.IO;
 using System.Threading;
-using PDFSetting;
 namespace PrinoVex.Recovery.Email
 {
     /// <summary>

@@ -4,7 +4,6 @@ using System.Runtime.InteropServices;
 using System.Diagnostics;
 using System.ComponentModel;
 using Redemption;
-using Outlook;
 
 namespace PrinoVex.Recovery.Email
 {

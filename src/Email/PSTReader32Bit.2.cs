@@ -3,11 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using PrinoVex.Recovery.Email;
-using PrinoVex.Recovery.Email.Encode;
 using log4net;
 using System.Runtime.CompilerServices;
-using PrinoVex.Recovery.Email.EmailStore;
-using PrinoVex.Recovery.Email.Properties;
 
 namespace PrinoVex.Recovery.Email
 {
@@ -575,14 +572,14 @@ namespace PrinoVex.Recovery.Email
 
                     if (strongDecryption(tempNodeObj, out byteArr, out contact_stream, out contact_arrayBinReader))
                     {
-                        // After decoding, bytes 2 and 3 are compared with the same 0xBCEC value,
-                        // stored low byte first, that the plain check above reads as a ushort.
+                        // After decoding, bytes 2 and 3 are compared with the 0xBCEC and 0x7CEC
+                        // values, stored low byte first, that the plain checks above read as a ushort.
                         if (byteArr[2] == 0xEC && byteArr[3] == 0xBC)
                         {
                             p_iEncryption = 2;
                             bFoundType = true;
                         }
-                        else if (byteArr[2] == 0xEC && byteArr[3] == 0xBC)
+                        else if (byteArr[2] == 0xEC && byteArr[3] == 0x7C)
                         {
                             p_iEncryption = 10;
                             bFoundType = true;

@@ -16,7 +16,7 @@ namespace PrinoVex.Recovery.Email
     /// Class to read Outlook(2003+) Address Book UNICODE format .pst files
     /// </summary>
     [Serializable]
-    public class PSTReader32Bit : PSTReaderManager
+    public partial class PSTReader32Bit : PSTReaderManager
     {
         #region - Fields -
        

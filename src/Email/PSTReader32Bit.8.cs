@@ -235,7 +235,7 @@ namespace PrinoVex.Recovery.Email
                             // The cell is parsed twice. 1 maps to female, 2 to male, and any other
                             // integer to unspecified. Non-numeric text throws and skips only this
                             // column.
-                            objContact.Gender = ((int.Parse(p_objDataRow["Gender"].ToString()) == 1) ? rdoGender.oFemale : ((int.Parse(p_objDataRow["Gender"].ToString()) == 2) ? rdoGender.oMale : rdoGender.oUnspecified));
+                            objContact.Gender = ((int.Parse(p_objDataRow["Gender"].ToString()) == 1) ? rdoGender.olFemale : ((int.Parse(p_objDataRow["Gender"].ToString()) == 2) ? rdoGender.olMale : rdoGender.olUnspecified));
                             break;
 
                         case "Government ID Number":
@@ -592,8 +592,8 @@ namespace PrinoVex.Recovery.Email
                                     string strRecoveredHTMLFieldName = "";
                                     strRecoveredHTMLFieldName = "Recovered Field " + iNumber.ToString();
                                     iNumber++;
-                                    RDOUserProperty UPobj = objContact.UserProperties.Add(strRecoveredHTMLFieldName, rdoUserPropertyType.rdoText, null,
-                                    rdoUserPropertyType.rdoText);
+                                    RDOUserProperty UPobj = objContact.UserProperties.Add(strRecoveredHTMLFieldName, rdoUserPropertyType.olText, null,
+                                    rdoUserPropertyType.olText);
                                     UPobj.Value = p_objDataRow[strName].ToString();
                                 }
                                 else
@@ -601,8 +601,8 @@ namespace PrinoVex.Recovery.Email
                                     // Other unknown columns keep their own column name as the user
                                     // property name. Adding the same name twice is left to
                                     // Redemption.
-                                    RDOUserProperty UPobj = objContact.UserProperties.Add(strName, rdoUserPropertyType.rdoText, null,
-                                    rdoUserPropertyType.rdoText);
+                                    RDOUserProperty UPobj = objContact.UserProperties.Add(strName, rdoUserPropertyType.olText, null,
+                                    rdoUserPropertyType.olText);
                                     UPobj.Value = p_objDataRow[strName].ToString();
                                 }
                             }

@@ -7,11 +7,9 @@ using log4net;
 using System.Security.Cryptography;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Xml.Serialization;
-using PrinoVex.MS.MAPI;
 using Bitmap = System.Drawing.Bitmap;
 using System.Drawing;
 using System.Drawing.Imaging;
-using PrinoVex.libpstNET;
 
 namespace PrinoVex.Recovery.Email
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 
-using PrinoVex.Recovery.MSG;
 using Redemption;
 
 using Microsoft.Win32;
@@ -85,7 +84,7 @@ namespace PrinoVex.Recovery.Email
                             rdoAttachment.Position = objAttach.Position;
                         if (!String.IsNullOrEmpty(objAttach.ContentID))
                         {
-                            rdoAttachment.set_Fields((int)Redemption.OlAttachmentProperties.OL_PR_ATTACH_CONTENT_ID, objAttach.ContentID);
+                            rdoAttachment.set_Fields(0x3712001E, objAttach.ContentID);
 
                             // An attachment with a content ID counts as inline when the item has
                             // no HTML body at all, or when the HTML body contains that ID. An ID
@@ -466,7 +465,7 @@ namespace PrinoVex.Recovery.Email
 
             // Message flags are always written, even when zero, and they overwrite whatever the
             // earlier property setters left in that field.
-            rdoJrnlObj.set_Fields((int)Redemption.OlMessageProperties.PR_MESSAGE_FLAGS, (long)JrnlItem.Flags);
+            rdoJrnlObj.set_Fields(0x0E070003, (long)JrnlItem.Flags);
 
             try
             {
@@ -536,13 +535,13 @@ namespace PrinoVex.Recovery.Email
                         if (objAttach.Position > 0)
                             rdoAttachment.Position = objAttach.Position;
                         if (!String.IsNullOrEmpty(objAttach.ContentID))
-                            rdoAttachment.set_Fields((int)Redemption.OlAttachmentProperties.OL_PR_ATTACH_CONTENT_ID, objAttach.ContentID);
+                            rdoAttachment.set_Fields(0x3712001E, objAttach.ContentID);
                         // The contact-photo flag is written only when true. The link ID is written
                         // only for photo attachments, and only when it is zero or more.
                         if (objAttach.AttachmentContactPhoto)
-                            rdoAttachment.set_Fields((int)Redemption.OlAttachmentProperties.OL_ATTACH_CONTACT_PHOTO, objAttach.AttachmentContactPhoto);
+                            rdoAttachment.set_Fields(0x7FFF000B, objAttach.AttachmentContactPhoto);
                         if (objAttach.AttachmentContactPhoto && objAttach.AttachmentLinkID >= 0)
-                            rdoAttachment.set_Fields((int)Redemption.OlAttachmentProperties.OL_PR_ATTACHMENT_LINK_ID, objAttach.AttachmentLinkID);
+                            rdoAttachment.set_Fields(0x7FFA0003, objAttach.AttachmentLinkID);
                         rdoAttachment.Save();
 
                     }
@@ -838,7 +837,7 @@ namespace PrinoVex.Recovery.Email
 
             // Message flags are always written last among the plain properties, overriding any
             // flags set by earlier assignments.
-            rdoDistLstObj.set_Fields((int)Redemption.OlMessageProperties.PR_MESSAGE_FLAGS, (long)distListItem.Flags);
+            rdoDistLstObj.set_Fields(0x0E070003, (long)distListItem.Flags);
 
             // Any failure to write the named contacts property is ignored.
             try

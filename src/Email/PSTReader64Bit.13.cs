@@ -6,23 +6,12 @@ using System.Security;
 using log4net;
 using Microsoft.Win32;
 using System.Runtime.CompilerServices;
-using PDFView;
 
 namespace PrinoVex.Recovery.Email
 {
     // PSTReader64Bit
-    [Serializable]
-    public class PSTReader64Bit : PSTReaderManager
+    public partial class PSTReader64Bit : PSTReaderManager
     {
-        /// <summary>
-        /// Holds the current settings. SaveAdvanceSettings falls back to this value when its
-        /// argument has no temp directory path.
-        /// </summary>
-        public AdvSettings AdvSettingsObj
-        {
-            get;
-            set;
-        }
 
         /// <summary>
         /// Get conatct list

@@ -5,8 +5,7 @@ using System.IO;
 
 namespace PrinoVex.Recovery.Email
 {
-    [Serializable]
-    public class PSTReader64Bit : PSTReaderManager
+    public partial class PSTReader64Bit : PSTReaderManager
     {
         /// <summary>
         /// Builds a temp path from just the file-name part of an attachment name, so directory

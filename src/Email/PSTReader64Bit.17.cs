@@ -8,8 +8,7 @@ namespace PrinoVex.Recovery.Email
     /// <summary>
     /// Maps recovered items onto Redemption objects; this part handles journal entries.
     /// </summary>
-    [Serializable]
-    public class PSTReader64Bit: PSTReaderManager
+    public partial class PSTReader64Bit: PSTReaderManager
     {
         #region "Map To RDO Object"
 

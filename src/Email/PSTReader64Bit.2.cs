@@ -12,8 +12,7 @@ using System.Runtime.CompilerServices;
 
 namespace PrinoVex.Recovery.Email
 {
-    [Serializable]
-    public class PSTReader64Bit : PSTReaderManager
+    public partial class PSTReader64Bit : PSTReaderManager
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool readLTPDirectData(int p_iEncryption, ref MessageItem p_contTblObj, SubnodeLeafEntry childNode)

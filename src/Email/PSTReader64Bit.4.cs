@@ -15,8 +15,7 @@ namespace PrinoVex.Recovery.Email
     /// Reads 64-bit storage files: detects block encoding, decodes single and multi-block pages,
     /// and parses page index layouts into MessageItem.
     /// </summary>
-    [Serializable()]
-    public class PSTReader64Bit : PSTReaderManager
+    public partial class PSTReader64Bit : PSTReaderManager
     {
         #region methods
 
@@ -578,13 +577,13 @@ namespace PrinoVex.Recovery.Email
                         ))
                     {
                         // Bytes 0xEC then 0xBC are the little-endian form of the 0xBCEC type word
-                        // checked above.
+                        // checked above, 0xEC then 0x7C that of 0x7CEC.
                         if (byteArray[2] == 0xec && byteArray[3] == 0xbc)
                         {
                             p_iEncryption = (int)PSTEncryptionType.PST_STRONG_ENCRYPT;
                             l_bRet = true;
                         }
-                        else if (byteArray[2] == 0xec && byteArray[3] == 0xbc)
+                        else if (byteArray[2] == 0xec && byteArray[3] == 0x7c)
                         {
                             p_iEncryption = (int)PSTEncryptionType.PST_STRONG_ENCRYPT_2;
                             l_bRet = true;

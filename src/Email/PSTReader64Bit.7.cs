@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.IO;
-using TELDABEX;
 using System.Diagnostics;
 using System.Windows.Forms;
 namespace PrinoVex.Recovery.Email

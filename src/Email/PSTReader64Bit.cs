@@ -60,11 +60,6 @@ namespace PrinoVex.Recovery.Email
         ArrayList m_allFolderIDList = null;
         ArrayList m_allMessageList = null;
 
-        /// <summary>
-        /// Encryption table used in crypting algorithm
-        /// </summary>
-        private static byte[] m_arrCompressibleEncryption;
-
         //The encrytion table
         private static byte[] m_arrHighEncryption1;
 
@@ -446,7 +441,7 @@ namespace PrinoVex.Recovery.Email
         /// </summary>
         /// <returns>true/false -- based on success of operation</returns>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal bool recoverItem(BTreeDescLeafNode p_contactObj,
+        internal override bool recoverItem(BTreeDescLeafNode p_contactObj,
             ref DataRow p_dataRowObj,
             out DataTable p_allAttachments, out DataTable p_allRecipient, ref int p_iMailItemType)
         {
@@ -579,9 +574,11 @@ namespace PrinoVex.Recovery.Email
                             {
                                 if (iNode.Offset + iNode.Size <= PSTReaderManager.m_fileStream.Length)
                                 {
-                                    if (readDescBlock(ref iItemType, ref iOffset, ref iNode, ref f_contItemObj))
+                                    // Read into an item of its own, so the parent's pages are kept.
+                                    MessageItem embeddedItemObj = new MessageItem();
+                                    if (readDescBlock(ref iItemType, ref iOffset, ref iNode, ref embeddedItemObj))
                                     {
-                                        ReadDataRowFromMessageItem(ref f_contItemObj, ref f_childdataRowObj);
+                                        ReadDataRowFromMessageItem(ref embeddedItemObj, ref f_childdataRowObj);
                                     }
                                 }
                             }
@@ -594,11 +591,8 @@ namespace PrinoVex.Recovery.Email
                             && mailItemObj.m_dictEmbeddedMessagesNodes.Count > 0)
                         {
                             // Nested embedded messages are added to the child attachment table, so
-                            // each item object carries its own embedded messages.
-                            for (int iIndex = 0; iIndex < mailItemObj.m_dictEmbeddedMessagesNodes.Count; iIndex++)
-                            {
-                                mailItemObj = recoverEmbeddedAttachments(ref p_childAttachments, mailItemObj);
-                            }
+                            // each item object carries its own embedded messages. One call adds them all.
+                            mailItemObj = recoverEmbeddedAttachments(ref p_childAttachments, mailItemObj);
                         }
 
                         object Obj = null;

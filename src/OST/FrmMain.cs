@@ -470,6 +470,61 @@ namespace PrinoVex.Recovery.OST
         }
 
         /// <summary>
+        /// Shows the open file dialog for .ost/.pst files; the chosen file becomes the file to scan
+        /// and is added to the recent files.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]      
+        /// <returns> true when a file was chosen </returns>
+        private bool browse()
+        {
+            bool bFileSelected = false;
+            OpenFileDialog oFD = new OpenFileDialog();
+            oFD.Filter = "Outlook data file(*.ost;*.pst)|*.ost;*.pst|All files(*.*)|*.*";
+            oFD.Title = "Open File";
+            oFD.CheckFileExists = true;
+            oFD.RestoreDirectory = true;
+            if (oFD.ShowDialog() == DialogResult.OK)
+            {
+                m_StrFilePath = oFD.FileName;
+                PrinoVex.UIFramework.RecentFiles.AddFile(m_StrFilePath);
+                SetHeaderTitle();
+                bFileSelected = true;
+            }
+            oFD.Dispose();
+            return bFileSelected;
+        }
+
+        /// <summary>
+        /// Opens the file chosen under File > Recent Files (the sender's text is its path) as Open does.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]      
+        /// <returns> void </returns>
+        private void RecentFiles_Click(object sender, EventArgs e)
+        {
+            if (m_bWorkInProgressFlag)
+            {
+                PrinoVex.Gadgets.Util.ShowAlert(Company_Name, 
+                    PrinoVex.UIFramework.Settings.GetSettingValue("AppName"),
+                    "Another work in progress, Please wait till it finish.",
+                    PrinoVex.Gadgets.Choice.OK,
+                    PrinoVex.Gadgets.IconType.INFORMATION);
+                return;
+            }
+            closeToolStripMenuItem_Click(sender, e);
+            if (Company_Name == "QuareNor")
+            {
+                panelForUsrControl.Controls.Clear();
+            }
+
+            m_StrFilePath = ((ToolStripItem)sender).Text;
+            PrinoVex.UIFramework.RecentFiles.AddFile(m_StrFilePath);
+            SetHeaderTitle();
+
+            // Invoking User Control and passing control to it
+            initUserControl();
+        }
+
+        /// <summary>
         /// Open ScannedFile 
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]      

@@ -1975,6 +1975,110 @@ namespace PrinoVex.Recovery.OST
         #endregion
 
        
+        #region Export Scanned Items Only (pst, eml, msg)
+        private void exportAllItems(RDOFolder p_RDOFolderObj, Folder p_FolderObj)
+        {
+            exportAllItemsToRDO(exportThread, p_RDOFolderObj, p_FolderObj, null);
+        }
+
+        private void exportAllItemsAsEML(DirectoryInfo p_FolderDirInfo, Folder p_FolderObj)
+        {
+            exportAllItemsToRDO(exportThreadAsEML, m_objInboxFolder, p_FolderObj, p_FolderDirInfo);
+        }
+
+        private void exportAllItemsAsMSG(DirectoryInfo p_FolderDirInfo, Folder p_FolderObj)
+        {
+            exportAllItemsToRDO(exportThreadAsMSG, m_objInboxFolder, p_FolderObj, p_FolderDirInfo);
+        }
+
+        // Each item of the folder is copied onto a new item of the RDO folder by the reader's mappers, then
+        // saved into the store (PST) or, given a directory, as "Recovered Item_<n>" + m_strExportAsExtension.
+        private void exportAllItemsToRDO(BackgroundWorker p_WorkerObj, RDOFolder p_RDOFolderObj, Folder p_FolderObj, DirectoryInfo p_FolderDirInfo)
+        {
+            int iNum = 0;
+            int iItemType = 0;
+            object pValue = null;
+            RDOMail objRDOItem = null;
+
+            if (m_iTotalItems <= 0 || p_RDOFolderObj == null || p_FolderObj == null)
+            {
+                return;
+            }
+            int iPercentComplete = m_iExportedItems * 100 / m_iTotalItems;
+            while (p_WorkerObj.CancellationPending == false && iNum < p_FolderObj.TotalRecoverableEmails)
+            {
+                pValue = null;
+                iItemType = 0;
+                m_iExportedItems++;
+                int iPercentCompleteTemp = m_iExportedItems * 100 / m_iTotalItems;
+                if (m_iExportedItems == 1 || iPercentCompleteTemp - iPercentComplete > 0)
+                {
+                    p_WorkerObj.ReportProgress(iPercentCompleteTemp);
+                }
+                if (p_FolderObj.GetItem(iNum++, out pValue, ref iItemType) && pValue != null)
+                {
+                    try
+                    {
+                        objRDOItem = mapItemToRDO(p_RDOFolderObj, pValue, iItemType);
+                        if (objRDOItem == null)
+                        {
+                            continue;
+                        }
+                        if (p_FolderDirInfo == null)
+                        {
+                            objRDOItem.Save();
+                        }
+                        else
+                        {
+                            objRDOItem.SaveAs(p_FolderDirInfo.FullName + @"\" + "Recovered Item_" + iNum + m_strExportAsExtension,
+                                m_iExportAsOption == (int)UIEnums.ExportingToPSTOptions.EML ? rdoSaveAsType.olRFC822 : rdoSaveAsType.olMSG);
+                        }
+                    }
+                    catch (Exception exObj)
+                    {
+                        m_objLogFile.Fatal(exObj.Message);
+                        m_objLogFile.Fatal(exObj.StackTrace);
+                    }
+                }
+            }
+        }
+
+        private RDOMail mapItemToRDO(RDOFolder p_RDOFolderObj, object p_ItemObj, int p_iItemType)
+        {
+            switch ((RecoverableItemsTypes)p_iItemType)
+            {
+                case RecoverableItemsTypes.EMAILITEM:
+                    RDOMail objMail = p_RDOFolderObj.Items.Add("IPM.Note");
+                    return pstReaderGenericObj.EmailItemToRDOMail((EmailItem)p_ItemObj, ref objMail, false) ? objMail : null;
+                case RecoverableItemsTypes.CONTACTITEM:
+                    RDOContactItem objCont = (RDOContactItem)p_RDOFolderObj.Items.Add("IPM.Contact");
+                    return pstReaderGenericObj.ContactItemToRDOCont((ContactItem)p_ItemObj, ref objCont) ? objCont : null;
+                case RecoverableItemsTypes.APPOINTMENTITEM:
+                    RDOAppointmentItem objAppt = (RDOAppointmentItem)p_RDOFolderObj.Items.Add("IPM.Appointment");
+                    return pstReaderGenericObj.AppointmentItemToRDOAppt((AppointmentItem)p_ItemObj, ref objAppt) ? objAppt : null;
+                case RecoverableItemsTypes.TASKITEM:
+                    RDOTaskItem objTask = (RDOTaskItem)p_RDOFolderObj.Items.Add("IPM.Task");
+                    return pstReaderGenericObj.TaskItemToRDOTask((TaskItem)p_ItemObj, ref objTask) ? objTask : null;
+                case RecoverableItemsTypes.JOURNALITEM:
+                    RDOJournalItem objJrnl = (RDOJournalItem)p_RDOFolderObj.Items.Add("IPM.Activity");
+                    return pstReaderGenericObj.JournalItemToRDOJrnl((JournalItem)p_ItemObj, ref objJrnl) ? objJrnl : null;
+                case RecoverableItemsTypes.DISTLISTITEM:
+                    RDODistListItem objDistLst = (RDODistListItem)p_RDOFolderObj.Items.Add("IPM.DistList");
+                    return pstReaderGenericObj.DistListItemToRDODistLst((DistListItem)p_ItemObj, ref objDistLst) ? objDistLst : null;
+                case RecoverableItemsTypes.NOTEITEM:
+                    // No reader maps a note; its class, subject, body and time are copied here.
+                    NoteItem objNoteItem = (NoteItem)p_ItemObj;
+                    RDOMail objNote = p_RDOFolderObj.Items.Add("IPM.StickyNote");
+                    objNote.Subject = objNoteItem.Subject;
+                    objNote.Body = objNoteItem.Body;
+                    objNote.SentOn = objNoteItem.CreationTime;
+                    return objNote;
+                default:
+                    return null;
+            }
+        }
+        #endregion
+
         #region Export Scanned Items Only (pdf)
         private void exportAllItemsAsPDF(DirectoryInfo p_FolderDirInfo, Folder p_FolderObj)
         {

@@ -9,11 +9,9 @@ using System.Collections.Generic;
 
 using PrinoVex;
 using PrinoVex.Recovery.Email;
-using PrinoVex.License;
 using PrinoVex.Gadgets;
 using PrinoVex.IExporter;
 using PrinoVex.IExporter.PDFLibrary;
-using PrinoVex.Recovery.Email.Thunderbird;
 
 using log4net;
 using log4net.Layout;
@@ -23,13 +21,10 @@ using log4net.Repository;
 using Itenso.Rtf;
 using Itenso.Rtf.Parser;
 using Itenso.Rtf.Support;
-using Itenso.Sys.Diagnostics;
 using Itenso.Rtf.Interpreter;
 
 using Itenso.Rtf.Converter.Image;
 using Itenso.Rtf.Converter.Html;
-using Itenso.Rtf.Converter.Latex;
-using Itenso.Rtf.Converter.PlainText;
 
 namespace PrinoVex.Recovery.OST
 {
@@ -115,8 +110,8 @@ namespace PrinoVex.Recovery.OST
                         }
                     }
 
-                    // The item's code page takes precedence over any charset named in the HTML.
-                    if (p_objOstMail.InternetCodepage != -1)
+                    // The item's code page, when set (above 0), takes precedence over any charset named in the HTML.
+                    if (p_objOstMail.InternetCodepage > 0)
                     {
                         objEncoding = System.Text.Encoding.GetEncoding(p_objOstMail.InternetCodepage);
                     }
@@ -221,8 +216,7 @@ namespace PrinoVex.Recovery.OST
                     }
                     
                     // Bodies without <img are assigned here straight away; bodies with it are
-                    // assigned after attachments, and only if the item has at least one
-                    // attachment.
+                    // assigned after attachments, so the cid replacements end up in them.
                     if (!Flag)
                     {
                         p_objMail.HTMLBody = str;
@@ -351,8 +345,8 @@ namespace PrinoVex.Recovery.OST
                             if (objAttachment.AsArray != null || objAttachment.IsEmbedded)
                             {
                                 // This is a substring match on the name, so names such as
-                                // "x.system.txt" are skipped too.
-                                if (!objAttachment.FileName.Contains(".vxd") && !objAttachment.FileName.Contains(".sys") && !objAttachment.FileName.Contains(".lib"))
+                                // "x.system.txt" are skipped too. An attachment without a name is kept.
+                                if (objAttachment.FileName == null || !objAttachment.FileName.Contains(".vxd") && !objAttachment.FileName.Contains(".sys") && !objAttachment.FileName.Contains(".lib"))
                                 {
                                     try
                                     {
@@ -407,10 +401,10 @@ namespace PrinoVex.Recovery.OST
                             }
                         }
                     }
-                    if (Flag)
-                    {
-                        p_objMail.HTMLBody = str;
-                    }
+                }
+                if (Flag)
+                {
+                    p_objMail.HTMLBody = str;
                 }
                 #endregion
 

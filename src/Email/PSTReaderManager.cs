@@ -1,0 +1,738 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Text;
+using log4net;
+
+namespace PrinoVex.Recovery.Email
+{
+    /// <summary>
+    /// Base of the two PST/OST readers: PSTReader32Bit reads the ANSI (97-2002) format and
+    /// PSTReader64Bit the Unicode (2003 and later) one. It holds the state both readers share
+    /// (static, so a reader made for one scan sees what the scan found), picks the reader for a
+    /// file and declares the members each reader overrides.
+    /// </summary>
+    [Serializable]
+    public abstract class PSTReaderManager
+    {
+        #region Delegates and enums
+        /// <summary>
+        /// Progress of a scan: the percentage done and the bytes read.
+        /// </summary>
+        public delegate void OnItemFound(int Percentage, long BytesRead);
+
+        /// <summary>
+        /// Progress of an export: the percentage done and the number of items.
+        /// </summary>
+        public delegate void OnExportProgress(int Percentage, int ItemCount);
+
+        /// <summary>
+        /// Item kinds as the readers give them from the message class (getMailItemType).
+        /// </summary>
+        public enum MAPIItemType
+        {
+            ContactItem = 1,
+            AppointmentItem = 2,
+            DistListItem = 3,
+            MailItem = 4,
+            NoteItem = 5,
+            TaskItem = 6,
+            JournalItem = 13
+        }
+        #endregion
+
+        #region Constants
+        /// <summary>
+        /// Node type of a normal folder, the low 5 bits of a node id ([MS-PST] 2.2.2.1).
+        /// </summary>
+        protected const int NID_TYPE_NORMAL_FOLDER = 0x02;
+
+        /// <summary>
+        /// Node id of the name-to-id map (node 97).
+        /// </summary>
+        protected const long NID_NAME_TO_ID_MAP = 0x61;
+        #endregion
+
+        #region Shared state
+        public static ILog m_objLogFile = LogManager.GetLogger("EmailRecovery");
+
+        public static FileStream m_fileStream = null;
+        public static BinaryReader m_BinaryReader = null;
+        public static long m_fileSize = 0;
+        public static string m_StrFileName = "";
+
+        public static bool m_StopFlag = false;
+        public static string m_RecoveryError = "";
+        public static string m_StrFileFormat = "";
+
+        /// <summary>
+        /// True while items are read for the preview; embedded messages are then read only
+        /// from their property block.
+        /// </summary>
+        public static bool IsPreview = false;
+
+        public static LeafNodeDictionary<long, BTreeIndexLeafNode> m_uniqueIndexDictList = new LeafNodeDictionary<long, BTreeIndexLeafNode>();
+        public static LeafNodeDictionary<long, BTreeDescLeafNode> m_uniqueDescDictList = new LeafNodeDictionary<long, BTreeDescLeafNode>();
+        public static LeafNodeDictionary<long, GenericItem> m_genericItemsDictList = new LeafNodeDictionary<long, GenericItem>();
+        public static LeafNodeDictionary<long, GenericItem> m_genericConflictItemsDictList = new LeafNodeDictionary<long, GenericItem>();
+        public static LeafNodeDictionary<int, NameToIDEntry> m_IDToNameDictList = new LeafNodeDictionary<int, NameToIDEntry>();
+        public static LeafNodeDictionary<long, BTreeIndexLeafNode> m_FoldersSearchedDictList = new LeafNodeDictionary<long, BTreeIndexLeafNode>();
+
+        public static ArrayList m_arrDescMarkLst = new ArrayList();
+        public static ArrayList m_arrIndexMarkLst = new ArrayList();
+        public static ArrayList m_arrPageTrailerMarkLst = new ArrayList();
+
+        public static DataTable m_dTblEmail = new DataTable();
+        public static DataTable m_dTblFolders = new DataTable();
+        public static DataTable m_dTblHierarchy = new DataTable();
+        public static DataTable m_dTblMailObj = new DataTable();
+
+        public static bool m_bThoroughScan = false;
+        public static bool m_bRecoverDeletedItems = false;
+
+        /// <summary>
+        /// mpbbCrypt of [MS-PST] 5.1: mpbbR (0-255), mpbbS (256-511) and mpbbI (512-767), the
+        /// tables of the strong (cyclic) encoding; mpbbI alone decodes the compressible one.
+        /// </summary>
+        public static byte[] m_mpbbCrypt =
+        {
+            0x41, 0x36, 0x13, 0x62, 0xA8, 0x21, 0x6E, 0xBB,
+            0xF4, 0x16, 0xCC, 0x04, 0x7F, 0x64, 0xE8, 0x5D,
+            0x1E, 0xF2, 0xCB, 0x2A, 0x74, 0xC5, 0x5E, 0x35,
+            0xD2, 0x95, 0x47, 0x9E, 0x96, 0x2D, 0x9A, 0x88,
+            0x4C, 0x7D, 0x84, 0x3F, 0xDB, 0xAC, 0x31, 0xB6,
+            0x48, 0x5F, 0xF6, 0xC4, 0xD8, 0x39, 0x8B, 0xE7,
+            0x23, 0x3B, 0x38, 0x8E, 0xC8, 0xC1, 0xDF, 0x25,
+            0xB1, 0x20, 0xA5, 0x46, 0x60, 0x4E, 0x9C, 0xFB,
+            0xAA, 0xD3, 0x56, 0x51, 0x45, 0x7C, 0x55, 0x00,
+            0x07, 0xC9, 0x2B, 0x9D, 0x85, 0x9B, 0x09, 0xA0,
+            0x8F, 0xAD, 0xB3, 0x0F, 0x63, 0xAB, 0x89, 0x4B,
+            0xD7, 0xA7, 0x15, 0x5A, 0x71, 0x66, 0x42, 0xBF,
+            0x26, 0x4A, 0x6B, 0x98, 0xFA, 0xEA, 0x77, 0x53,
+            0xB2, 0x70, 0x05, 0x2C, 0xFD, 0x59, 0x3A, 0x86,
+            0x7E, 0xCE, 0x06, 0xEB, 0x82, 0x78, 0x57, 0xC7,
+            0x8D, 0x43, 0xAF, 0xB4, 0x1C, 0xD4, 0x5B, 0xCD,
+            0xE2, 0xE9, 0x27, 0x4F, 0xC3, 0x08, 0x72, 0x80,
+            0xCF, 0xB0, 0xEF, 0xF5, 0x28, 0x6D, 0xBE, 0x30,
+            0x4D, 0x34, 0x92, 0xD5, 0x0E, 0x3C, 0x22, 0x32,
+            0xE5, 0xE4, 0xF9, 0x9F, 0xC2, 0xD1, 0x0A, 0x81,
+            0x12, 0xE1, 0xEE, 0x91, 0x83, 0x76, 0xE3, 0x97,
+            0xE6, 0x61, 0x8A, 0x17, 0x79, 0xA4, 0xB7, 0xDC,
+            0x90, 0x7A, 0x5C, 0x8C, 0x02, 0xA6, 0xCA, 0x69,
+            0xDE, 0x50, 0x1A, 0x11, 0x93, 0xB9, 0x52, 0x87,
+            0x58, 0xFC, 0xED, 0x1D, 0x37, 0x49, 0x1B, 0x6A,
+            0xE0, 0x29, 0x33, 0x99, 0xBD, 0x6C, 0xD9, 0x94,
+            0xF3, 0x40, 0x54, 0x6F, 0xF0, 0xC6, 0x73, 0xB8,
+            0xD6, 0x3E, 0x65, 0x18, 0x44, 0x1F, 0xDD, 0x67,
+            0x10, 0xF1, 0x0C, 0x19, 0xEC, 0xAE, 0x03, 0xA1,
+            0x14, 0x7B, 0xA9, 0x0B, 0xFF, 0xF8, 0xA3, 0xC0,
+            0xA2, 0x01, 0xF7, 0x2E, 0xBC, 0x24, 0x68, 0x75,
+            0x0D, 0xFE, 0xBA, 0x2F, 0xB5, 0xD0, 0xDA, 0x3D,
+            0x14, 0x53, 0x0F, 0x56, 0xB3, 0xC8, 0x7A, 0x9C,
+            0xEB, 0x65, 0x48, 0x17, 0x16, 0x15, 0x9F, 0x02,
+            0xCC, 0x54, 0x7C, 0x83, 0x00, 0x0D, 0x0C, 0x0B,
+            0xA2, 0x62, 0xA8, 0x76, 0xDB, 0xD9, 0xED, 0xC7,
+            0xC5, 0xA4, 0xDC, 0xAC, 0x85, 0x74, 0xD6, 0xD0,
+            0xA7, 0x9B, 0xAE, 0x9A, 0x96, 0x71, 0x66, 0xC3,
+            0x63, 0x99, 0xB8, 0xDD, 0x73, 0x92, 0x8E, 0x84,
+            0x7D, 0xA5, 0x5E, 0xD1, 0x5D, 0x93, 0xB1, 0x57,
+            0x51, 0x50, 0x80, 0x89, 0x52, 0x94, 0x4F, 0x4E,
+            0x0A, 0x6B, 0xBC, 0x8D, 0x7F, 0x6E, 0x47, 0x46,
+            0x41, 0x40, 0x44, 0x01, 0x11, 0xCB, 0x03, 0x3F,
+            0xF7, 0xF4, 0xE1, 0xA9, 0x8F, 0x3C, 0x3A, 0xF9,
+            0xFB, 0xF0, 0x19, 0x30, 0x82, 0x09, 0x2E, 0xC9,
+            0x9D, 0xA0, 0x86, 0x49, 0xEE, 0x6F, 0x4D, 0x6D,
+            0xC4, 0x2D, 0x81, 0x34, 0x25, 0x87, 0x1B, 0x88,
+            0xAA, 0xFC, 0x06, 0xA1, 0x12, 0x38, 0xFD, 0x4C,
+            0x42, 0x72, 0x64, 0x13, 0x37, 0x24, 0x6A, 0x75,
+            0x77, 0x43, 0xFF, 0xE6, 0xB4, 0x4B, 0x36, 0x5C,
+            0xE4, 0xD8, 0x35, 0x3D, 0x45, 0xB9, 0x2C, 0xEC,
+            0xB7, 0x31, 0x2B, 0x29, 0x07, 0x68, 0xA3, 0x0E,
+            0x69, 0x7B, 0x18, 0x9E, 0x21, 0x39, 0xBE, 0x28,
+            0x1A, 0x5B, 0x78, 0xF5, 0x23, 0xCA, 0x2A, 0xB0,
+            0xAF, 0x3E, 0xFE, 0x04, 0x8C, 0xE7, 0xE5, 0x98,
+            0x32, 0x95, 0xD3, 0xF6, 0x4A, 0xE8, 0xA6, 0xEA,
+            0xE9, 0xF3, 0xD5, 0x2F, 0x70, 0x20, 0xF2, 0x1F,
+            0x05, 0x67, 0xAD, 0x55, 0x10, 0xCE, 0xCD, 0xE3,
+            0x27, 0x3B, 0xDA, 0xBA, 0xD7, 0xC2, 0x26, 0xD4,
+            0x91, 0x1D, 0xD2, 0x1C, 0x22, 0x33, 0xF8, 0xFA,
+            0xF1, 0x5A, 0xEF, 0xCF, 0x90, 0xB6, 0x8B, 0xB5,
+            0xBD, 0xC0, 0xBF, 0x08, 0x97, 0x1E, 0x6C, 0xE2,
+            0x61, 0xE0, 0xC6, 0xC1, 0x59, 0xAB, 0xBB, 0x58,
+            0xDE, 0x5F, 0xDF, 0x60, 0x79, 0x7E, 0xB2, 0x8A,
+            0x47, 0xF1, 0xB4, 0xE6, 0x0B, 0x6A, 0x72, 0x48,
+            0x85, 0x4E, 0x9E, 0xEB, 0xE2, 0xF8, 0x94, 0x53,
+            0xE0, 0xBB, 0xA0, 0x02, 0xE8, 0x5A, 0x09, 0xAB,
+            0xDB, 0xE3, 0xBA, 0xC6, 0x7C, 0xC3, 0x10, 0xDD,
+            0x39, 0x05, 0x96, 0x30, 0xF5, 0x37, 0x60, 0x82,
+            0x8C, 0xC9, 0x13, 0x4A, 0x6B, 0x1D, 0xF3, 0xFB,
+            0x8F, 0x26, 0x97, 0xCA, 0x91, 0x17, 0x01, 0xC4,
+            0x32, 0x2D, 0x6E, 0x31, 0x95, 0xFF, 0xD9, 0x23,
+            0xD1, 0x00, 0x5E, 0x79, 0xDC, 0x44, 0x3B, 0x1A,
+            0x28, 0xC5, 0x61, 0x57, 0x20, 0x90, 0x3D, 0x83,
+            0xB9, 0x43, 0xBE, 0x67, 0xD2, 0x46, 0x42, 0x76,
+            0xC0, 0x6D, 0x5B, 0x7E, 0xB2, 0x0F, 0x16, 0x29,
+            0x3C, 0xA9, 0x03, 0x54, 0x0D, 0xDA, 0x5D, 0xDF,
+            0xF6, 0xB7, 0xC7, 0x62, 0xCD, 0x8D, 0x06, 0xD3,
+            0x69, 0x5C, 0x86, 0xD6, 0x14, 0xF7, 0xA5, 0x66,
+            0x75, 0xAC, 0xB1, 0xE9, 0x45, 0x21, 0x70, 0x0C,
+            0x87, 0x9F, 0x74, 0xA4, 0x22, 0x4C, 0x6F, 0xBF,
+            0x1F, 0x56, 0xAA, 0x2E, 0xB3, 0x78, 0x33, 0x50,
+            0xB0, 0xA3, 0x92, 0xBC, 0xCF, 0x19, 0x1C, 0xA7,
+            0x63, 0xCB, 0x1E, 0x4D, 0x3E, 0x4B, 0x1B, 0x9B,
+            0x4F, 0xE7, 0xF0, 0xEE, 0xAD, 0x3A, 0xB5, 0x59,
+            0x04, 0xEA, 0x40, 0x55, 0x25, 0x51, 0xE5, 0x7A,
+            0x89, 0x38, 0x68, 0x52, 0x7B, 0xFC, 0x27, 0xAE,
+            0xD7, 0xBD, 0xFA, 0x07, 0xF4, 0xCC, 0x8E, 0x5F,
+            0xEF, 0x35, 0x9C, 0x84, 0x2B, 0x15, 0xD5, 0x77,
+            0x34, 0x49, 0xB6, 0x12, 0x0A, 0x7F, 0x71, 0x88,
+            0xFD, 0x9D, 0x18, 0x41, 0x7D, 0x93, 0xD8, 0x58,
+            0x2C, 0xCE, 0xFE, 0x24, 0xAF, 0xDE, 0xB8, 0x36,
+            0xC8, 0xA1, 0x80, 0xA6, 0x99, 0x98, 0xA8, 0x2F,
+            0x0E, 0x81, 0x65, 0x73, 0xE4, 0xC2, 0xA2, 0x8A,
+            0xD4, 0xE1, 0x11, 0xD0, 0x08, 0x8B, 0x2A, 0xF2,
+            0xED, 0x9A, 0x64, 0x3F, 0xC1, 0x6C, 0xF9, 0xEC
+        };
+
+        public static long m_lngOffsetDiff = 0;
+        public static int m_RecoveredFolderCount = 1;
+        public static int m_OrphanFolderCount = 1;
+        #endregion
+
+        #region Members the readers override
+        public virtual event OnItemFound ItemFound
+        {
+            add { }
+            remove { }
+        }
+
+        public virtual event OnExportProgress ExportProgress
+        {
+            add { }
+            remove { }
+        }
+
+        public virtual bool Open(string strFileName, bool bThoroughScan, bool bRecoverDeletedItems)
+        {
+            return false;
+        }
+
+        public virtual bool Close()
+        {
+            return true;
+        }
+
+        public virtual bool GetFolderObject(out Folder p_FolderObj, string p_strFolderID)
+        {
+            p_FolderObj = null;
+            return false;
+        }
+
+        /// <summary>
+        /// Reads one item of a folder into a row plus its attachment and recipient tables;
+        /// p_iMailItemType receives its kind (MAPIItemType). Folder.GetItem calls it.
+        /// </summary>
+        internal virtual bool recoverItem(BTreeDescLeafNode p_contactObj,
+            ref DataRow p_dataRowObj,
+            out DataTable p_allAttachments, out DataTable p_allRecipient, ref int p_iMailItemType)
+        {
+            p_allAttachments = null;
+            p_allRecipient = null;
+            return false;
+        }
+        #endregion
+
+        #region Reading of nodes, shared by both readers
+        /// <summary>
+        /// Reads the data block p_IndexNodeObj of a node (a property or table context, [MS-PST]
+        /// 2.3) into p_contItemObj: heap pages, page maps and property list. p_iEncryption gets
+        /// the encoding of its blocks, p_iMailItemType the kind of item. Each reader reads the
+        /// blocks of its own format.
+        /// </summary>
+        protected virtual bool readDescBlock(ref int p_iMailItemType, ref int p_iEncryption,
+            ref BTreeIndexLeafNode p_IndexNodeObj, ref MessageItem p_contItemObj)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// Reads the subnode block p_IndexNodeObj of a node: the data of its subnodes into
+        /// ListDNodesItemsData, its recipient and attachment tables. Each reader reads the blocks
+        /// of its own format.
+        /// </summary>
+        protected virtual bool readListBlock(ref int p_iEncryption, ref BTreeIndexLeafNode p_IndexNodeObj,
+            ref MessageItem p_contItemObj)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// Reads the name-to-id map (node 0x61, [MS-PST] 2.4.7) into m_IDToNameDictList: for
+        /// each named property id (0x8000 + index) its numeric name (iValue) or, for a string
+        /// name, iValue -1 and the name (data).
+        /// </summary>
+        protected bool readNameToIDMapping(ref BTreeDescLeafNode p_DescNodeObj)
+        {
+            MessageItem objMsgItem = new MessageItem();
+            BTreeIndexLeafNode objIndexNode = null;
+            BTreeIndexLeafNode objListNode = null;
+            int iItemType = 0;
+            int iEncryption = 0;
+            byte[] arrEntries = null;
+            byte[] arrStrings = new byte[0];
+            try
+            {
+                long lngDescID = p_DescNodeObj.DescID & 0x7FFFFFFFFFFFFFFE;
+                long lngListID = p_DescNodeObj.ListID & 0x7FFFFFFFFFFFFFFE;
+                if (!(lngDescID > 0 && m_uniqueIndexDictList.TryGetValue(lngDescID, out objIndexNode) &&
+                    objIndexNode.Offset + objIndexNode.Size <= m_fileStream.Length))
+                {
+                    return false;
+                }
+                if (!readDescBlock(ref iItemType, ref iEncryption, ref objIndexNode, ref objMsgItem))
+                {
+                    return false;
+                }
+                if (lngListID > 0 && m_uniqueIndexDictList.TryGetValue(lngListID, out objListNode))
+                {
+                    objMsgItem.ListDNodesItemsData = new LeafNodeDictionary<long, MessageItem.ListDNodeItem>();
+                    readListBlock(ref iEncryption, ref objListNode, ref objMsgItem);
+                }
+
+                foreach (MessageItem.listdata objData in objMsgItem.DataItems)
+                {
+                    MessageItem.listdata objTemp = objData;
+                    byte[] arrValue = new byte[0];
+                    // PidTagNameidStreamEntry (0x0003) and PidTagNameidStreamString (0x0004)
+                    if (objTemp.ItemType == 0x0003 && objTemp.RefType == 0x102)
+                    {
+                        getBinaryValue(ref objMsgItem, ref objTemp, ref arrValue);
+                        arrEntries = arrValue;
+                    }
+                    else if (objTemp.ItemType == 0x0004 && objTemp.RefType == 0x102)
+                    {
+                        getBinaryValue(ref objMsgItem, ref objTemp, ref arrValue);
+                        arrStrings = arrValue;
+                    }
+                }
+                if (arrEntries == null || arrEntries.Length < 8)
+                {
+                    return false;
+                }
+
+                // NAMEID: dwPropertyID (4), N bit and wGuid (2), wPropIdx (2).
+                for (int iIndex = 0; iIndex + 8 <= arrEntries.Length; iIndex += 8)
+                {
+                    NameToIDEntry objEntry = new NameToIDEntry();
+                    int iPropertyID = BitConverter.ToInt32(arrEntries, iIndex);
+                    int iGuid = BitConverter.ToUInt16(arrEntries, iIndex + 4);
+                    int iPropIndex = BitConverter.ToUInt16(arrEntries, iIndex + 6);
+                    objEntry.data = string.Empty;
+                    if ((iGuid & 0x1) == 0)
+                    {
+                        objEntry.iValue = iPropertyID;
+                    }
+                    else
+                    {
+                        // A string name: dwPropertyID is its offset in the string stream, where a
+                        // 4-byte length precedes the UTF-16 name.
+                        objEntry.iValue = -1;
+                        if (iPropertyID >= 0 && iPropertyID + 4 <= arrStrings.Length)
+                        {
+                            int iLength = BitConverter.ToInt32(arrStrings, iPropertyID);
+                            if (iLength > 0 && iPropertyID + 4 + iLength <= arrStrings.Length)
+                            {
+                                objEntry.data = Encoding.Unicode.GetString(arrStrings, iPropertyID + 4, iLength);
+                            }
+                        }
+                    }
+                    int iKey = 0x8000 + iPropIndex;
+                    if (!m_IDToNameDictList.ContainsKey(iKey))
+                    {
+                        m_IDToNameDictList.Add(iKey, objEntry);
+                    }
+                }
+                objMsgItem.ByteArrPages = null;
+                return true;
+            }
+            catch (Exception e)
+            {
+                m_objLogFile.Fatal(e.Message);
+                m_objLogFile.Fatal(e.StackTrace);
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Reads the bytes of a property: from its subnode when its HNID is a node id, else from
+        /// its heap item (hidBlockIndex, hidIndex; [MS-PST] 2.3.1.1).
+        /// </summary>
+        protected void getBinaryValue(ref MessageItem p_contItemObj, ref MessageItem.listdata p_data, ref byte[] arrBuffer)
+        {
+            arrBuffer = new byte[0];
+            try
+            {
+                MessageItem.ListDNodeItem objNodeData = null;
+                if ((p_data.RefValue & 0xf) == 0xf)
+                {
+                    if (p_contItemObj.ListDNodesItemsData != null &&
+                        p_contItemObj.ListDNodesItemsData.TryGetValue(p_data.RefValue, out objNodeData) &&
+                        objNodeData.RawData != null)
+                    {
+                        p_data.Data = objNodeData.RawData;
+                        p_data.ItemSize = objNodeData.RawData.Length;
+                        arrBuffer = objNodeData.RawData;
+                    }
+                }
+                else if (p_data.RefValue != 0)
+                {
+                    int iPageNo = (int)((p_data.RefValue & 0xFFFF0000) >> 16);
+                    int iIndex = (p_data.RefValue & 0xFFFF) >> 5;
+                    if (iPageNo < p_contItemObj.PDataPages.Count && iPageNo < p_contItemObj.ByteArrPages.Count)
+                    {
+                        ArrayList arrIndex = ((MessageItem.PageData)p_contItemObj.PDataPages[iPageNo]).IndexArray;
+                        byte[] arrPage = (byte[])p_contItemObj.ByteArrPages[iPageNo];
+                        if (iIndex >= 0 && iIndex + 1 < arrIndex.Count)
+                        {
+                            int iBegin = (int)arrIndex[iIndex];
+                            int iEnd = (int)arrIndex[iIndex + 1];
+                            if (iBegin >= 0 && iEnd > iBegin && iEnd <= arrPage.Length)
+                            {
+                                p_data.PageNo = (short)iPageNo;
+                                p_data.BeginOffset = iBegin;
+                                p_data.ItemSize = iEnd - iBegin;
+                                arrBuffer = new byte[iEnd - iBegin];
+                                Array.Copy(arrPage, iBegin, arrBuffer, 0, iEnd - iBegin);
+                            }
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                m_objLogFile.Fatal(ex.Message);
+                m_objLogFile.Fatal(ex.StackTrace);
+            }
+        }
+
+        /// <summary>
+        /// Reads a multi-valued property ([MS-PST] 2.3.3.4): fixed-size values one after the
+        /// other; variable-size ones after a count and a table of offsets. The values are joined
+        /// with ",", each as its single-valued twin gives it (binary as hex).
+        /// </summary>
+        protected void getMultiValue(ref MessageItem p_contItemObj, ref MessageItem.listdata p_data, ref string p_strValue)
+        {
+            p_strValue = string.Empty;
+            try
+            {
+                byte[] arrData = new byte[0];
+                getBinaryValue(ref p_contItemObj, ref p_data, ref arrData);
+                int iBaseType = p_data.RefType & 0x0FFF;
+                List<string> lstValues = new List<string>();
+                int iSize = 0;
+                switch (iBaseType)
+                {
+                    case 0x02: iSize = 2; break;
+                    case 0x03: case 0x04: iSize = 4; break;
+                    case 0x05: case 0x06: case 0x07: case 0x14: case 0x40: iSize = 8; break;
+                    case 0x48: iSize = 16; break;
+                }
+                if (iSize > 0)
+                {
+                    for (int iPos = 0; iPos + iSize <= arrData.Length; iPos += iSize)
+                    {
+                        switch (iBaseType)
+                        {
+                            case 0x02: lstValues.Add(BitConverter.ToInt16(arrData, iPos).ToString()); break;
+                            case 0x03: lstValues.Add(BitConverter.ToInt32(arrData, iPos).ToString()); break;
+                            case 0x04: lstValues.Add(BitConverter.ToSingle(arrData, iPos).ToString()); break;
+                            case 0x05: lstValues.Add(BitConverter.ToDouble(arrData, iPos).ToString()); break;
+                            case 0x06: lstValues.Add(BitConverter.ToInt64(arrData, iPos).ToString()); break;
+                            case 0x14: lstValues.Add(BitConverter.ToUInt64(arrData, iPos).ToString()); break;
+                            case 0x07:
+                            case 0x40: lstValues.Add(DateTime.FromFileTime(BitConverter.ToInt64(arrData, iPos)).ToString()); break;
+                            case 0x48:
+                                byte[] arrGuid = new byte[16];
+                                Array.Copy(arrData, iPos, arrGuid, 0, 16);
+                                lstValues.Add(new Guid(arrGuid).ToString());
+                                break;
+                        }
+                    }
+                }
+                else if (arrData.Length >= 4 && (iBaseType == 0x1e || iBaseType == 0x1f || iBaseType == 0x102))
+                {
+                    int iCount = BitConverter.ToInt32(arrData, 0);
+                    for (int iIndex = 0; iIndex < iCount && 4 + (iIndex + 1) * 4 <= arrData.Length; iIndex++)
+                    {
+                        int iBegin = BitConverter.ToInt32(arrData, 4 + iIndex * 4);
+                        int iEnd = (iIndex + 1 < iCount && 4 + (iIndex + 2) * 4 <= arrData.Length) ?
+                            BitConverter.ToInt32(arrData, 4 + (iIndex + 1) * 4) : arrData.Length;
+                        if (iBegin < 0 || iEnd > arrData.Length || iEnd < iBegin)
+                        {
+                            break;
+                        }
+                        if (iBaseType == 0x1f)
+                        {
+                            lstValues.Add(Encoding.Unicode.GetString(arrData, iBegin, iEnd - iBegin));
+                        }
+                        else if (iBaseType == 0x1e)
+                        {
+                            lstValues.Add(Encoding.GetEncoding("iso-8859-1").GetString(arrData, iBegin, iEnd - iBegin));
+                        }
+                        else
+                        {
+                            lstValues.Add(BitConverter.ToString(arrData, iBegin, iEnd - iBegin).Replace("-", ""));
+                        }
+                    }
+                }
+                p_strValue = string.Join(",", lstValues.ToArray());
+            }
+            catch (Exception ex)
+            {
+                m_objLogFile.Fatal(ex.Message);
+                m_objLogFile.Fatal(ex.StackTrace);
+            }
+        }
+
+        /// <summary>
+        /// Puts the rows read by read7CRows into p_dataTable: one column per table column, named
+        /// by its property id in hex, the values as text (binary as hex).
+        /// </summary>
+        protected void Read7CRowsFromMessageItem(ref MessageItem p_contItemObj, ref DataTable p_dataTable)
+        {
+            try
+            {
+                if (p_dataTable == null)
+                {
+                    p_dataTable = new DataTable();
+                }
+                foreach (MessageItem._7CCol_Or_TCOLDESC objColumn in p_contItemObj._7CColumns)
+                {
+                    string strColName = objColumn.ItemType.ToString("x");
+                    if (!p_dataTable.Columns.Contains(strColName))
+                    {
+                        p_dataTable.Columns.Add(strColName, typeof(string));
+                    }
+                }
+                foreach (ArrayList arrRow in p_contItemObj._7CRows)
+                {
+                    DataRow dRowObj = p_dataTable.NewRow();
+                    foreach (MessageItem._7CDataElement objCell in arrRow)
+                    {
+                        try
+                        {
+                            string strValue = null;
+                            byte[] arrData = objCell.Data;
+                            switch (objCell.RefType)
+                            {
+                                case 0x02:
+                                    strValue = BitConverter.ToInt16(arrData, 0).ToString();
+                                    break;
+                                case 0x03:
+                                case 0x0a:
+                                    strValue = BitConverter.ToInt32(arrData, 0).ToString();
+                                    break;
+                                case 0x04:
+                                    strValue = BitConverter.ToSingle(arrData, 0).ToString();
+                                    break;
+                                case 0x05:
+                                    strValue = BitConverter.ToDouble(arrData, 0).ToString();
+                                    break;
+                                case 0x06:
+                                    strValue = BitConverter.ToInt64(arrData, 0).ToString();
+                                    break;
+                                case 0x07:
+                                case 0x40:
+                                    strValue = DateTime.FromFileTime(BitConverter.ToInt64(arrData, 0)).ToString();
+                                    break;
+                                case 0x0b:
+                                    strValue = (arrData[0] & 0x1) == 1 ? "1" : "0";
+                                    break;
+                                case 0x14:
+                                    strValue = BitConverter.ToUInt64(arrData, 0).ToString();
+                                    break;
+                                case 0x1e:
+                                    strValue = Encoding.GetEncoding("iso-8859-1").GetString(arrData);
+                                    break;
+                                case 0x1f:
+                                    strValue = Encoding.Unicode.GetString(arrData);
+                                    break;
+                                case 0x48:
+                                    if (arrData.Length == 16)
+                                    {
+                                        strValue = new Guid(arrData).ToString();
+                                    }
+                                    break;
+                                case 0x102:
+                                    strValue = BitConverter.ToString(arrData).Replace("-", "");
+                                    break;
+                            }
+                            if (strValue != null)
+                            {
+                                dRowObj[objCell.ItemType.ToString("x")] = strValue;
+                            }
+                        }
+                        catch (Exception ex)
+                        {
+                            m_objLogFile.Error(ex.StackTrace);
+                        }
+                    }
+                    p_dataTable.Rows.Add(dRowObj);
+                }
+            }
+            catch (Exception e)
+            {
+                m_objLogFile.Fatal(e.Message);
+                m_objLogFile.Fatal(e.StackTrace);
+            }
+        }
+        #endregion
+
+        #region Export mappers (items onto Redemption objects)
+        public virtual bool EmailItemToRDOMail(EmailItem p_EmailItemObj, ref Redemption.RDOMail p_RDOMailObj, bool p_bIsDraft)
+        {
+            return false;
+        }
+
+        public virtual bool ContactItemToRDOCont(ContactItem p_ContactItemObj, ref Redemption.RDOContactItem rdoContObj)
+        {
+            return false;
+        }
+
+        public virtual bool AppointmentItemToRDOAppt(AppointmentItem apptItem, ref Redemption.RDOAppointmentItem rdoAppObj)
+        {
+            return false;
+        }
+
+        public virtual bool TaskItemToRDOTask(TaskItem taskItem, ref Redemption.RDOTaskItem rdoTaskObj)
+        {
+            return false;
+        }
+
+        public virtual bool JournalItemToRDOJrnl(JournalItem JrnlItem, ref Redemption.RDOJournalItem rdoJrnlObj)
+        {
+            return false;
+        }
+
+        public virtual bool DistListItemToRDODistLst(DistListItem distListItem, ref Redemption.RDODistListItem rdoDistLstObj)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// Adds an embedded message (p_objAttachment.EmbeddedMessage) to the attachments of
+        /// the RDO item p_objParent; p_iParentType is the kind of the parent item.
+        /// </summary>
+        protected bool MapToRDOEmbeddedAttachmentObject(int p_iParentType, ref object p_objParent,
+            ref Redemption.RDOAttachment p_objRDOAttachment, Attachment p_objAttachment)
+        {
+            return false;
+        }
+        #endregion
+
+        /// <summary>
+        /// Asks a running scan to stop, or tells whether it was stopped.
+        /// </summary>
+        public bool Stop
+        {
+            get { return m_StopFlag; }
+            set { m_StopFlag = value; }
+        }
+
+        /// <summary>
+        /// The last error of the scan.
+        /// </summary>
+        public string RecoveryError
+        {
+            get { return m_RecoveryError; }
+        }
+
+        /// <summary>
+        /// Reads the header of the file and makes the reader for its format: PSTReader32Bit for
+        /// the ANSI format (wVer 14 or 15), PSTReader64Bit for the Unicode one (wVer 23).
+        /// Returns false, with no reader, when the file is not a PST/OST or its format is unknown.
+        /// m_StrFileFormat is set to the text of the format found.
+        /// </summary>
+        public static bool CheckFileFormat(string p_strFilePath, out PSTReaderManager p_objReader)
+        {
+            p_objReader = null;
+            try
+            {
+                byte[] arrHeader = new byte[12];
+                using (FileStream objStream = new FileStream(p_strFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                {
+                    if (objStream.Read(arrHeader, 0, arrHeader.Length) < arrHeader.Length)
+                    {
+                        m_RecoveryError = "Invalid PST file format";
+                        return false;
+                    }
+                }
+                // dwMagic "!BDN", then dwCRCPartial, wMagicClient ("SM" for a PST, "SO" for an
+                // OST) and wVer ([MS-PST] 2.2.2.6).
+                if (arrHeader[0] != 0x21 || arrHeader[1] != 0x42 || arrHeader[2] != 0x44 || arrHeader[3] != 0x4E)
+                {
+                    m_RecoveryError = "Invalid PST file format";
+                    return false;
+                }
+                int iVersion = BitConverter.ToUInt16(arrHeader, 10);
+                if (iVersion == 14 || iVersion == 15)
+                {
+                    m_StrFileFormat = "Outlook 97-2000 File format detected";
+                }
+                else if (iVersion >= 23)
+                {
+                    m_StrFileFormat = "Outlook 2003/2007/2010 File format detected";
+                }
+                else
+                {
+                    m_RecoveryError = "Invalid PST file format";
+                    return false;
+                }
+                setFileFormat(ref p_objReader);
+                return p_objReader != null;
+            }
+            catch (Exception exObj)
+            {
+                m_RecoveryError = exObj.Message;
+                m_objLogFile.Fatal(exObj.Message);
+                m_objLogFile.Fatal(exObj.StackTrace);
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Makes the reader for the format named in m_StrFileFormat.
+        /// </summary>
+        public static void setFileFormat(ref PSTReaderManager p_objReader)
+        {
+            string strTypeName = null;
+            if (m_StrFileFormat == "Outlook 97-2000 File format detected")
+            {
+                strTypeName = "PrinoVex.Recovery.Email.PSTReader32Bit";
+            }
+            else if (m_StrFileFormat == "Outlook 2003/2007/2010 File format detected")
+            {
+                strTypeName = "PrinoVex.Recovery.Email.PSTReader64Bit";
+            }
+            p_objReader = null;
+            if (strTypeName == null)
+            {
+                return;
+            }
+            // The readers are made by name, so this class builds while a reader family is
+            // still left out of the build.
+            Type objType = typeof(PSTReaderManager).Assembly.GetType(strTypeName);
+            if (objType != null)
+            {
+                p_objReader = (PSTReaderManager)Activator.CreateInstance(objType);
+            }
+            else
+            {
+                m_RecoveryError = "Invalid PST file format";
+            }
+        }
+    }
+}
