@@ -220,8 +220,8 @@ namespace PrinoVex.Recovery.OST
                 return;
             }
    
-            // Compares the name of the changed state, so only selection changes load a preview.
-            if (e.StateChanged.ToString().CompareTo("Selected") == 0)
+            // Only selection changes load a preview (Mono reports the row's whole state here).
+            if ((e.StateChanged & DataGridViewElementStates.Selected) == DataGridViewElementStates.Selected)
             {
                 // The hidden MessageID column holds the item's index within the folder, which is
                 // the value GetItem expects.
@@ -1279,6 +1279,7 @@ namespace PrinoVex.Recovery.OST
                     return;
                 m_bPopulatingItems = true;
                 m_objmsgPreview.Visible = false;
+                m_iSelectedRowIndex = -1;
                 TreeNode SelectedNode = e.Node;
                 // The old columns are removed at once, so the grid is empty until the worker
                 // finishes and binds the new table.
