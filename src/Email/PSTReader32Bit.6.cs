@@ -1034,6 +1034,7 @@ namespace PrinoVex.Recovery.Email
             catch (Exception exp)
             {
                 PSTReaderManager.m_objLogFile.Fatal("findObjectsMarker: Exception scanning file; Exception 2: " + exp.Message);
+                tp.doneEvent.Set();
             }
         }  //findObjectsMarkerThread
 
