@@ -13,6 +13,7 @@ namespace PrinoVex.Recovery.Email
     [Serializable]
     public class Folder
     {
+        [NonSerialized]
         private DataRow m_dRowFolder = null;
         private PSTReaderManager m_objReader = null;
 

@@ -22,6 +22,7 @@ namespace PrinoVex.Recovery.Email
        
 
         private ArrayList m_allFolderIDList;
+        [NonSerialized]
         private PSTReaderManager.OnExportProgress au;
  
         #endregion - Fields -

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Runtime.CompilerServices;
@@ -62,6 +63,7 @@ namespace PrinoVex.Recovery.Email
         /// OnItemFound event is recalled from start to end of recovery
         /// o user interface knows about the recovery.
         /// </summary>
+        [NonSerialized]
         private PSTReaderManager.OnItemFound at;
 
         public override event PSTReaderManager.OnItemFound ItemFound
@@ -139,32 +141,26 @@ namespace PrinoVex.Recovery.Email
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool readFolderTableContext(BTreeDescLeafNode p_TableNodeObj, ref DataTable p_dataTable)
         {
-            BTreeIndexLeafNode objIndexNodeObj1 = null;
-            BTreeIndexLeafNode objIndexNodeObj2 = null;
-            MessageItem contItemObj = null;
+            return readTableContext(p_TableNodeObj.DescID, p_TableNodeObj.ListID, ref p_dataTable);
+        }
+
+        /// <summary>
+        /// Reads the table context held by the data block p_lngDescID and the subnode block
+        /// p_lngListID (a folder table, or the recipient or attachment table of an item) into
+        /// p_dataTable: a column per table column, named by its property id in hex.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private bool readTableContext(long p_lngDescID, long p_lngListID, ref DataTable p_dataTable)
+        {
+            MessageItem contItemObj = new MessageItem();
             int iMailItemType = 0;
-            int iEncryptionType = 0;
 
             if (p_dataTable == null)
                 p_dataTable = new DataTable();
             try
             {
-                contItemObj = new MessageItem();
-                if (p_TableNodeObj.DescID > 0 && m_uniqueIndexDictList.TryGetValue(p_TableNodeObj.DescID, out objIndexNodeObj1)
-                    && objIndexNodeObj1.Offset + objIndexNodeObj1.Size <= m_fileStream.Length)
-                {
-                    if (!readDescBlock(ref iMailItemType, ref iEncryptionType, ref objIndexNodeObj1, ref contItemObj))
-                        return false;
-                }
-
-                if (p_TableNodeObj.ListID > 0 && m_uniqueIndexDictList.TryGetValue(p_TableNodeObj.ListID, out objIndexNodeObj2)
-                    && objIndexNodeObj2.Offset + objIndexNodeObj2.Size <= m_fileStream.Length)
-                {
-                    contItemObj.ListDNodesItemsData = new LeafNodeDictionary<Int64, MessageItem.ListDNodeItem>();
-                    if (!readListBlock(ref iEncryptionType, ref objIndexNodeObj2, ref contItemObj))
-                        return false;
-                }
-
+                if (!readNodeBlocks(p_lngDescID, p_lngListID, ref iMailItemType, ref contItemObj))
+                    return false;
                 if (!read7CRows(ref contItemObj))
                     return false;
                 Read7CRowsFromMessageItem(ref contItemObj, ref p_dataTable);
@@ -179,7 +175,226 @@ namespace PrinoVex.Recovery.Email
             }
         }
 
+        #region Reading of an item
+        /// <summary>
+        /// Reads one item of a folder (Folder.GetItem): its properties into p_dataRowObj
+        /// (ReadDataRowFromMessageItem), its attachment objects into p_allAttachments and its
+        /// recipient table into p_allRecipient (both from readListBlock); p_iMailItemType gets
+        /// its kind (MAPIItemType).
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal override bool recoverItem(BTreeDescLeafNode p_contactObj,
+            ref DataRow p_dataRowObj,
+            out DataTable p_allAttachments, out DataTable p_allRecipient, ref int p_iMailItemType)
+        {
+            MessageItem contItemObj = new MessageItem();
+
+            p_allAttachments = null;
+            p_allRecipient = null;
+            try
+            {
+                if (!readNodeBlocks(p_contactObj.DescID & 0xFFFFFFFE, p_contactObj.ListID & 0xFFFFFFFE,
+                    ref p_iMailItemType, ref contItemObj))
+                {
+                    return false;
+                }
+                ReadDataRowFromMessageItem(ref contItemObj, ref p_dataRowObj);
+                p_allAttachments = contItemObj.attachmentObjectTable;
+                p_allRecipient = contItemObj.recipientTable;
+
+                // Embedded messages come after the item itself, a row each in its attachment table.
+                if (contItemObj.m_dictEmbeddedMessagesNodes != null)
+                {
+                    recoverEmbeddedAttachments(p_allAttachments, contItemObj);
+                }
+                contItemObj.ByteArrPages = null;
+                return true;
+            }
+            catch (Exception exp)
+            {
+                m_objLogFile.Fatal(exp.Message);
+                m_objLogFile.Fatal(exp.StackTrace);
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Adds a row to p_allAttachments for each message embedded in p_contItemObj, as the
+        /// item classes read them: "Embedded,bool" (true; the other rows false), the item object
+        /// "EmbeddedMessageObj,object" (EmailItem, ContactItem, ...) and its kind
+        /// "EmbeddedMessageType,int". In the preview only the message's own properties are read.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void recoverEmbeddedAttachments(DataTable p_allAttachments, MessageItem p_contItemObj)
+        {
+            if (!p_allAttachments.Columns.Contains("Embedded,bool"))
+            {
+                p_allAttachments.Columns.Add("Embedded,bool", typeof(bool));
+                foreach (DataRow dRowObj in p_allAttachments.Rows)
+                {
+                    dRowObj["Embedded,bool"] = false;
+                }
+                p_allAttachments.Columns.Add("EmbeddedMessageObj,object", typeof(object));
+                p_allAttachments.Columns.Add("EmbeddedMessageType,int", typeof(int));
+            }
+            foreach (BTreeDescLeafNode objNode in p_contItemObj.m_dictEmbeddedMessagesNodes.Values)
+            {
+                DataTable dTblItem = new DataTable();
+                DataRow dRowItem = dTblItem.NewRow();
+                DataTable dTblAttachments = null;
+                DataTable dTblRecipients = null;
+                int iItemType = (int)MAPIItemType.MailItem;
+                if (PSTReaderManager.IsPreview)
+                {
+                    MessageItem objEmbeddedItem = new MessageItem();
+                    if (readNodeBlocks(objNode.DescID, 0, ref iItemType, ref objEmbeddedItem))
+                    {
+                        ReadDataRowFromMessageItem(ref objEmbeddedItem, ref dRowItem);
+                    }
+                }
+                else
+                {
+                    recoverItem(objNode, ref dRowItem, out dTblAttachments, out dTblRecipients, ref iItemType);
+                }
+                dTblItem.Rows.Add(dRowItem);
+
+                object objItem = null;
+                switch ((MAPIItemType)iItemType)
+                {
+                    case MAPIItemType.MailItem:
+                        objItem = new EmailItem(objNode.Id, dRowItem, dTblAttachments, dTblRecipients);
+                        break;
+                    case MAPIItemType.ContactItem:
+                        objItem = new ContactItem(objNode.Id, dRowItem, dTblAttachments);
+                        break;
+                    case MAPIItemType.AppointmentItem:
+                        objItem = new AppointmentItem(objNode.Id, dRowItem, dTblAttachments, dTblRecipients);
+                        break;
+                    case MAPIItemType.NoteItem:
+                        objItem = new NoteItem(objNode.Id, dRowItem, dTblAttachments);
+                        break;
+                    case MAPIItemType.TaskItem:
+                        objItem = new TaskItem(objNode.Id, dRowItem, dTblAttachments);
+                        break;
+                    case MAPIItemType.JournalItem:
+                        objItem = new JournalItem(objNode.Id, dRowItem, dTblAttachments);
+                        break;
+                    case MAPIItemType.DistListItem:
+                        objItem = new DistListItem(objNode.Id, dRowItem, dTblAttachments);
+                        break;
+                }
+
+                DataRow dRowAttach = p_allAttachments.NewRow();
+                dRowAttach["Embedded,bool"] = true;
+                dRowAttach["EmbeddedMessageObj,object"] = objItem;
+                dRowAttach["EmbeddedMessageType,int"] = iItemType;
+                p_allAttachments.Rows.Add(dRowAttach);
+            }
+        }
+
+        /// <summary>
+        /// Reads the attachment object p_objEntry (a property context with subnodes of its own)
+        /// into a row of attachmentObjectTable. An embedded message (PR_ATTACH_METHOD 5) gets no
+        /// row: the subnode PR_ATTACH_DATA_OBJ names goes to m_dictEmbeddedMessagesNodes, which
+        /// recoverItem reads.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void readAttachmentObject(SubnodeLeafEntry p_objEntry, ref MessageItem p_contItemObj)
+        {
+            MessageItem objAttachItem = new MessageItem();
+            int iAttachType = 0;
+            long lngEmbeddedNid = 0;
+            bool bEmbedded = false;
+
+            if (!readNodeBlocks(p_objEntry.DescID, p_objEntry.ListID, ref iAttachType, ref objAttachItem))
+            {
+                return;
+            }
+            if (p_contItemObj.attachmentObjectTable == null)
+            {
+                p_contItemObj.attachmentObjectTable = new DataTable();
+            }
+            foreach (MessageItem.listdata objData in objAttachItem.DataItems)
+            {
+                if (objData.ItemType == 0x3705 && objData.RefValue == 5)
+                {
+                    bEmbedded = true;
+                }
+                else if (objData.ItemType == 0x3701 && objData.RefType == 0x0D)
+                {
+                    // A subnode id, or a heap item holding the subnode id and the size.
+                    MessageItem.listdata objObject = objData;
+                    byte[] arrObject = new byte[0];
+                    if ((objObject.RefValue & 0x1F) != 0)
+                    {
+                        lngEmbeddedNid = (uint)objObject.RefValue;
+                    }
+                    else
+                    {
+                        getBinaryValue(ref objAttachItem, ref objObject, ref arrObject);
+                        if (arrObject.Length >= 4)
+                        {
+                            lngEmbeddedNid = BitConverter.ToUInt32(arrObject, 0);
+                        }
+                    }
+                }
+            }
+            if (bEmbedded && lngEmbeddedNid > 0)
+            {
+                foreach (SubnodeLeafEntry objSubEntry in objAttachItem.SLNodes ?? new ArrayList())
+                {
+                    if (objSubEntry.Id == lngEmbeddedNid)
+                    {
+                        BTreeDescLeafNode objEmbeddedNode = new BTreeDescLeafNode();
+                        objEmbeddedNode.Id = objSubEntry.Id;
+                        objEmbeddedNode.DescID = objSubEntry.DescID;
+                        objEmbeddedNode.ListID = objSubEntry.ListID;
+                        objEmbeddedNode.FileOffset = objSubEntry.FileOffset;
+                        if (p_contItemObj.m_dictEmbeddedMessagesNodes == null)
+                        {
+                            p_contItemObj.m_dictEmbeddedMessagesNodes = new Dictionary<long, BTreeDescLeafNode>();
+                        }
+                        p_contItemObj.m_dictEmbeddedMessagesNodes[p_objEntry.Id] = objEmbeddedNode;
+                        break;
+                    }
+                }
+                return;
+            }
+
+            DataRow dRowAttach = p_contItemObj.attachmentObjectTable.NewRow();
+            ReadDataRowFromMessageItem(ref objAttachItem, ref dRowAttach);
+            p_contItemObj.attachmentObjectTable.Rows.Add(dRowAttach);
+            objAttachItem.ByteArrPages = null;
+        }
+        #endregion
+
         #region Reading of a node's blocks (ANSI format)
+        /// <summary>
+        /// Reads a node into p_contItemObj: its data block p_lngDescID (readDescBlock) and, when
+        /// it has one, its subnode block p_lngListID (readListBlock).
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private bool readNodeBlocks(long p_lngDescID, long p_lngListID, ref int p_iMailItemType,
+            ref MessageItem p_contItemObj)
+        {
+            BTreeIndexLeafNode objDescNode = null;
+            BTreeIndexLeafNode objListNode = null;
+            int iEncryption = 0;
+
+            if (!(p_lngDescID > 0 && m_uniqueIndexDictList.TryGetValue(p_lngDescID, out objDescNode) &&
+                objDescNode.Offset + objDescNode.Size <= m_fileStream.Length &&
+                readDescBlock(ref p_iMailItemType, ref iEncryption, ref objDescNode, ref p_contItemObj)))
+            {
+                return false;
+            }
+            if (p_lngListID > 0 && m_uniqueIndexDictList.TryGetValue(p_lngListID, out objListNode))
+            {
+                p_contItemObj.ListDNodesItemsData = new LeafNodeDictionary<long, MessageItem.ListDNodeItem>();
+                return readListBlock(ref iEncryption, ref objListNode, ref p_contItemObj);
+            }
+            return true;
+        }
+
         /// <summary>
         /// Reads the data block p_IndexNodeObj of a node into p_contItemObj: the heap pages, their
         /// page maps and the property list (DataItems). p_iEncryption gets the code
@@ -294,9 +509,9 @@ namespace PrinoVex.Recovery.Email
         }
 
         /// <summary>
-        /// Reads the subnode block of a node: its SLENTRYs into SLNodes and the data of each
+        /// Reads the subnode block of a node: its SLENTRYs into SLNodes, the data of each
         /// subnode (its block, or the blocks of its XBLOCK) into ListDNodesItemsData, keyed by
-        /// subnode id.
+        /// subnode id, the recipient and attachment tables and the attachment objects.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override bool readListBlock(ref int p_iEncryption, ref BTreeIndexLeafNode p_IndexNodeObj,
@@ -335,6 +550,25 @@ namespace PrinoVex.Recovery.Email
                         MessageItem.ListDNodeItem objItem = new MessageItem.ListDNodeItem();
                         objItem.RawData = arrData;
                         p_contItemObj.ListDNodesItemsData.Add(objEntry.Id, objItem);
+                    }
+                }
+
+                // The low 5 bits of a subnode id give its type ([MS-PST] 2.2.2.1).
+                foreach (SubnodeLeafEntry objEntry in p_contItemObj.SLNodes)
+                {
+                    switch ((int)(objEntry.Id & 0x1F))
+                    {
+                        case 0x12:
+                            // Recipient table (NID 0x692)
+                            readTableContext(objEntry.DescID, objEntry.ListID, ref p_contItemObj.recipientTable);
+                            break;
+                        case 0x11:
+                            // Attachment table (NID 0x671)
+                            readTableContext(objEntry.DescID, objEntry.ListID, ref p_contItemObj.attachmentTable);
+                            break;
+                        case 0x05:
+                            readAttachmentObject(objEntry, ref p_contItemObj);
+                            break;
                     }
                 }
                 return true;

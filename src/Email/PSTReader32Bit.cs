@@ -539,7 +539,7 @@ namespace PrinoVex.Recovery.Email
         /// <param name="p_data">List_Data object to be read</param>
         /// <param name="p_Value">value to be returned</param>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void getItemValue(ref MessageItem p_contItemObj,ref MessageItem.listdata p_data,ref object p_Value)
+		protected override void getItemValue(ref MessageItem p_contItemObj,ref MessageItem.listdata p_data,ref object p_Value)
         {
 			string strValue = string.Empty;
 			p_Value = null;

@@ -245,62 +245,6 @@ namespace PrinoVex.Recovery.Email
         }
 
         /// <summary>
-        /// Fills p_dataRowObj (adding the columns its table lacks) with the properties of
-        /// p_contItemObj. Columns: the property id in hex as ToString("x") gives it ("37",
-        /// "e07", "1000"); a named property (0x8000 and above) under its numeric name (LID) in
-        /// hex ("8205") or its string name ("Keywords") from the name-to-id map. Values as
-        /// getItemValue gives them: text (times as DateTime text, booleans "1"/"0",
-        /// multi-values joined with ","), binary as byte[].
-        /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private void ReadDataRowFromMessageItem(ref MessageItem p_contItemObj, ref DataRow p_dataRowObj)
-        {
-            if (p_contItemObj == null || p_dataRowObj == null || p_contItemObj.DataItems == null)
-            {
-                return;
-            }
-            DataTable dTblObj = p_dataRowObj.Table;
-            foreach (MessageItem.listdata objData in p_contItemObj.DataItems)
-            {
-                try
-                {
-                    MessageItem.listdata objTemp = objData;
-                    object objValue = null;
-                    getItemValue(ref p_contItemObj, ref objTemp, ref objValue);
-                    if (objValue == null)
-                    {
-                        continue;
-                    }
-
-                    int iPropID = objTemp.ItemType & 0xFFFF;
-                    string strColName = iPropID.ToString("x");
-                    NameToIDEntry objName;
-                    if (iPropID >= 0x8000 && m_IDToNameDictList.TryGetValue(iPropID, out objName))
-                    {
-                        if (objName.iValue != -1)
-                        {
-                            strColName = objName.iValue.ToString("x");
-                        }
-                        else if (!string.IsNullOrEmpty(objName.data))
-                        {
-                            strColName = objName.data;
-                        }
-                    }
-
-                    if (!dTblObj.Columns.Contains(strColName))
-                    {
-                        dTblObj.Columns.Add(strColName, objValue.GetType());
-                    }
-                    p_dataRowObj[strColName] = objValue;
-                }
-                catch (Exception ex)
-                {
-                    m_objLogFile.Error(ex.Message);
-                }
-            }
-        }
-
-        /// <summary>
         /// The charset an HTML body declares in its meta tag, or "" when it declares none.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -443,7 +443,7 @@ namespace PrinoVex.Recovery.Email
         /// leaves the value null.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void getItemValue(ref MessageItem p_contItemObj, ref MessageItem.listdata p_data, ref object p_Value)
+        protected override void getItemValue(ref MessageItem p_contItemObj, ref MessageItem.listdata p_data, ref object p_Value)
         {
             string sVal = string.Empty;
             p_Value = null;

@@ -71,11 +71,13 @@ namespace PrinoVex.Recovery.Email
         /// OnItemFound event is recalled from start to end of recovery
         /// o user interface knows about the recovery.
         /// </summary>
+         [NonSerialized]
          private PSTReaderManager.OnItemFound av;
         /// <summary>
         /// OnExportProgress event is recalled while exporting.
         /// o user interface knows about the state of export.
         /// </summary>
+         [NonSerialized]
          private PSTReaderManager.OnExportProgress aw;
 
          public override event PSTReaderManager.OnItemFound ItemFound

@@ -16,7 +16,7 @@ namespace PrinoVex.Recovery.Email
     /// file and declares the members each reader overrides.
     /// </summary>
     [Serializable]
-    public abstract class PSTReaderManager
+    public abstract partial class PSTReaderManager
     {
         #region Delegates and enums
         /// <summary>
@@ -267,6 +267,71 @@ namespace PrinoVex.Recovery.Email
             ref MessageItem p_contItemObj)
         {
             return false;
+        }
+
+        /// <summary>
+        /// Gives the value of the property p_data of p_contItemObj: text for every type but
+        /// binary (byte[]), null for a type the reader leaves out. Each reader decodes the values
+        /// of its own format.
+        /// </summary>
+        protected virtual void getItemValue(ref MessageItem p_contItemObj, ref MessageItem.listdata p_data, ref object p_Value)
+        {
+            p_Value = null;
+        }
+
+        /// <summary>
+        /// Fills p_dataRowObj (adding the columns its table lacks) with the properties of
+        /// p_contItemObj. Columns: the property id in hex as ToString("x") gives it ("37",
+        /// "e07", "1000"); a named property (0x8000 and above) under its numeric name (LID) in
+        /// hex ("8205") or its string name ("Keywords") from the name-to-id map. Values as
+        /// getItemValue gives them: text (times as DateTime text, booleans "1"/"0",
+        /// multi-values joined with ","), binary as byte[].
+        /// </summary>
+        protected void ReadDataRowFromMessageItem(ref MessageItem p_contItemObj, ref DataRow p_dataRowObj)
+        {
+            if (p_contItemObj == null || p_dataRowObj == null || p_contItemObj.DataItems == null)
+            {
+                return;
+            }
+            DataTable dTblObj = p_dataRowObj.Table;
+            foreach (MessageItem.listdata objData in p_contItemObj.DataItems)
+            {
+                try
+                {
+                    MessageItem.listdata objTemp = objData;
+                    object objValue = null;
+                    getItemValue(ref p_contItemObj, ref objTemp, ref objValue);
+                    if (objValue == null)
+                    {
+                        continue;
+                    }
+
+                    int iPropID = objTemp.ItemType & 0xFFFF;
+                    string strColName = iPropID.ToString("x");
+                    NameToIDEntry objName;
+                    if (iPropID >= 0x8000 && m_IDToNameDictList.TryGetValue(iPropID, out objName))
+                    {
+                        if (objName.iValue != -1)
+                        {
+                            strColName = objName.iValue.ToString("x");
+                        }
+                        else if (!string.IsNullOrEmpty(objName.data))
+                        {
+                            strColName = objName.data;
+                        }
+                    }
+
+                    if (!dTblObj.Columns.Contains(strColName))
+                    {
+                        dTblObj.Columns.Add(strColName, objValue.GetType());
+                    }
+                    p_dataRowObj[strColName] = objValue;
+                }
+                catch (Exception ex)
+                {
+                    m_objLogFile.Error(ex.Message);
+                }
+            }
         }
 
         /// <summary>
@@ -592,11 +657,8 @@ namespace PrinoVex.Recovery.Email
         #endregion
 
         #region Export mappers (items onto Redemption objects)
-        public virtual bool EmailItemToRDOMail(EmailItem p_EmailItemObj, ref Redemption.RDOMail p_RDOMailObj, bool p_bIsDraft)
-        {
-            return false;
-        }
-
+        // Both families override these four; EmailItemToRDOMail, DistListItemToRDODistLst and
+        // MapToRDOEmbeddedAttachmentObject are in PSTReaderManager.Export.cs.
         public virtual bool ContactItemToRDOCont(ContactItem p_ContactItemObj, ref Redemption.RDOContactItem rdoContObj)
         {
             return false;
@@ -617,20 +679,6 @@ namespace PrinoVex.Recovery.Email
             return false;
         }
 
-        public virtual bool DistListItemToRDODistLst(DistListItem distListItem, ref Redemption.RDODistListItem rdoDistLstObj)
-        {
-            return false;
-        }
-
-        /// <summary>
-        /// Adds an embedded message (p_objAttachment.EmbeddedMessage) to the attachments of
-        /// the RDO item p_objParent; p_iParentType is the kind of the parent item.
-        /// </summary>
-        protected bool MapToRDOEmbeddedAttachmentObject(int p_iParentType, ref object p_objParent,
-            ref Redemption.RDOAttachment p_objRDOAttachment, Attachment p_objAttachment)
-        {
-            return false;
-        }
         #endregion
 
         /// <summary>

@@ -139,6 +139,7 @@ namespace PrinoVex.Recovery.OST
             // 
             this.saveScanToolStripMenuItem.Name = "saveScanToolStripMenuItem";
             this.saveScanToolStripMenuItem.Text = "Save Scan";
+            this.saveScanToolStripMenuItem.Click += new System.EventHandler(this.saveScanToolStripMenuItem_Click);
             this.saveScanToolStripMenuItem.MouseEnter += new System.EventHandler(this.saveScanToolStripMenuItem_MouseEnter);
             this.saveScanToolStripMenuItem.MouseLeave += new System.EventHandler(this.saveScanToolStripMenuItem_MouseLeave);
             // 

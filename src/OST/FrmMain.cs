@@ -170,9 +170,10 @@ namespace PrinoVex.Recovery.OST
         }
 
         /// <summary> setListTreeView function to show the folder and email List </summary>
+        /// <param name="p_objScanReader"> reader of a saved scan to show instead of scanning the file </param>
         [MethodImpl(MethodImplOptions.NoInlining)]      
         /// <returns> void </returns>
-        private void initUserControl()
+        private void initUserControl(PrinoVex.Recovery.Email.PSTReaderManager p_objScanReader = null)
         {
             try
             {
@@ -188,7 +189,14 @@ namespace PrinoVex.Recovery.OST
                 panelForUsrControl.Controls.Add(m_objMainCntrl);
                 disableAllControls();
 
-                m_objMainCntrl.Init();
+                if (p_objScanReader != null)
+                {
+                    m_objMainCntrl.ShowScan(p_objScanReader);
+                }
+                else
+                {
+                    m_objMainCntrl.Init();
+                }
 
                 m_iSelectedOption = -1; 
 
@@ -539,6 +547,37 @@ namespace PrinoVex.Recovery.OST
                     PrinoVex.Gadgets.Choice.OK,
                     PrinoVex.Gadgets.IconType.INFORMATION);
             }
+            else
+            {
+                OpenFileDialog oFD = new OpenFileDialog();
+                oFD.Filter = "Saved scan(*.ssf)|*.ssf";
+                oFD.Title = "Open Scan";
+                oFD.CheckFileExists = true;
+                oFD.RestoreDirectory = true;
+                if (oFD.ShowDialog() == DialogResult.OK)
+                {
+                    closeToolStripMenuItem_Click(sender, e);
+                    if (Company_Name == "QuareNor")
+                    {
+                        panelForUsrControl.Controls.Clear();
+                    }
+                    // The reader of the scan shown before is closed, as a new scan does, before
+                    // the loaded one replaces the shared state.
+                    if (MainControl.pstReaderGenericObj != null)
+                    {
+                        MainControl.pstReaderGenericObj.Close();
+                    }
+                    PrinoVex.Recovery.Email.PSTReaderManager pstReaderObj = loadScan(oFD.FileName);
+                    if (pstReaderObj != null)
+                    {
+                        // The scan names the file it was made of; its items are read from there.
+                        m_StrFilePath = PrinoVex.Recovery.Email.PSTReaderManager.m_StrFileName;
+                        SetHeaderTitle();
+                        initUserControl(pstReaderObj);
+                    }
+                }
+                oFD.Dispose();
+            }
         }
 
         /// <summary>
@@ -546,8 +585,8 @@ namespace PrinoVex.Recovery.OST
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]      
         /// <param name="fileName"> file name of the file we want to load </param>
-        /// <returns> pointer to the object of PSTReader32Bit class with the object of scan file </returns>
-        private PrinoVex.Recovery.Email.PSTReader32Bit loadScan(string fileName)
+        /// <returns> the reader (PSTReader32Bit or PSTReader64Bit) of the saved scan, or null </returns>
+        private PrinoVex.Recovery.Email.PSTReaderManager loadScan(string fileName)
         {
             if (m_bWorkInProgressFlag)
             {
@@ -560,13 +599,12 @@ namespace PrinoVex.Recovery.OST
             }
 
             System.IO.Stream streamObj = null;
-            PrinoVex.Recovery.Email.PSTReader32Bit pstReaderObj = null;
+            PrinoVex.Recovery.Email.PSTReaderManager pstReaderObj = null;
             try
             {
                 System.Runtime.Serialization.IFormatter formatterObj = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
                 streamObj = new System.IO.FileStream(fileName, System.IO.FileMode.Open, FileAccess.Read, FileShare.None);
-                int pstIdx = ((int)formatterObj.Deserialize(streamObj));
-                pstReaderObj = ((PrinoVex.Recovery.Email.PSTReader32Bit)formatterObj.Deserialize(streamObj));
+                pstReaderObj = ((PrinoVex.Recovery.Email.PSTReaderManager)formatterObj.Deserialize(streamObj));
             }
             catch
             { }
@@ -584,10 +622,10 @@ namespace PrinoVex.Recovery.OST
         /// To save the scanned file
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]      
-        /// <param name="p_pstReaderObj"> PSTReader32Bit object that we have received from the scan functionality of the file </param>
+        /// <param name="p_pstReaderObj"> reader (PSTReader32Bit or PSTReader64Bit) that we have received from the scan functionality of the file </param>
         /// <param name="fileName"> file name of the scan file with which we want to save the file </param>
         /// <returns> void </returns>
-        private void saveScan(PrinoVex.Recovery.Email.PSTReader32Bit p_pstReaderObj, string fileName)
+        private void saveScan(PrinoVex.Recovery.Email.PSTReaderManager p_pstReaderObj, string fileName)
         {
             if (m_bWorkInProgressFlag)
             {
@@ -618,6 +656,24 @@ namespace PrinoVex.Recovery.OST
                     streamObj.Close();
                 }
             }
+        }
+
+        /// <summary>
+        /// Save current scan to a .ssf file
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]      
+        /// <returns> void </returns>
+        private void saveScanToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            SaveFileDialog sFD = new SaveFileDialog();
+            sFD.Filter = "Saved scan(*.ssf)|*.ssf";
+            sFD.Title = "Save Scan";
+            sFD.RestoreDirectory = true;
+            if (sFD.ShowDialog() == DialogResult.OK)
+            {
+                saveScan(MainControl.pstReaderGenericObj, sFD.FileName);
+            }
+            sFD.Dispose();
         }
 
         /// <summary>
@@ -1486,6 +1542,7 @@ namespace PrinoVex.Recovery.OST
         /// <returns> void </returns>
         private void Menu_SaveScan_Click(object sender, EventArgs e)
         {
+            saveScanToolStripMenuItem_Click(sender, e);
         }
 
         /// <summary>
@@ -2003,10 +2060,15 @@ namespace PrinoVex.Recovery.OST
         {
             try
             {
+                MenuItem_SaveAsPST.Enabled = true;
+                saveAsEMLToolStripMenuItem.Enabled = true;
+                saveAsMSGToolStripMenuItem.Enabled = true;
                 saveScanToolStripMenuItem.Enabled = true;
                 closeToolStripMenuItem.Enabled = true;
                 Menu_SaveScan.Enabled = true;
+                Menu_ExportPST.Enabled = true;
                 Menu_ExportAsEML.Enabled = true;
+                Menu_ExportAsMSG.Enabled = true;
 
                 //added for pdf - 66195
                 MenuItemSaveAs.Enabled = true;

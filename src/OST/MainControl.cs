@@ -790,6 +790,18 @@ namespace PrinoVex.Recovery.OST
         }
 
 
+        /// <summary>
+        /// Shows the tree of a reader loaded from a saved scan (FrmMain.loadScan) as a scan of the
+        /// file that ends successfully does, without scanning it again.
+        /// </summary>
+        internal void ShowScan(PSTReaderManager p_objReader)
+        {
+            pstReaderGenericObj = p_objReader;
+            m_strDisplayMsg = "The OST file selected from " + m_strFilePath + " is scanned successfully.";
+            m_bWorkInProgressFlag = true;
+            scanThread_RunWorkerCompleted(this, null);
+        }
+
         private bool recover()
         {
             disableAllControls();
@@ -1736,7 +1748,7 @@ namespace PrinoVex.Recovery.OST
             {
                 // The RDO folder passed in is released here, after all of its children have been
                 // handled. A caller must not use that folder after the call returns.
-                if (p_ParentRDOFolderObj != null)
+                if (p_ParentRDOFolderObj != null && Marshal.IsComObject(p_ParentRDOFolderObj))
                     Marshal.ReleaseComObject(p_ParentRDOFolderObj);
                 p_ParentRDOFolderObj = null;
             }
@@ -1867,6 +1879,7 @@ namespace PrinoVex.Recovery.OST
                 {
                     pRDOSessionObj.Logon();
                     pRDOPSTstoreObj = pRDOSessionObj.Stores.AddPSTStore(m_StrExportFilePath, rdoStoreType.olStoreDefault, Settings.GetSettingValue("AppName"));
+                    pRDOFolderObj = pRDOPSTstoreObj.IPMRootFolder;
                 }
                 catch (Exception exObj)
                 {
@@ -1918,15 +1931,15 @@ namespace PrinoVex.Recovery.OST
             {
                 // Released in the order folder, store, session, which is the reverse of the order
                 // they were obtained in.
-                if (pRDOFolderObj != null)
+                if (pRDOFolderObj != null && Marshal.IsComObject(pRDOFolderObj))
                     Marshal.ReleaseComObject(pRDOFolderObj);
                 pRDOFolderObj = null;
 
-                if (pRDOPSTstoreObj != null)
+                if (pRDOPSTstoreObj != null && Marshal.IsComObject(pRDOPSTstoreObj))
                     Marshal.ReleaseComObject(pRDOPSTstoreObj);
                 pRDOPSTstoreObj = null;
 
-                if (pRDOSessionObj != null)
+                if (pRDOSessionObj != null && Marshal.IsComObject(pRDOSessionObj))
                     Marshal.ReleaseComObject(pRDOSessionObj);
                 pRDOSessionObj = null;
             }
@@ -2618,15 +2631,15 @@ namespace PrinoVex.Recovery.OST
             }
             finally
             {
-                if (pRDOFolderObj != null)
+                if (pRDOFolderObj != null && Marshal.IsComObject(pRDOFolderObj))
                     Marshal.ReleaseComObject(pRDOFolderObj);
                 pRDOFolderObj = null;
 
-                if (pRDOPSTstoreObj != null)
+                if (pRDOPSTstoreObj != null && Marshal.IsComObject(pRDOPSTstoreObj))
                     Marshal.ReleaseComObject(pRDOPSTstoreObj);
                 pRDOPSTstoreObj = null;
 
-                if (pRDOSessionObj != null)
+                if (pRDOSessionObj != null && Marshal.IsComObject(pRDOSessionObj))
                     Marshal.ReleaseComObject(pRDOSessionObj);
                 pRDOSessionObj = null;
             }
@@ -2886,15 +2899,15 @@ namespace PrinoVex.Recovery.OST
             }
             finally
             {
-                if (pRDOFolderObj != null)
+                if (pRDOFolderObj != null && Marshal.IsComObject(pRDOFolderObj))
                     Marshal.ReleaseComObject(pRDOFolderObj);
                 pRDOFolderObj = null;
 
-                if (pRDOPSTstoreObj != null)
+                if (pRDOPSTstoreObj != null && Marshal.IsComObject(pRDOPSTstoreObj))
                     Marshal.ReleaseComObject(pRDOPSTstoreObj);
                 pRDOPSTstoreObj = null;
 
-                if (pRDOSessionObj != null)
+                if (pRDOSessionObj != null && Marshal.IsComObject(pRDOSessionObj))
                     Marshal.ReleaseComObject(pRDOSessionObj);
                 pRDOSessionObj = null;
             }

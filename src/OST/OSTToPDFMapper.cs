@@ -233,7 +233,8 @@ namespace PrinoVex.Recovery.OST
 
                     //Reading rtf body to parse
                     // RTF text to HTML
-                    string Path = System.Reflection.Assembly.GetEntryAssembly().Location;
+                    // The program's own assembly (the entry assembly is null in a host's other AppDomain).
+                    string Path = System.Reflection.Assembly.GetExecutingAssembly().Location;
 
                     System.IO.FileInfo info = new System.IO.FileInfo(Path);
 

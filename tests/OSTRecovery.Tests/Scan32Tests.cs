@@ -1,11 +1,15 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.Data;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using PrinoVex.Recovery.Email;
 using PrinoVex.Recovery.OST;
+using PrinoVex.UIFramework;
 using Xunit;
 
 namespace OSTRecovery.Tests
@@ -15,6 +19,11 @@ namespace OSTRecovery.Tests
     /// </summary>
     public class Scan32Tests
     {
+        private static TreeNode[] Flatten(TreeNode p_objNode)
+        {
+            return new[] { p_objNode }.Concat(p_objNode.Nodes.Cast<TreeNode>().SelectMany(Flatten)).ToArray();
+        }
+
         private static string Tree(TreeNode p_objNode)
         {
             if (p_objNode.Nodes.Count == 0)
@@ -22,6 +31,102 @@ namespace OSTRecovery.Tests
                 return p_objNode.Text;
             }
             return p_objNode.Text + "[" + string.Join(",", p_objNode.Nodes.Cast<TreeNode>().Select(Tree)) + "]";
+        }
+
+        private static object Call(object p_objOwner, string p_strMethod, params object[] p_arrArgs)
+        {
+            return p_objOwner.GetType().GetMethod(p_strMethod, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(p_objOwner, p_arrArgs);
+        }
+
+        /// <summary>
+        /// As FrmMain.initUserControl does after File > Open, then the scan worker that Init
+        /// starts, in its two steps (Mono delivers a BackgroundWorker's completion only to the
+        /// first UI thread of a process).
+        /// </summary>
+        private static MainControl Scan(string p_strPath, FrmMain p_objFrmMain)
+        {
+            MainControl objMain = new MainControl(p_strPath, p_objFrmMain);
+            objMain.Status += (s, e) => { };
+            Call(objMain, "scanThread_DoWork", null, new DoWorkEventArgs(null));
+            Call(objMain, "scanThread_RunWorkerCompleted", null, new RunWorkerCompletedEventArgs(null, null, false));
+            return objMain;
+        }
+
+        /// <summary>
+        /// Clicks each folder of p_strFile (MainControl.populateDataTable) and selects each mail
+        /// it lists (populateEmailFields, as the preview does): a line per grid row, without the
+        /// size (the stored bytes, which differ between the formats), and one per preview.
+        /// </summary>
+        private static List<string> ListAndPreview(string p_strFile)
+        {
+            List<string> lstLines = new List<string>();
+            StartTests.RunWithDialogsClosed(lstDialogs =>
+            {
+                FrmMain frm = new FrmMain();
+                MainControl objMain = Scan(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", p_strFile), frm);
+                foreach (TreeNode objNode in Flatten(objMain.folderTree.Nodes[0]))
+                {
+                    // (false for the top folder of a PST, which holds no items)
+                    if (!(bool)Call(objMain, "populateDataTable", objNode))
+                    {
+                        continue;
+                    }
+                    DataTable dTbl = StartTests.Field<DataTable>(objMain, "m_objDataTable");
+                    for (int i = 0; i < dTbl.Rows.Count; i++)
+                    {
+                        lstLines.Add(objNode.Text + ": " + string.Join("|", dTbl.Columns.Cast<DataColumn>().Where(c => c.ColumnName != "Size")
+                            .Select(c => c.ColumnName + "=" + dTbl.Rows[i][c])));
+                        if ("IPM.Note".Equals(dTbl.Rows[i][0]))
+                        {
+                            object[] arrArgs = { i, new PreviewDetails() };
+                            Assert.True((bool)Call(objMain, "populateEmailFields", arrArgs));
+                            PreviewDetails objPreview = (PreviewDetails)arrArgs[1];
+                            lstLines.Add(string.Join("|", objPreview.From, objPreview.SentOn, objPreview.To, objPreview.CC, objPreview.Subject,
+                                objPreview.Body, objPreview.HTMLBody, objPreview.RTFBody, string.Join(",", objPreview.Attachments.Select(a =>
+                                a.FileName + ":" + a.Hidden + ":" + Convert.ToBase64String(a.AsArray)))));
+                        }
+                    }
+                }
+                objMain.Dispose();
+                frm.Dispose();
+            });
+            return lstLines;
+        }
+
+        [Theory]
+        [InlineData("ansi_none.ost")]
+        [InlineData("ansi_permute.pst")]
+        public void An_ANSI_file_lists_and_previews_its_items_as_its_Unicode_twin_does(string p_strFile)
+        {
+            // ScanTests checks these on the Unicode files; the same folders, items and values.
+            List<string> lstAnsi = ListAndPreview(p_strFile);
+            Assert.Equal(ListAndPreview("unicode_none.ost"), lstAnsi);
+            Assert.Equal(13, lstAnsi.Count(l => l.Contains("MessageID=")));
+            Assert.Contains(lstAnsi, l => l.StartsWith("Carol Example|") && l.Contains("|Big attachment|") &&
+                l.EndsWith("|data.bin:False:" + Convert.ToBase64String(Enumerable.Range(0, 20000).Select(i => (byte)(i % 251)).ToArray())));
+        }
+
+        /// <summary>
+        /// PT_STRING8 ([MS-PST] 2.3.3.3): one byte a character, from the heap (a HID) or from a
+        /// subnode (an NID, here type 0x1F) when the value is too big for the heap.
+        /// </summary>
+        [Fact]
+        public void String8_values_decode_a_byte_a_character_from_the_heap_and_from_a_subnode()
+        {
+            MessageItem objItem = new MessageItem();
+            objItem.ByteArrPages = new ArrayList { new byte[] { 0x43, 0x61, 0x66, 0xE9, 0x00, 0x00, 0x00, 0x00 } };
+            objItem.PDataPages = new ArrayList { new MessageItem.PageData { IndexArray = new ArrayList { 0, 0, 4 } } };
+            objItem.ListDNodesItemsData = new LeafNodeDictionary<long, MessageItem.ListDNodeItem>();
+            objItem.ListDNodesItemsData.Add(0x3F, new MessageItem.ListDNodeItem { RawData = new byte[] { 0x6E, 0x61, 0xEF, 0x76, 0x65 } });
+            PSTReader32Bit objReader = new PSTReader32Bit();
+            Func<int, object> Value = iRefValue =>
+            {
+                object[] arrArgs = { objItem, new MessageItem.listdata { ItemType = 0x37, RefType = 0x1E, RefValue = iRefValue }, null };
+                Call(objReader, "getItemValue", arrArgs);
+                return arrArgs[2];
+            };
+            Assert.Equal("Caf\u00E9", Value(0x20));     // HID: page 0, item 1
+            Assert.Equal("na\u00EFve", Value(0x3F));    // NID of a subnode
         }
 
         [Theory]
@@ -33,14 +138,7 @@ namespace OSTRecovery.Tests
             StartTests.RunWithDialogsClosed(lstDialogs =>
             {
                 FrmMain frm = new FrmMain();
-                MainControl objMain = new MainControl(strPath, frm);
-                objMain.Status += (s, e) => { };
-                // The scan worker that Init starts, in its two steps (Mono delivers a
-                // BackgroundWorker's completion only to the first UI thread of a process).
-                BindingFlags eFlags = BindingFlags.NonPublic | BindingFlags.Instance;
-                typeof(MainControl).GetMethod("scanThread_DoWork", eFlags).Invoke(objMain, new object[] { null, new DoWorkEventArgs(null) });
-                typeof(MainControl).GetMethod("scanThread_RunWorkerCompleted", eFlags).Invoke(objMain,
-                    new object[] { null, new RunWorkerCompletedEventArgs(null, null, false) });
+                MainControl objMain = Scan(strPath, frm);
 
                 Assert.IsType<PSTReader32Bit>(MainControl.pstReaderGenericObj);
                 Assert.Equal("The OST file selected from " + strPath + " is scanned successfully.",

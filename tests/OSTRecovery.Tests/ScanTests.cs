@@ -17,7 +17,7 @@ namespace OSTRecovery.Tests
 {
     public class ScanTests
     {
-        private static string Fixture(string p_strName)
+        internal static string Fixture(string p_strName)
         {
             return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", p_strName);
         }
@@ -71,7 +71,7 @@ namespace OSTRecovery.Tests
             return p_objOwner.GetType().GetMethod(p_strMethod, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(p_objOwner, p_arrArgs);
         }
 
-        private static MainControl Scan(string p_strPath, FrmMain p_objFrmMain)
+        internal static MainControl Scan(string p_strPath, FrmMain p_objFrmMain)
         {
             MainControl objMain = new MainControl(p_strPath, p_objFrmMain);
             objMain.Status += (s, e) => { };
@@ -216,7 +216,7 @@ namespace OSTRecovery.Tests
             objReader.Close();
         }
 
-        private static TreeNode[] Flatten(TreeNode p_objNode)
+        internal static TreeNode[] Flatten(TreeNode p_objNode)
         {
             return new[] { p_objNode }.Concat(p_objNode.Nodes.Cast<TreeNode>().SelectMany(Flatten)).ToArray();
         }

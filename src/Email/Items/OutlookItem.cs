@@ -10,7 +10,7 @@ namespace PrinoVex.Recovery.Email
     /// <summary>
     /// What every recovered item has, read from the row the reader made of its properties (the
     /// columns are the property ids in hex, named properties under their numeric name in hex or
-    /// their string name; see PSTReader64Bit.ReadDataRowFromMessageItem) and from its attachment
+    /// their string name; see PSTReaderManager.ReadDataRowFromMessageItem) and from its attachment
     /// table. A date that is not there is 1/1/4500, a text that is not there null.
     /// </summary>
     [Serializable]
