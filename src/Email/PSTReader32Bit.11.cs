@@ -276,7 +276,7 @@ namespace PrinoVex.Recovery.Email
                             }
                             finally
                             {
-                                if (iRDOAttachment != null)
+                                if (iRDOAttachment != null && Marshal.IsComObject(iRDOAttachment))
                                     Marshal.ReleaseComObject(iRDOAttachment);
 
                                 iRDOAttachment = null;

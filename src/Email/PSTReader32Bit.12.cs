@@ -125,7 +125,7 @@ namespace PrinoVex.Recovery.Email
                     }
                     finally
                     {
-                        if (att != null)
+                        if (att != null && Marshal.IsComObject(att))
                         {
                             Marshal.ReleaseComObject(att);
                         }

@@ -121,7 +121,7 @@ namespace PrinoVex.Recovery.Email
                     }
                     finally
                     {
-                        if (rdoAttachment != null)
+                        if (rdoAttachment != null && Marshal.IsComObject(rdoAttachment))
                         {
                             Marshal.ReleaseComObject(rdoAttachment);
                         }

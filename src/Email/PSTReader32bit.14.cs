@@ -116,7 +116,7 @@ namespace PrinoVex.Recovery.Email
                         // The COM wrapper is released and the variable is cleared after every
                         // attachment, including skipped and failed ones. A later attachment
                         // therefore never reuses or double-releases an earlier wrapper.
-                        if (rdoAttachment != null)
+                        if (rdoAttachment != null && System.Runtime.InteropServices.Marshal.IsComObject(rdoAttachment))
                             System.Runtime.InteropServices.Marshal.ReleaseComObject(rdoAttachment);
                         rdoAttachment = null;
                     }

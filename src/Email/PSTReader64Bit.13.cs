@@ -372,7 +372,7 @@ namespace PrinoVex.Recovery.Email
                         }
                         finally
                         {
-                            if (rDOAttachment != null)
+                            if (rDOAttachment != null && System.Runtime.InteropServices.Marshal.IsComObject(rDOAttachment))
                             {
                                 // The COM reference is released after every attachment, including
                                 // skipped and failed ones. It is then cleared so the next pass

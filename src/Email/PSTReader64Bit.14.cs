@@ -236,7 +236,7 @@ namespace PrinoVex.Recovery.Email
                             // Every Redemption attachment wrapper is released here, whether the
                             // branch succeeded or threw. eAttObj is then nulled so the next
                             // attachment cannot release it twice.
-                            if (eAttObj != null)
+                            if (eAttObj != null && Marshal.IsComObject(eAttObj))
                             {
                                 Marshal.ReleaseComObject(eAttObj);
                             }

@@ -91,7 +91,7 @@ namespace PrinoVex.Recovery.Email
                             // Runs on success and failure alike, so the COM wrapper for each
                             // attachment is released before the next one; the variable is cleared
                             // so a later failure cannot release it twice.
-                            if (rdoAttachment != null)
+                            if (rdoAttachment != null && Marshal.IsComObject(rdoAttachment))
                                 Marshal.ReleaseComObject(rdoAttachment);
                             rdoAttachment = null;
                         }

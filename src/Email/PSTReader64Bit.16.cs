@@ -127,7 +127,7 @@ namespace PrinoVex.Recovery.Email
                             // not leak it. Resetting to null stops the next iteration, including
                             // the embedded branch that receives it by ref, from reusing or
                             // releasing a stale reference.
-                            if (rdoAttach != null)
+                            if (rdoAttach != null && Marshal.IsComObject(rdoAttach))
                             {
                                 Marshal.ReleaseComObject(rdoAttach);
                             }

@@ -129,7 +129,7 @@ namespace PrinoVex.Recovery.Email
                             // each COM wrapper is released before the next Add. oAttach is then
                             // set to null so a later attachment that is skipped early does not
                             // release it a second time.
-                            if (oAttach != null)
+                            if (oAttach != null && Marshal.IsComObject(oAttach))
                                 Marshal.ReleaseComObject(oAttach);
                             oAttach = null;
                         }

@@ -245,24 +245,6 @@ namespace PrinoVex.Recovery.Email
         }
 
         /// <summary>
-        /// The charset an HTML body declares in its meta tag, or "" when it declares none.
-        /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private static string getCharSet(string p_strHtml)
-        {
-            if (string.IsNullOrEmpty(p_strHtml))
-            {
-                return "";
-            }
-            Match objMatch = Regex.Match(p_strHtml, "<meta[^>]*charset\\s*=\\s*[\"']?([A-Za-z0-9_:.\\-]+)", RegexOptions.IgnoreCase);
-            if (objMatch.Success)
-            {
-                return objMatch.Groups[1].Value;
-            }
-            return "";
-        }
-
-        /// <summary>
         /// Makes m_dTblEmail a new, empty table for recoverMails.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -195,7 +195,6 @@ namespace PrinoVex.Recovery.OST
             // 
             this.exportToolStripMenuItem1.Name = "exportToolStripMenuItem1";
             this.exportToolStripMenuItem1.Text = "Recover as PST";
-            this.exportToolStripMenuItem1.Visible = false;
             this.exportToolStripMenuItem1.Click += new System.EventHandler(this.exportToolStripMenuItem_Click);
             this.exportToolStripMenuItem1.MouseEnter += new System.EventHandler(this.exportToolStripMenuItem_MouseEnter);
             this.exportToolStripMenuItem1.MouseLeave += new System.EventHandler(this.exportToolStripMenuItem_MouseLeave);
@@ -204,7 +203,6 @@ namespace PrinoVex.Recovery.OST
             // 
             this.recoverAsEMLToolStripMenuItem1.Name = "recoverAsEMLToolStripMenuItem1";
             this.recoverAsEMLToolStripMenuItem1.Text = "Recover as EML";
-            this.recoverAsEMLToolStripMenuItem1.Visible = false;
             this.recoverAsEMLToolStripMenuItem1.Click += new System.EventHandler(this.recoverAsEMLToolStripMenuItem_Click);
             this.recoverAsEMLToolStripMenuItem1.MouseEnter += new System.EventHandler(this.recoverAsEMLToolStripMenuItem_MouseEnter);
             this.recoverAsEMLToolStripMenuItem1.MouseLeave += new System.EventHandler(this.recoverAsEMLToolStripMenuItem_MouseLeave);
@@ -213,7 +211,6 @@ namespace PrinoVex.Recovery.OST
             // 
             this.recoverAsMSGToolStripMenuItem1.Name = "recoverAsMSGToolStripMenuItem1";
             this.recoverAsMSGToolStripMenuItem1.Text = "Recover as MSG";
-            this.recoverAsMSGToolStripMenuItem1.Visible = false;
             this.recoverAsMSGToolStripMenuItem1.Click += new System.EventHandler(this.recoverAsMSGToolStripMenuItem_Click);
             this.recoverAsMSGToolStripMenuItem1.MouseEnter += new System.EventHandler(this.recoverAsMSGToolStripMenuItem_MouseEnter);
             this.recoverAsMSGToolStripMenuItem1.MouseLeave += new System.EventHandler(this.recoverAsMSGToolStripMenuItem_MouseLeave);

@@ -2063,6 +2063,8 @@ namespace PrinoVex.Recovery.OST
                 MenuItem_SaveAsPST.Enabled = true;
                 saveAsEMLToolStripMenuItem.Enabled = true;
                 saveAsMSGToolStripMenuItem.Enabled = true;
+                exportToolStripMenuItem1.Enabled = true;
+                recoverAsEMLToolStripMenuItem1.Enabled = true;
                 saveScanToolStripMenuItem.Enabled = true;
                 closeToolStripMenuItem.Enabled = true;
                 Menu_SaveScan.Enabled = true;

@@ -222,9 +222,12 @@ namespace Redemption
         internal static void Write(RDOMail p_objItem, string p_strPath)
         {
             MimeMessage pMessageObj = ToMimeMessage(p_objItem);
+            // RFC 5322 lines end in CRLF on every platform (MimeKit's default is the platform's).
+            FormatOptions pOptionsObj = FormatOptions.Default.Clone();
+            pOptionsObj.NewLineFormat = NewLineFormat.Dos;
             using (FileStream pStreamObj = File.Create(p_strPath))
             {
-                pMessageObj.WriteTo(pStreamObj);
+                pMessageObj.WriteTo(pOptionsObj, pStreamObj);
             }
         }
 

@@ -1,0 +1,266 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using MimeKit;
+using PrinoVex.Recovery.Email;
+using PrinoVex.Recovery.OST;
+using Redemption;
+using Xunit;
+
+namespace OSTRecovery.Tests
+{
+    /// <summary>
+    /// Save as PST, EML and MSG (MainControl.RecoverAs 1, 2 and 3) and the mappers they rest on.
+    /// </summary>
+    public class ExportTests
+    {
+        private static readonly string[] s_arrItems = { "Calendar/Recovered Item_1", "Contacts/Recovered Item_1", "Contacts/Recovered Item_2",
+            "Inbox/Projects/Recovered Item_1", "Inbox/Recovered Item_1", "Inbox/Recovered Item_2", "Inbox/Recovered Item_3",
+            "Inbox/Recovered Item_4", "Journal/Recovered Item_1", "Notes/Recovered Item_1", "Sent Items/Recovered Item_1", "Tasks/Recovered Item_1" };
+
+        // MimeKit and MsgReader give the bodies' lines ended by "\n".
+        private const string s_strReport = "Hi Bob,\n\nPlease find the quarterly report notes attached.\nRevenue is up 12 percent.\n\nRegards,\nAlice\n";
+
+        private static string Lf(string p_strText)
+        {
+            return p_strText.Replace("\r\n", "\n");
+        }
+
+        private static object Call(object p_objOwner, string p_strMethod, params object[] p_arrArgs)
+        {
+            return p_objOwner.GetType().GetMethod(p_strMethod, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(p_objOwner, p_arrArgs);
+        }
+
+        /// <summary>
+        /// Scans the fixture, unchecks p_arrUnchecked then checks p_arrChecked, runs RecoverAs as
+        /// FrmMain's Save as handlers do past the licence check, waits for the export worker to end
+        /// (its completion reaches only a process's first UI thread under Mono) and returns its message.
+        /// </summary>
+        private static string Export(string p_strFile, int p_iOption, string p_strTarget, string p_strWorker,
+                                     string[] p_arrUnchecked, params string[] p_arrChecked)
+        {
+            string strMessage = null;
+            StartTests.RunWithDialogsClosed(lstDialogs =>
+            {
+                FrmMain frm = new FrmMain();
+                MainControl objMain = ScanTests.Scan(ScanTests.Fixture(p_strFile), frm);
+                TreeNode[] arrNodes = ScanTests.Flatten(objMain.folderTree.Nodes[0]);
+                foreach (string strName in p_arrUnchecked)
+                {
+                    arrNodes.First(n => n.Text == strName).Checked = false;
+                }
+                foreach (string strName in p_arrChecked)
+                {
+                    arrNodes.First(n => n.Text == strName).Checked = true;
+                }
+                ManualResetEvent objDone = new ManualResetEvent(false);
+                StartTests.Field<BackgroundWorker>(objMain, p_strWorker).DoWork += (s, e) => objDone.Set();
+                objMain.RecoverAs(p_iOption, p_strTarget);
+                DateTime dtEnd = DateTime.Now.AddMinutes(2);
+                while (!objDone.WaitOne(20) && DateTime.Now < dtEnd)
+                {
+                    Application.DoEvents();
+                }
+                strMessage = StartTests.Field<string>(objMain, "m_strDisplayMsg");
+                objMain.Dispose();
+                frm.Dispose();
+            });
+            return strMessage;
+        }
+
+        private static string NewDir()
+        {
+            string strDir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(strDir);
+            return strDir;
+        }
+
+        /// <summary> The files written under the export folder made in p_strDir, relative to p_strTop there. </summary>
+        private static string[] Written(string p_strDir, string p_strTop, out string p_strRoot)
+        {
+            p_strRoot = Path.Combine(Directory.GetDirectories(p_strDir).Single(), p_strTop);
+            string strRoot = p_strRoot;
+            return Directory.GetFiles(strRoot, "*", SearchOption.AllDirectories).Select(s => s.Substring(strRoot.Length + 1))
+                .OrderBy(s => s, StringComparer.Ordinal).ToArray();
+        }
+
+        [Theory]
+        [InlineData("unicode_none.ost", "IPM_SUBTREE")]
+        [InlineData("ansi_permute.pst", "")]
+        public void Save_as_EML_writes_a_message_per_item_of_the_checked_folders(string p_strFile, string p_strTop)
+        {
+            string strDir = NewDir();
+            Assert.EndsWith(" exported successfully.", Export(p_strFile, 2, strDir, "exportThreadAsEML", new[] { "Deleted Items" }));
+            string strRoot;
+            Assert.Equal(s_arrItems.Select(s => s + ".eml"), Written(strDir, p_strTop, out strRoot));   // no Deleted Items
+
+            MimeMessage objReport = MimeMessage.Load(Path.Combine(strRoot, "Inbox/Recovered Item_1.eml"));
+            Assert.Equal("Quarterly report", objReport.Subject);
+            Assert.Equal("alice@example.com", objReport.From.Mailboxes.Single().Address);
+            Assert.Equal("Alice Example", objReport.From.Single().Name);
+            Assert.Equal("Bob Example|Carol Example", objReport.To.Single().Name + "|" + objReport.Cc.Single().Name);
+            Assert.Equal(s_strReport, Lf(objReport.TextBody));
+            MimePart objNotes = (MimePart)objReport.Attachments.Single();
+            Assert.Equal("notes.txt", objNotes.FileName);
+            MemoryStream objData = new MemoryStream();
+            objNotes.Content.DecodeTo(objData);
+            Assert.Equal(61, objData.Length);
+
+            MimeMessage objPicture = MimeMessage.Load(Path.Combine(strRoot, "Inbox/Recovered Item_2.eml"));
+            Assert.Contains("<img src=\"cid:logo123@example.com\"", objPicture.HtmlBody);
+            Assert.Equal("logo.png", objPicture.BodyParts.OfType<MimePart>().Single(p => p.ContentId == "logo123@example.com").FileName);
+            Assert.Empty(objPicture.Attachments);                                   // the picture is inline
+
+            MimePart objBig = (MimePart)MimeMessage.Load(Path.Combine(strRoot, "Inbox/Recovered Item_4.eml")).Attachments.Single();
+            objData = new MemoryStream();
+            objBig.Content.DecodeTo(objData);
+            Assert.Equal(Enumerable.Range(0, 20000).Select(i => (byte)(i % 251)), objData.ToArray());
+            Assert.Equal("This is a rich text note.\nSecond line of the rich text note.\n",
+                Lf(MimeMessage.Load(Path.Combine(strRoot, "Inbox/Recovered Item_3.eml")).TextBody));
+            Directory.Delete(strDir, true);
+        }
+
+        [Theory]
+        [InlineData("unicode_permute.pst", "")]
+        [InlineData("ansi_none.ost", "IPM_SUBTREE")]
+        public void Save_as_MSG_writes_an_Outlook_message_per_item_of_the_checked_folders(string p_strFile, string p_strTop)
+        {
+            string strDir = NewDir();
+            Assert.EndsWith(" exported successfully.", Export(p_strFile, 3, strDir, "exportThreadAsMSG", new[] { "Deleted Items" }));
+            string strRoot;
+            Assert.Equal(s_arrItems.Select(s => s + ".msg"), Written(strDir, p_strTop, out strRoot));
+
+            using (MsgReader.Outlook.Storage.Message objMsg = new MsgReader.Outlook.Storage.Message(Path.Combine(strRoot, "Inbox/Recovered Item_1.msg")))
+            {
+                Assert.Equal("Quarterly report", objMsg.Subject);
+                Assert.Equal("Alice Example <alice@example.com>", objMsg.Sender.DisplayName + " <" + objMsg.Sender.Email + ">");
+                Assert.Equal(new[] { "Bob Example To", "Carol Example Cc" }, objMsg.Recipients.Select(r => r.DisplayName + " " + r.Type).OrderBy(s => s));
+                Assert.Equal(s_strReport, Lf(objMsg.BodyText));
+                MsgReader.Outlook.Storage.Attachment objNotes = objMsg.Attachments.Cast<MsgReader.Outlook.Storage.Attachment>().Single();
+                Assert.Equal("notes.txt", objNotes.FileName);
+                Assert.Equal("Quarterly notes\r\nRevenue is up 12 percent.\r\nCosts are flat.\r\n", System.Text.Encoding.ASCII.GetString(objNotes.Data));
+            }
+            using (MsgReader.Outlook.Storage.Message objMsg = new MsgReader.Outlook.Storage.Message(Path.Combine(strRoot, "Calendar/Recovered Item_1.msg")))
+            {
+                Assert.Equal("Planning meeting|Room 4", objMsg.Subject + "|" + objMsg.Appointment.Location);
+            }
+            Directory.Delete(strDir, true);
+        }
+
+        [Theory]
+        [InlineData("unicode_none.ost", "\\IPM_SUBTREE")]
+        [InlineData("ansi_permute.pst", "")]
+        public void Save_as_PST_fills_the_store_with_the_checked_folders_and_the_path_to_them(string p_strFile, string p_strTop)
+        {
+            string strFile = Path.Combine(NewDir(), "out.pst");
+            // Inbox unchecked with its subfolder Projects checked again: Inbox is made, empty.
+            Assert.EndsWith(" exported successfully.", Export(p_strFile, 1, strFile, "exportThread", new[] { "Deleted Items", "Inbox" }, "Projects"));
+            string strTop = "Top of Personal Folders" + p_strTop;
+            string[] arrExpected = { "Top of Personal Folders", "Top of Personal Folders\\IPM_SUBTREE",
+                strTop + "\\Calendar", "\tIPM.Appointment\tPlanning meeting",
+                strTop + "\\Contacts", "\tIPM.Contact\tDana Contact", "\tIPM.DistList\tTeam List",
+                strTop + "\\Inbox", strTop + "\\Inbox\\Projects", "\tIPM.Note\tProject kickoff",
+                strTop + "\\Journal", "\tIPM.Activity\tPhone call", strTop + "\\Notes", "\tIPM.StickyNote\tRemember the milk",
+                strTop + "\\Sent Items", "\tIPM.Note\tRe: Quarterly report", strTop + "\\Tasks", "\tIPM.Task\tWrite summary" };
+            Assert.Equal(arrExpected.Where(s => p_strTop != "" || !s.EndsWith("IPM_SUBTREE")),
+                File.ReadAllLines(strFile).SkipWhile(s => !s.StartsWith("Top of Personal Folders")));
+            Directory.Delete(Path.GetDirectoryName(strFile), true);
+        }
+
+        [Fact]
+        public void A_finished_scan_enables_the_Save_as_PST_EML_and_MSG_menus_the_scan_disabled()
+        {
+            StartTests.RunWithDialogsClosed(lstDialogs =>
+            {
+                FrmMain frm = new FrmMain();
+                // As initUserControl: the menus are disabled and the scan's status goes to FrmMain.
+                Call(frm, "disableAllControls");
+                MainControl objMain = new MainControl(ScanTests.Fixture("unicode_none.pst"), frm);
+                objMain.Status += (s, e) => Call(frm, "update_Status", s, e);
+                Call(objMain, "scanThread_DoWork", null, new DoWorkEventArgs(null));
+                Call(objMain, "scanThread_RunWorkerCompleted", null, new RunWorkerCompletedEventArgs(null, null, false));
+                foreach (string strItem in new[] { "MenuItem_SaveAsPST", "saveAsEMLToolStripMenuItem", "saveAsMSGToolStripMenuItem",
+                                                   "Menu_ExportPST", "Menu_ExportAsEML", "Menu_ExportAsMSG" })
+                {
+                    Assert.True(StartTests.Field<ToolStripItem>(frm, strItem).Enabled, strItem);
+                }
+                objMain.Dispose();
+                frm.Dispose();
+            });
+        }
+
+        private static DataRow Row(params string[] p_arrColumnsAndValues)
+        {
+            DataTable dTbl = new DataTable();
+            for (int i = 0; i < p_arrColumnsAndValues.Length; i += 2)
+            {
+                dTbl.Columns.Add(p_arrColumnsAndValues[i]);
+            }
+            return dTbl.Rows.Add(p_arrColumnsAndValues.Where((s, i) => i % 2 == 1).ToArray());
+        }
+
+        [Fact]
+        public void The_32_bit_reader_maps_mail_by_the_base_mapper_with_inline_pictures_and_embedded_items()
+        {
+            PSTReaderManager objReader = null;
+            PSTReaderManager.m_StrFileFormat = "Outlook 97-2000 File format detected";
+            PSTReaderManager.setFileFormat(ref objReader);
+            Assert.Equal("PSTReader32Bit", objReader.GetType().Name);
+
+            EmailItem objInner = new EmailItem(2, Row("1a", "IPM.Note", "37", "Inner note", "1000", "Inner body"), null, null);
+            ContactItem objCard = new ContactItem(3, Row("1a", "IPM.Contact", "37", "Dana Contact", "3a06", "Dana"), null);
+            EmailItem objMail = new EmailItem(1, Row("1a", "IPM.Note.Custom", "37", "Outer", "c1a", "Alice Example", "c1f", "alice@example.com",
+                "e04", "Bob Example", "1013", "<p>logo: <img src=\"cid:logo1\"></p>"), null, null);
+            objMail.Attachments = new ArrayList
+            {
+                new Attachment { FileName = "logo.png", AsArray = new byte[] { 1, 2, 3 }, Type = 1, ContentID = "logo1", Hidden = true },
+                new Attachment { IsEmbedded = true, EmbeddedMessage = objInner, Type = 5, DisplayName = "Inner note" },
+                new Attachment { IsEmbedded = true, EmbeddedMessage = objCard, Type = 5 }
+            };
+            RDOMail objRDOMail = new RDOMail();
+            Assert.True(objReader.EmailItemToRDOMail(objMail, ref objRDOMail, true));
+            Assert.Equal("IPM.Note|Outer|Bob Example|False", objRDOMail.MessageClass + "|" + objRDOMail.Subject + "|" + objRDOMail.To + "|" + objRDOMail.Sent);
+
+            string strFile = Path.Combine(NewDir(), "outer.eml");
+            objRDOMail.SaveAs(strFile, rdoSaveAsType.olRFC822);
+            MimeMessage objSaved = MimeMessage.Load(strFile);
+            Assert.Equal("logo.png", objSaved.BodyParts.OfType<MimePart>().Single(p => p.ContentId == "logo1").FileName);
+            MessagePart[] arrEmbedded = objSaved.Attachments.OfType<MessagePart>().ToArray();
+            Assert.Equal(new[] { "Inner note", "Dana Contact" }, arrEmbedded.Select(p => p.Message.Subject));
+            Assert.Equal("Inner body", arrEmbedded[0].Message.TextBody.TrimEnd());
+            Directory.Delete(Path.GetDirectoryName(strFile), true);
+        }
+
+        [Fact]
+        public void The_64_bit_reader_maps_a_distribution_list_by_the_base_mapper()
+        {
+            PSTReaderManager objReader;
+            Assert.True(PSTReaderManager.CheckFileFormat(ScanTests.Fixture("unicode_none.pst"), out objReader));
+            Assert.True(objReader.Open(ScanTests.Fixture("unicode_none.pst"), false, true));
+            Folder objRoot, objTop, objContacts = null;
+            Assert.True(objReader.GetFolderObject(out objRoot, "290"));
+            objRoot.GetFolder(0, out objTop);
+            for (int i = 0; objContacts == null || objContacts.Name != "Contacts"; i++)
+            {
+                objTop.GetFolder(i, out objContacts);
+            }
+            object objItem = null;
+            int iType = 0;
+            Assert.True(objContacts.GetItem(1, out objItem, ref iType));
+            objReader.Close();
+
+            RDODistListItem objList = new RDODistListItem();
+            Assert.True(objReader.DistListItemToRDODistLst((DistListItem)objItem, ref objList));
+            Assert.Equal("IPM.DistList|Team List|Team List", objList.MessageClass + "|" + objList.Subject + "|" + objList.DLName);
+            Assert.Equal(new[] { "Alice Example <alice@example.com>", "Bob Example <bob@example.com>" },
+                StartTests.Field<List<string[]>>(objList, "m_lstMembers").Select(m => m[0] + " <" + m[1] + ">"));
+        }
+    }
+}
