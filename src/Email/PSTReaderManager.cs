@@ -756,30 +756,14 @@ namespace PrinoVex.Recovery.Email
         /// </summary>
         public static void setFileFormat(ref PSTReaderManager p_objReader)
         {
-            string strTypeName = null;
+            p_objReader = null;
             if (m_StrFileFormat == "Outlook 97-2000 File format detected")
             {
-                strTypeName = "PrinoVex.Recovery.Email.PSTReader32Bit";
+                p_objReader = new PSTReader32Bit();
             }
             else if (m_StrFileFormat == "Outlook 2003/2007/2010 File format detected")
             {
-                strTypeName = "PrinoVex.Recovery.Email.PSTReader64Bit";
-            }
-            p_objReader = null;
-            if (strTypeName == null)
-            {
-                return;
-            }
-            // The readers are made by name, so this class builds while a reader family is
-            // still left out of the build.
-            Type objType = typeof(PSTReaderManager).Assembly.GetType(strTypeName);
-            if (objType != null)
-            {
-                p_objReader = (PSTReaderManager)Activator.CreateInstance(objType);
-            }
-            else
-            {
-                m_RecoveryError = "Invalid PST file format";
+                p_objReader = new PSTReader64Bit();
             }
         }
     }
