@@ -303,68 +303,12 @@ namespace PrinoVex.Recovery.Email
         {
             MessageItem objAttachItem = new MessageItem();
             int iAttachType = 0;
-            long lngEmbeddedNid = 0;
-            bool bEmbedded = false;
 
             if (!readNodeBlocks(p_objEntry.DescID, p_objEntry.ListID, ref iAttachType, ref objAttachItem))
             {
                 return;
             }
-            if (p_contItemObj.attachmentObjectTable == null)
-            {
-                p_contItemObj.attachmentObjectTable = new DataTable();
-            }
-            foreach (MessageItem.listdata objData in objAttachItem.DataItems)
-            {
-                if (objData.ItemType == 0x3705 && objData.RefValue == 5)
-                {
-                    bEmbedded = true;
-                }
-                else if (objData.ItemType == 0x3701 && objData.RefType == 0x0D)
-                {
-                    // A subnode id, or a heap item holding the subnode id and the size.
-                    MessageItem.listdata objObject = objData;
-                    byte[] arrObject = new byte[0];
-                    if ((objObject.RefValue & 0x1F) != 0)
-                    {
-                        lngEmbeddedNid = (uint)objObject.RefValue;
-                    }
-                    else
-                    {
-                        getBinaryValue(ref objAttachItem, ref objObject, ref arrObject);
-                        if (arrObject.Length >= 4)
-                        {
-                            lngEmbeddedNid = BitConverter.ToUInt32(arrObject, 0);
-                        }
-                    }
-                }
-            }
-            if (bEmbedded && lngEmbeddedNid > 0)
-            {
-                foreach (SubnodeLeafEntry objSubEntry in objAttachItem.SLNodes ?? new ArrayList())
-                {
-                    if (objSubEntry.Id == lngEmbeddedNid)
-                    {
-                        BTreeDescLeafNode objEmbeddedNode = new BTreeDescLeafNode();
-                        objEmbeddedNode.Id = objSubEntry.Id;
-                        objEmbeddedNode.DescID = objSubEntry.DescID;
-                        objEmbeddedNode.ListID = objSubEntry.ListID;
-                        objEmbeddedNode.FileOffset = objSubEntry.FileOffset;
-                        if (p_contItemObj.m_dictEmbeddedMessagesNodes == null)
-                        {
-                            p_contItemObj.m_dictEmbeddedMessagesNodes = new Dictionary<long, BTreeDescLeafNode>();
-                        }
-                        p_contItemObj.m_dictEmbeddedMessagesNodes[p_objEntry.Id] = objEmbeddedNode;
-                        break;
-                    }
-                }
-                return;
-            }
-
-            DataRow dRowAttach = p_contItemObj.attachmentObjectTable.NewRow();
-            ReadDataRowFromMessageItem(ref objAttachItem, ref dRowAttach);
-            p_contItemObj.attachmentObjectTable.Rows.Add(dRowAttach);
-            objAttachItem.ByteArrPages = null;
+            addAttachmentObject(p_objEntry.Id, ref objAttachItem, ref p_contItemObj);
         }
         #endregion
 

@@ -164,69 +164,7 @@ namespace PrinoVex.Recovery.Email
                                 readListBlock(ref iAttachEncryption, ref objAttachListNode, ref objAttachItem);
                             }
 
-                            // An embedded message (PR_ATTACH_METHOD 5) lies in a subnode of the
-                            // attachment, named by PR_ATTACH_DATA_OBJ; recoverItem reads it.
-                            long lngEmbeddedNid = 0;
-                            bool bEmbedded = false;
-                            foreach (MessageItem.listdata objData in objAttachItem.DataItems)
-                            {
-                                if (objData.ItemType == 0x3705 && objData.RefValue == 5)
-                                {
-                                    bEmbedded = true;
-                                }
-                                else if (objData.ItemType == 0x3701 && objData.RefType == 0x0D)
-                                {
-                                    MessageItem.listdata objObject = objData;
-                                    byte[] arrObject = new byte[0];
-                                    if ((objObject.RefValue & 0x1F) != 0)
-                                    {
-                                        lngEmbeddedNid = (uint)objObject.RefValue;
-                                    }
-                                    else
-                                    {
-                                        // The heap item holds the subnode id and the size.
-                                        getBinaryValue(ref objAttachItem, ref objObject, ref arrObject);
-                                        if (arrObject.Length >= 4)
-                                        {
-                                            lngEmbeddedNid = BitConverter.ToUInt32(arrObject, 0);
-                                        }
-                                    }
-                                }
-                            }
-                            // recoverEmbeddedAttachments adds the rows of embedded messages to this table.
-                            if (p_contItemObj.attachmentObjectTable == null)
-                            {
-                                p_contItemObj.attachmentObjectTable = new DataTable();
-                            }
-                            if (bEmbedded && lngEmbeddedNid > 0 && objAttachItem.SLNodes != null)
-                            {
-                                foreach (SubnodeLeafEntry objSubEntry in objAttachItem.SLNodes)
-                                {
-                                    if (objSubEntry.Id == lngEmbeddedNid)
-                                    {
-                                        BTreeDescLeafNode objEmbeddedNode = new BTreeDescLeafNode();
-                                        objEmbeddedNode.Id = objSubEntry.Id;
-                                        objEmbeddedNode.DescID = objSubEntry.DescID;
-                                        objEmbeddedNode.ListID = objSubEntry.ListID;
-                                        objEmbeddedNode.FileOffset = objSubEntry.FileOffset;
-                                        if (p_contItemObj.m_dictEmbeddedMessagesNodes == null)
-                                        {
-                                            p_contItemObj.m_dictEmbeddedMessagesNodes = new Dictionary<long, BTreeDescLeafNode>();
-                                        }
-                                        if (!p_contItemObj.m_dictEmbeddedMessagesNodes.ContainsKey(objEntry.Id))
-                                        {
-                                            p_contItemObj.m_dictEmbeddedMessagesNodes.Add(objEntry.Id, objEmbeddedNode);
-                                        }
-                                        break;
-                                    }
-                                }
-                                break;
-                            }
-
-                            DataRow dRowAttach = p_contItemObj.attachmentObjectTable.NewRow();
-                            ReadDataRowFromMessageItem(ref objAttachItem, ref dRowAttach);
-                            p_contItemObj.attachmentObjectTable.Rows.Add(dRowAttach);
-                            objAttachItem.ByteArrPages = null;
+                            addAttachmentObject(objEntry.Id, ref objAttachItem, ref p_contItemObj);
                             break;
                         default:
                             // Data of a value too large for the heap, or the rows of a table.

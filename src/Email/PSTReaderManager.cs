@@ -280,6 +280,74 @@ namespace PrinoVex.Recovery.Email
         }
 
         /// <summary>
+        /// Files the attachment object p_objAttachItem (subnode p_lngAttachNid of an item) under
+        /// p_contItemObj: an embedded message (PR_ATTACH_METHOD 5) by the subnode its
+        /// PR_ATTACH_DATA_OBJ names, for recoverItem to read; any other attachment as a row of
+        /// the attachment table.
+        /// </summary>
+        protected void addAttachmentObject(long p_lngAttachNid, ref MessageItem p_objAttachItem, ref MessageItem p_contItemObj)
+        {
+            long lngEmbeddedNid = 0;
+            bool bEmbedded = false;
+            foreach (MessageItem.listdata objData in p_objAttachItem.DataItems)
+            {
+                if (objData.ItemType == 0x3705 && objData.RefValue == 5)
+                {
+                    bEmbedded = true;
+                }
+                else if (objData.ItemType == 0x3701 && objData.RefType == 0x0D)
+                {
+                    // A subnode id, or a heap item holding the subnode id and the size.
+                    MessageItem.listdata objObject = objData;
+                    byte[] arrObject = new byte[0];
+                    if ((objObject.RefValue & 0x1F) != 0)
+                    {
+                        lngEmbeddedNid = (uint)objObject.RefValue;
+                    }
+                    else
+                    {
+                        getBinaryValue(ref p_objAttachItem, ref objObject, ref arrObject);
+                        if (arrObject.Length >= 4)
+                        {
+                            lngEmbeddedNid = BitConverter.ToUInt32(arrObject, 0);
+                        }
+                    }
+                }
+            }
+            // recoverEmbeddedAttachments adds the rows of embedded messages to this table.
+            if (p_contItemObj.attachmentObjectTable == null)
+            {
+                p_contItemObj.attachmentObjectTable = new DataTable();
+            }
+            if (bEmbedded && lngEmbeddedNid > 0)
+            {
+                foreach (SubnodeLeafEntry objSubEntry in p_objAttachItem.SLNodes ?? new ArrayList())
+                {
+                    if (objSubEntry.Id == lngEmbeddedNid)
+                    {
+                        BTreeDescLeafNode objEmbeddedNode = new BTreeDescLeafNode();
+                        objEmbeddedNode.Id = objSubEntry.Id;
+                        objEmbeddedNode.DescID = objSubEntry.DescID;
+                        objEmbeddedNode.ListID = objSubEntry.ListID;
+                        objEmbeddedNode.FileOffset = objSubEntry.FileOffset;
+                        if (p_contItemObj.m_dictEmbeddedMessagesNodes == null)
+                        {
+                            p_contItemObj.m_dictEmbeddedMessagesNodes = new Dictionary<long, BTreeDescLeafNode>();
+                        }
+                        p_contItemObj.m_dictEmbeddedMessagesNodes[p_lngAttachNid] = objEmbeddedNode;
+                        break;
+                    }
+                }
+                return;
+            }
+
+            DataRow dRowAttach = p_contItemObj.attachmentObjectTable.NewRow();
+            ReadDataRowFromMessageItem(ref p_objAttachItem, ref dRowAttach);
+            p_contItemObj.attachmentObjectTable.Rows.Add(dRowAttach);
+            p_objAttachItem.ByteArrPages = null;
+        }
+
+        /// <summary>
         /// Fills p_dataRowObj (adding the columns its table lacks) with the properties of
         /// p_contItemObj. Columns: the property id in hex as ToString("x") gives it ("37",
         /// "e07", "1000"); a named property (0x8000 and above) under its numeric name (LID) in
