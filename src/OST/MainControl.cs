@@ -1951,13 +1951,11 @@ namespace PrinoVex.Recovery.OST
             {
                 if (e.ProgressPercentage >= 100)
                 {
-                    m_strDisplayMsg = "Recovering  " + m_strFileExtension + " File...";
-                    setPercentStatus(100, m_strDisplayMsg);
+                    setPercentStatus(100, "Recovering  " + m_strFileExtension + " File...");
                 }
                 else
                 {
-                    m_strDisplayMsg = "Recovering  " + m_strFileExtension + " File...";
-                    setPercentStatus(e.ProgressPercentage, m_strDisplayMsg);
+                    setPercentStatus(e.ProgressPercentage, "Recovering  " + m_strFileExtension + " File...");
                 }
             }
             catch (Exception exObj)

@@ -415,7 +415,110 @@ namespace Redemption
             {
                 arrMsg = WithMessageClass(arrMsg, p_objItem.MessageClass);
             }
+            RDODistListItem pDistListObj = p_objItem as RDODistListItem;
+            if (pDistListObj != null && pDistListObj.m_lstMembers.Count > 0)
+            {
+                arrMsg = WithDistListMembers(arrMsg, pDistListObj.m_lstMembers);
+            }
             return arrMsg;
+        }
+
+        // Outlook keeps a list's members in the named properties PidLidDistributionListMembers (0x8055)
+        // and PidLidDistributionListOneOffMembers (0x8054) of PSETID_Address ([MS-OXOCNTC]), here both
+        // as one-off entry ids. MsgKit writes no multiple binary values, so they are added to the .msg
+        // here ([MS-OXMSG]): the named property mapping (GUID, entry and hash bucket streams), a length
+        // stream and a stream per value for each, and their entries in the property stream.
+        private static byte[] WithDistListMembers(byte[] p_arrMsg, List<string[]> p_lstMembers)
+        {
+            Guid objAddressGuid = new Guid("00062004-0000-0000-C000-000000000046");
+            uint[] arrIds = { 0x8055, 0x8054 };
+            using (MemoryStream pFileObj = new MemoryStream())
+            {
+                pFileObj.Write(p_arrMsg, 0, p_arrMsg.Length);
+                pFileObj.Position = 0;
+                using (OpenMcdf.RootStorage pRootObj = OpenMcdf.RootStorage.Open(pFileObj, OpenMcdf.StorageModeFlags.LeaveOpen))
+                {
+                    OpenMcdf.Storage pNameIdObj = pRootObj.OpenStorage("__nameid_version1.0");
+                    byte[] arrGuids = readStream(pNameIdObj, "__substg1.0_00020102");
+                    byte[] arrEntries = readStream(pNameIdObj, "__substg1.0_00030102");
+                    ushort iGuidIndex = (ushort)(3 + arrGuids.Length / 16);
+                    writeStream(pNameIdObj, "__substg1.0_00020102", arrGuids, objAddressGuid.ToByteArray());
+
+                    List<byte> lstProps = new List<byte>(readStream(pRootObj, "__properties_version1.0"));
+                    foreach (uint iId in arrIds)
+                    {
+                        ushort iPropIndex = (ushort)(arrEntries.Length / 8);
+                        byte[] arrEntry = new byte[8];
+                        BitConverter.GetBytes(iId).CopyTo(arrEntry, 0);
+                        BitConverter.GetBytes((ushort)(iGuidIndex << 1)).CopyTo(arrEntry, 4);
+                        BitConverter.GetBytes(iPropIndex).CopyTo(arrEntry, 6);
+                        arrEntries = concat(arrEntries, arrEntry);
+                        string strBucket = string.Format("__substg1.0_{0:X4}0102", 0x1000 + (iId ^ (uint)(iGuidIndex << 1)) % 0x1F);
+                        writeStream(pNameIdObj, strBucket, pNameIdObj.ContainsEntry(strBucket) ? readStream(pNameIdObj, strBucket) : new byte[0], arrEntry);
+
+                        string strTag = string.Format("__substg1.0_{0:X4}1102", 0x8000 + iPropIndex);
+                        byte[] arrLengths = new byte[0];
+                        for (int iIndex = 0; iIndex < p_lstMembers.Count; iIndex++)
+                        {
+                            byte[] arrValue = oneOffEntryId(p_lstMembers[iIndex]);
+                            writeStream(pRootObj, strTag + "-" + iIndex.ToString("X8"), new byte[0], arrValue);
+                            arrLengths = concat(arrLengths, BitConverter.GetBytes((long)arrValue.Length));
+                        }
+                        writeStream(pRootObj, strTag, new byte[0], arrLengths);
+                        // Property stream entry: tag, flags (readable, writable), size of the length stream, reserved.
+                        lstProps.AddRange(BitConverter.GetBytes((uint)(0x8000 + iPropIndex) << 16 | 0x1102));
+                        lstProps.AddRange(BitConverter.GetBytes(6));
+                        lstProps.AddRange(BitConverter.GetBytes((long)arrLengths.Length));
+                    }
+                    writeStream(pNameIdObj, "__substg1.0_00030102", arrEntries, new byte[0]);
+                    writeStream(pRootObj, "__properties_version1.0", lstProps.ToArray(), new byte[0]);
+                    pRootObj.Flush();
+                }
+                return pFileObj.ToArray();
+            }
+        }
+
+        // A one-off entry id ([MS-OXCDATA] 2.2.5.1) of a member kept as name, address and address type:
+        // flags 0, MAPI_ONE_OFF_UID, version 0, the flags MAPI_ONE_OFF_UNICODE and
+        // MAPI_ONE_OFF_NO_RICH_INFO, then name, address type and address as null-terminated Unicode strings.
+        private static byte[] oneOffEntryId(string[] p_arrMember)
+        {
+            byte[] arrEntry = { 0, 0, 0, 0, 0x81, 0x2B, 0x1F, 0xA4, 0xBE, 0xA3, 0x10, 0x19, 0x9D, 0x6E, 0x00, 0xDD,
+                                0x01, 0x0F, 0x54, 0x02, 0x00, 0x00, 0x01, 0x80 };
+            foreach (string strValue in new string[] { p_arrMember[0], p_arrMember[2], p_arrMember[1] })
+            {
+                arrEntry = concat(arrEntry, Encoding.Unicode.GetBytes((strValue ?? string.Empty) + "\0"));
+            }
+            return arrEntry;
+        }
+
+        private static byte[] concat(byte[] p_arrFirst, byte[] p_arrSecond)
+        {
+            byte[] arrResult = new byte[p_arrFirst.Length + p_arrSecond.Length];
+            p_arrFirst.CopyTo(arrResult, 0);
+            p_arrSecond.CopyTo(arrResult, p_arrFirst.Length);
+            return arrResult;
+        }
+
+        private static byte[] readStream(OpenMcdf.Storage p_objStorage, string p_strName)
+        {
+            using (OpenMcdf.CfbStream pStreamObj = p_objStorage.OpenStream(p_strName))
+            {
+                byte[] arrData = new byte[pStreamObj.Length];
+                pStreamObj.Read(arrData, 0, arrData.Length);
+                return arrData;
+            }
+        }
+
+        // Writes p_arrData followed by p_arrMore into the stream p_strName, made if it is not there.
+        private static void writeStream(OpenMcdf.Storage p_objStorage, string p_strName, byte[] p_arrData, byte[] p_arrMore)
+        {
+            using (OpenMcdf.CfbStream pStreamObj = p_objStorage.ContainsEntry(p_strName) ? p_objStorage.OpenStream(p_strName) : p_objStorage.CreateStream(p_strName))
+            {
+                pStreamObj.SetLength(0);
+                pStreamObj.Write(p_arrData, 0, p_arrData.Length);
+                pStreamObj.Write(p_arrMore, 0, p_arrMore.Length);
+            }
         }
 
         // Rewrites PR_MESSAGE_CLASS_W of a .msg file: its string stream and, in the top-level

@@ -41,7 +41,8 @@ namespace OSTRecovery.Tests
         /// <summary>
         /// Scans the fixture, unchecks p_arrUnchecked then checks p_arrChecked, runs RecoverAs as
         /// FrmMain's Save as handlers do past the licence check, waits for the export worker to end
-        /// (its completion reaches only a process's first UI thread under Mono) and returns its message.
+        /// (its completion reaches only a process's first UI thread under Mono), runs its progress
+        /// handler and returns its message.
         /// </summary>
         private static string Export(string p_strFile, int p_iOption, string p_strTarget, string p_strWorker,
                                      string[] p_arrUnchecked, params string[] p_arrChecked)
@@ -68,11 +69,23 @@ namespace OSTRecovery.Tests
                 {
                     Application.DoEvents();
                 }
+                // The progress the worker reported, which the message loop runs before its completion.
+                Call(objMain, p_strWorker + "_ProgressChanged", null, new ProgressChangedEventArgs(100, null));
                 strMessage = StartTests.Field<string>(objMain, "m_strDisplayMsg");
                 objMain.Dispose();
                 frm.Dispose();
             });
             return strMessage;
+        }
+
+        private static byte[] Bytes(OpenMcdf.Storage p_objStorage, string p_strStream)
+        {
+            using (OpenMcdf.CfbStream objStream = p_objStorage.OpenStream(p_strStream))
+            {
+                byte[] arrData = new byte[objStream.Length];
+                objStream.Read(arrData, 0, arrData.Length);
+                return arrData;
+            }
         }
 
         private static string NewDir()
@@ -150,6 +163,29 @@ namespace OSTRecovery.Tests
             using (MsgReader.Outlook.Storage.Message objMsg = new MsgReader.Outlook.Storage.Message(Path.Combine(strRoot, "Calendar/Recovered Item_1.msg")))
             {
                 Assert.Equal("Planning meeting|Room 4", objMsg.Subject + "|" + objMsg.Appointment.Location);
+            }
+            using (MsgReader.Outlook.Storage.Message objMsg = new MsgReader.Outlook.Storage.Message(Path.Combine(strRoot, "Contacts/Recovered Item_2.msg")))
+            {
+                Assert.Equal("Team List", objMsg.Subject);
+            }
+            // The list's members: PSETID_Address's 0x8055 and 0x8054 map to the ids 0x8000 + the index of their
+            // entry in the entry stream; each holds a length stream and a one-off entry id per member ([MS-OXMSG]).
+            using (OpenMcdf.RootStorage objRoot = OpenMcdf.RootStorage.OpenRead(Path.Combine(strRoot, "Contacts/Recovered Item_2.msg")))
+            {
+                OpenMcdf.Storage objNameId = objRoot.OpenStorage("__nameid_version1.0");
+                byte[] arrGuids = Bytes(objNameId, "__substg1.0_00020102");
+                byte[] arrEntries = Bytes(objNameId, "__substg1.0_00030102");
+                foreach (uint iLid in new uint[] { 0x8055, 0x8054 })
+                {
+                    int iEntry = Enumerable.Range(0, arrEntries.Length / 8).Single(i => BitConverter.ToUInt32(arrEntries, i * 8) == iLid
+                        && new Guid(arrGuids.Skip((BitConverter.ToUInt16(arrEntries, i * 8 + 4) / 2 - 3) * 16).Take(16).ToArray())
+                           == new Guid("00062004-0000-0000-C000-000000000046"));
+                    string strTag = string.Format("__substg1.0_{0:X4}1102", 0x8000 + BitConverter.ToUInt16(arrEntries, iEntry * 8 + 6));
+                    IEnumerable<string> arrMembers = Enumerable.Range(0, Bytes(objRoot, strTag).Length / 8)
+                        .Select(i => Bytes(objRoot, strTag + "-" + i.ToString("X8")))
+                        .Select(arrEntry => System.Text.Encoding.Unicode.GetString(arrEntry, 24, arrEntry.Length - 24));   // after the 24-byte header
+                    Assert.Equal(new[] { "Alice Example\0SMTP\0alice@example.com\0", "Bob Example\0SMTP\0bob@example.com\0" }, arrMembers);
+                }
             }
             Directory.Delete(strDir, true);
         }
