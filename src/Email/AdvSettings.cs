@@ -9,9 +9,5 @@ namespace PrinoVex.Recovery.Email
     public class AdvSettings
     {
         public string strTempDirPath = null;
-
-        public AdvSettings()
-        {
-        }
     }
 }

@@ -207,31 +207,11 @@ namespace PrinoVex.Recovery.Email
                 }
                 dTblItem.Rows.Add(dRowItem);
 
-                switch ((RecoverableItemsTypes)iItemType)
+                p_objItem = PSTReaderManager.MapObjectByItemType(objDescNode, dTblAttachments, dTblRecipients,
+                    dRowItem, iItemType, ref p_objItem);
+                if (p_objItem == null)
                 {
-                    case RecoverableItemsTypes.EMAILITEM:
-                        p_objItem = new EmailItem(objDescNode.Id, dRowItem, dTblAttachments, dTblRecipients);
-                        break;
-                    case RecoverableItemsTypes.CONTACTITEM:
-                        p_objItem = new ContactItem(objDescNode.Id, dRowItem, dTblAttachments);
-                        break;
-                    case RecoverableItemsTypes.APPOINTMENTITEM:
-                        p_objItem = new AppointmentItem(objDescNode.Id, dRowItem, dTblAttachments, dTblRecipients);
-                        break;
-                    case RecoverableItemsTypes.NOTEITEM:
-                        p_objItem = new NoteItem(objDescNode.Id, dRowItem, dTblAttachments);
-                        break;
-                    case RecoverableItemsTypes.TASKITEM:
-                        p_objItem = new TaskItem(objDescNode.Id, dRowItem, dTblAttachments);
-                        break;
-                    case RecoverableItemsTypes.JOURNALITEM:
-                        p_objItem = new JournalItem(objDescNode.Id, dRowItem, dTblAttachments);
-                        break;
-                    case RecoverableItemsTypes.DISTLISTITEM:
-                        p_objItem = new DistListItem(objDescNode.Id, dRowItem, dTblAttachments);
-                        break;
-                    default:
-                        return false;
+                    return false;
                 }
                 p_iItemType = iItemType;
                 return true;

@@ -108,34 +108,6 @@ namespace PrinoVex.Recovery.Email
         }
 
         /// <summary>
-        /// Splits a heap reference (HID) into its map page number (bits 16-31) and its record
-        /// number (bits 5-15).
-        /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private bool readRefValue(int p_iRefValue, ref int p_iMapPageNo,
-            ref int p_iMapRecordNo)
-        {
-            p_iMapPageNo = -1; p_iMapRecordNo = -1;
-            try
-            {
-                int iTmp = (int)(p_iRefValue & 0xFFFF0000);
-                iTmp = iTmp >> 16;
-                p_iMapPageNo = iTmp;
-
-                iTmp = p_iRefValue & 0xFFFF;
-                iTmp = iTmp >> 5;
-                p_iMapRecordNo = iTmp;
-                return true;
-            }
-            catch (Exception exp)
-            {
-                PSTReaderManager.m_objLogFile.Fatal(exp.Message);
-                PSTReaderManager.m_objLogFile.Fatal(exp.StackTrace);
-                return false;
-            }
-        }
-
-        /// <summary>
         /// Reads the table context of a node (its data block and subnodes) into p_dataTable.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -177,15 +149,40 @@ namespace PrinoVex.Recovery.Email
 
         #region Reading of an item
         /// <summary>
-        /// Reads one item of a folder (Folder.GetItem): its properties into p_dataRowObj
-        /// (ReadDataRowFromMessageItem), its attachment objects into p_allAttachments and its
-        /// recipient table into p_allRecipient (both from readListBlock); p_iMailItemType gets
-        /// its kind (MAPIItemType).
+        /// Reads one item of a folder (Folder.GetItem): the item itself (recoverItemBase), then
+        /// a row in its attachment table for each message embedded in it
+        /// (recoverEmbeddedAttachments); p_iMailItemType gets its kind (MAPIItemType).
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal override bool recoverItem(BTreeDescLeafNode p_contactObj,
             ref DataRow p_dataRowObj,
             out DataTable p_allAttachments, out DataTable p_allRecipient, ref int p_iMailItemType)
+        {
+            MessageItem contItemObj = null;
+
+            if (!recoverItemBase(p_contactObj, ref p_dataRowObj, out p_allAttachments, out p_allRecipient,
+                ref p_iMailItemType, ref contItemObj))
+            {
+                return false;
+            }
+            // Embedded messages come after the item itself, a row each in its attachment table.
+            if (contItemObj.m_dictEmbeddedMessagesNodes != null)
+            {
+                recoverEmbeddedAttachments(ref p_allAttachments, contItemObj);
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Reads the node p_contactObj alone: its properties into p_dataRowObj
+        /// (ReadDataRowFromMessageItem), its attachment objects into p_allAttachments and its
+        /// recipient table into p_allRecipient (both from readListBlock); p_iMailItemType gets
+        /// its kind (MAPIItemType) and p_contItemObj, on success, the item read.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal override bool recoverItemBase(BTreeDescLeafNode p_contactObj,
+            ref DataRow p_dataRowObj, out DataTable p_allAttachments,
+            out DataTable p_allRecipient, ref int p_iMailItemType, ref MessageItem p_contItemObj)
         {
             MessageItem contItemObj = new MessageItem();
 
@@ -201,13 +198,8 @@ namespace PrinoVex.Recovery.Email
                 ReadDataRowFromMessageItem(ref contItemObj, ref p_dataRowObj);
                 p_allAttachments = contItemObj.attachmentObjectTable;
                 p_allRecipient = contItemObj.recipientTable;
-
-                // Embedded messages come after the item itself, a row each in its attachment table.
-                if (contItemObj.m_dictEmbeddedMessagesNodes != null)
-                {
-                    recoverEmbeddedAttachments(p_allAttachments, contItemObj);
-                }
                 contItemObj.ByteArrPages = null;
+                p_contItemObj = contItemObj;
                 return true;
             }
             catch (Exception exp)
@@ -215,80 +207,6 @@ namespace PrinoVex.Recovery.Email
                 m_objLogFile.Fatal(exp.Message);
                 m_objLogFile.Fatal(exp.StackTrace);
                 return false;
-            }
-        }
-
-        /// <summary>
-        /// Adds a row to p_allAttachments for each message embedded in p_contItemObj, as the
-        /// item classes read them: "Embedded,bool" (true; the other rows false), the item object
-        /// "EmbeddedMessageObj,object" (EmailItem, ContactItem, ...) and its kind
-        /// "EmbeddedMessageType,int". In the preview only the message's own properties are read.
-        /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private void recoverEmbeddedAttachments(DataTable p_allAttachments, MessageItem p_contItemObj)
-        {
-            if (!p_allAttachments.Columns.Contains("Embedded,bool"))
-            {
-                p_allAttachments.Columns.Add("Embedded,bool", typeof(bool));
-                foreach (DataRow dRowObj in p_allAttachments.Rows)
-                {
-                    dRowObj["Embedded,bool"] = false;
-                }
-                p_allAttachments.Columns.Add("EmbeddedMessageObj,object", typeof(object));
-                p_allAttachments.Columns.Add("EmbeddedMessageType,int", typeof(int));
-            }
-            foreach (BTreeDescLeafNode objNode in p_contItemObj.m_dictEmbeddedMessagesNodes.Values)
-            {
-                DataTable dTblItem = new DataTable();
-                DataRow dRowItem = dTblItem.NewRow();
-                DataTable dTblAttachments = null;
-                DataTable dTblRecipients = null;
-                int iItemType = (int)MAPIItemType.MailItem;
-                if (PSTReaderManager.IsPreview)
-                {
-                    MessageItem objEmbeddedItem = new MessageItem();
-                    if (readNodeBlocks(objNode.DescID, 0, ref iItemType, ref objEmbeddedItem))
-                    {
-                        ReadDataRowFromMessageItem(ref objEmbeddedItem, ref dRowItem);
-                    }
-                }
-                else
-                {
-                    recoverItem(objNode, ref dRowItem, out dTblAttachments, out dTblRecipients, ref iItemType);
-                }
-                dTblItem.Rows.Add(dRowItem);
-
-                object objItem = null;
-                switch ((MAPIItemType)iItemType)
-                {
-                    case MAPIItemType.MailItem:
-                        objItem = new EmailItem(objNode.Id, dRowItem, dTblAttachments, dTblRecipients);
-                        break;
-                    case MAPIItemType.ContactItem:
-                        objItem = new ContactItem(objNode.Id, dRowItem, dTblAttachments);
-                        break;
-                    case MAPIItemType.AppointmentItem:
-                        objItem = new AppointmentItem(objNode.Id, dRowItem, dTblAttachments, dTblRecipients);
-                        break;
-                    case MAPIItemType.NoteItem:
-                        objItem = new NoteItem(objNode.Id, dRowItem, dTblAttachments);
-                        break;
-                    case MAPIItemType.TaskItem:
-                        objItem = new TaskItem(objNode.Id, dRowItem, dTblAttachments);
-                        break;
-                    case MAPIItemType.JournalItem:
-                        objItem = new JournalItem(objNode.Id, dRowItem, dTblAttachments);
-                        break;
-                    case MAPIItemType.DistListItem:
-                        objItem = new DistListItem(objNode.Id, dRowItem, dTblAttachments);
-                        break;
-                }
-
-                DataRow dRowAttach = p_allAttachments.NewRow();
-                dRowAttach["Embedded,bool"] = true;
-                dRowAttach["EmbeddedMessageObj,object"] = objItem;
-                dRowAttach["EmbeddedMessageType,int"] = iItemType;
-                p_allAttachments.Rows.Add(dRowAttach);
             }
         }
 

@@ -940,31 +940,5 @@ namespace PrinoVex.Recovery.Email
 			}
 		}
 		
-		/// <summary>
-        /// Function to convert RawData to binary data
-        /// </summary>
-        /// <param name="p_contItemObj">MessageItem object corresponding to the mail item</param>
-        /// <param name="p_data">List_Data object from where the ItemValue has to be read</param>
-        /// <param name="arrBuffer">value extracted</param>
-		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void getBinaryValue(ref MessageItem p_contItemObj,ref MessageItem.listdata p_data,ref byte[] arrBuffer)
-        {
-			arrBuffer = new byte[0];
-			
-			readRefValuefull(ref p_contItemObj,ref p_data);
-			if(p_data.Data == null && p_data.PageNo >= 0 && p_data.PageNo < p_contItemObj.ByteArrPages.Count 
-				&& p_data.BeginOffset >= 0 && p_data.ItemSize > 0 
-				&& (p_data.BeginOffset+p_data.ItemSize) < ((byte[])p_contItemObj.ByteArrPages[p_data.PageNo]).Length)
-			{
-				arrBuffer = new byte[p_data.ItemSize];
-				Array.Copy((byte[])p_contItemObj.ByteArrPages[p_data.PageNo],(int)p_data.BeginOffset,arrBuffer,0,p_data.ItemSize);
-			}
-			else if (p_data.Data != null)
-			{
-				// List-node data is returned as the same array, not a copy, so changing arrBuffer
-				// also changes the cached node data.
-				arrBuffer = (byte[])p_data.Data;
-			}
-		}
 	}
 }

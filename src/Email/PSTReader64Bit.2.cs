@@ -415,85 +415,10 @@ namespace PrinoVex.Recovery.Email
                             {
                                 try
                                 {
-                                    string strValue = string.Empty;
                                     nType = 0;
                                     nIndex = 0;
 
-                                    string strColName = _7cDataElement.ItemType.ToString("x");
-                                    int dwValue = 0;
-
-                                    if (_7cDataElement.RefType == 0x02)
-                                    {
-                                        dwValue = BitConverter.ToInt16(_7cDataElement.Data, 0);
-                                        objDataRow[strColName] = dwValue.ToString(); ;
-                                    }
-                                    else if (_7cDataElement.RefType == 0x03)
-                                    {
-                                        dwValue = BitConverter.ToInt32(_7cDataElement.Data, 0);
-                                        objDataRow[strColName] = dwValue.ToString();
-                                    }
-                                    else if (_7cDataElement.RefType == 0x04)
-                                    {
-                                        objDataRow[strColName] = BitConverter.ToSingle(_7cDataElement.Data, 0).ToString();
-                                    }
-                                    else if (_7cDataElement.RefType == 0x05)
-                                    {
-                                        objDataRow[strColName] = BitConverter.ToDouble(_7cDataElement.Data, 0).ToString();
-                                    }
-                                    else if (_7cDataElement.RefType == 0x06)
-                                    {
-                                        objDataRow[strColName] = BitConverter.ToInt64(_7cDataElement.Data, 0).ToString();
-                                    }
-                                    else if (_7cDataElement.RefType == 0x07)
-                                    {
-                                        DateTime objDateTime = DateTime.FromFileTime(BitConverter.ToInt64(_7cDataElement.Data, 0));
-                                        objDataRow[strColName] = objDateTime.ToString();
-                                    }
-                                    else if (_7cDataElement.RefType == 0x0a)
-                                    {
-                                        dwValue = BitConverter.ToInt32(_7cDataElement.Data, 0);
-                                        objDataRow[strColName] = dwValue.ToString();
-                                    }
-                                    else if (_7cDataElement.RefType == 0x0b)
-                                    {
-                                        if (BitConverter.ToBoolean(_7cDataElement.Data, 0))
-                                            objDataRow[strColName] = "1";
-                                        else
-                                            objDataRow[strColName] = "0";
-                                    }
-                                    else if (_7cDataElement.RefType == 0x14)
-                                    {
-                                        objDataRow[strColName] = BitConverter.ToUInt64(_7cDataElement.Data, 0).ToString();
-                                    }
-                                    else if (_7cDataElement.RefType == 0x40)
-                                    {
-                                        DateTime objDateTime = DateTime.FromFileTime(BitConverter.ToInt64(_7cDataElement.Data, 0));
-                                        objDataRow[strColName] = objDateTime.ToString();
-                                    }
-                                    else if (_7cDataElement.RefType == 0x1e)
-                                    {
-                                        strValue = System.Text.Encoding.UTF8.GetString(System.Text.Encoding.Convert(System.Text.Encoding.GetEncoding("iso-8859-1"),
-                                            System.Text.Encoding.UTF8, _7cDataElement.Data));
-                                        objDataRow[strColName] = strValue;
-                                    }
-
-                                    else if (_7cDataElement.RefType == 0x1f)
-                                    {
-                                        strValue = System.Text.Encoding.Unicode.GetString(_7cDataElement.Data);
-                                        objDataRow[strColName] = strValue;
-                                    }
-                                    else if (_7cDataElement.RefType == 0x48)
-                                    {
-                                        if (_7cDataElement.Data.Length != 16) continue;
-                                        Guid objGUID = new Guid(_7cDataElement.Data);
-                                        objDataRow[strColName] = objGUID.ToString();
-                                    }
-                                    else if (_7cDataElement.RefType == 0x102)
-                                    {
-                                        System.Text.StringBuilder sb;
-                                        hexBytesToString(_7cDataElement.Data, 0, _7cDataElement.Data.Length, out sb);
-                                        objDataRow[strColName] = sb;
-                                    }
+                                    read7CCellValue(_7cDataElement, objDataRow);
                                 }
                                 catch (Exception ex)
                                 {

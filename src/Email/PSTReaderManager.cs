@@ -203,46 +203,49 @@ namespace PrinoVex.Recovery.Email
         #endregion
 
         #region Members the readers override
-        public virtual event OnItemFound ItemFound
-        {
-            add { }
-            remove { }
-        }
+        /// <summary>
+        /// Raised while a scan runs, so the user interface can show its progress.
+        /// </summary>
+        public abstract event OnItemFound ItemFound;
 
-        public virtual event OnExportProgress ExportProgress
-        {
-            add { }
-            remove { }
-        }
+        /// <summary>
+        /// Raised while an export runs, so the user interface can show its progress.
+        /// </summary>
+        public abstract event OnExportProgress ExportProgress;
 
-        public virtual bool Open(string strFileName, bool bThoroughScan, bool bRecoverDeletedItems)
-        {
-            return false;
-        }
+        /// <summary>
+        /// Opens the file strFileName and scans it: nodes, folders and items (a thorough scan
+        /// when bThoroughScan, deleted items too when bRecoverDeletedItems). False when the scan
+        /// fails or is stopped.
+        /// </summary>
+        public abstract bool Open(string strFileName, bool bThoroughScan, bool bRecoverDeletedItems);
 
-        public virtual bool Close()
-        {
-            return true;
-        }
+        /// <summary>
+        /// Closes the file of the scan.
+        /// </summary>
+        public abstract bool Close();
 
-        public virtual bool GetFolderObject(out Folder p_FolderObj, string p_strFolderID)
-        {
-            p_FolderObj = null;
-            return false;
-        }
+        /// <summary>
+        /// Gives the Folder whose folder id is p_strFolderID; false when the scan found none.
+        /// </summary>
+        public abstract bool GetFolderObject(out Folder p_FolderObj, string p_strFolderID);
 
         /// <summary>
         /// Reads one item of a folder into a row plus its attachment and recipient tables;
         /// p_iMailItemType receives its kind (MAPIItemType). Folder.GetItem calls it.
         /// </summary>
-        internal virtual bool recoverItem(BTreeDescLeafNode p_contactObj,
+        internal abstract bool recoverItem(BTreeDescLeafNode p_contactObj,
             ref DataRow p_dataRowObj,
-            out DataTable p_allAttachments, out DataTable p_allRecipient, ref int p_iMailItemType)
-        {
-            p_allAttachments = null;
-            p_allRecipient = null;
-            return false;
-        }
+            out DataTable p_allAttachments, out DataTable p_allRecipient, ref int p_iMailItemType);
+
+        /// <summary>
+        /// Reads the node p_contactObj alone, without its embedded messages: its properties into
+        /// p_dataRowObj, its attachment and recipient tables; p_contItemObj receives the item
+        /// read and p_iMailItemType its kind (MAPIItemType).
+        /// </summary>
+        internal abstract bool recoverItemBase(BTreeDescLeafNode p_contactObj,
+            ref DataRow p_dataRowObj, out DataTable p_allAttachments,
+            out DataTable p_allRecipient, ref int p_iMailItemType, ref MessageItem p_contItemObj);
         #endregion
 
         #region Reading of nodes, shared by both readers
@@ -252,32 +255,23 @@ namespace PrinoVex.Recovery.Email
         /// the encoding of its blocks, p_iMailItemType the kind of item. Each reader reads the
         /// blocks of its own format.
         /// </summary>
-        protected virtual bool readDescBlock(ref int p_iMailItemType, ref int p_iEncryption,
-            ref BTreeIndexLeafNode p_IndexNodeObj, ref MessageItem p_contItemObj)
-        {
-            return false;
-        }
+        protected abstract bool readDescBlock(ref int p_iMailItemType, ref int p_iEncryption,
+            ref BTreeIndexLeafNode p_IndexNodeObj, ref MessageItem p_contItemObj);
 
         /// <summary>
         /// Reads the subnode block p_IndexNodeObj of a node: the data of its subnodes into
         /// ListDNodesItemsData, its recipient and attachment tables. Each reader reads the blocks
         /// of its own format.
         /// </summary>
-        protected virtual bool readListBlock(ref int p_iEncryption, ref BTreeIndexLeafNode p_IndexNodeObj,
-            ref MessageItem p_contItemObj)
-        {
-            return false;
-        }
+        protected abstract bool readListBlock(ref int p_iEncryption, ref BTreeIndexLeafNode p_IndexNodeObj,
+            ref MessageItem p_contItemObj);
 
         /// <summary>
         /// Gives the value of the property p_data of p_contItemObj: text for every type but
         /// binary (byte[]), null for a type the reader leaves out. Each reader decodes the values
         /// of its own format.
         /// </summary>
-        protected virtual void getItemValue(ref MessageItem p_contItemObj, ref MessageItem.listdata p_data, ref object p_Value)
-        {
-            p_Value = null;
-        }
+        protected abstract void getItemValue(ref MessageItem p_contItemObj, ref MessageItem.listdata p_data, ref object p_Value);
 
         /// <summary>
         /// Files the attachment object p_objAttachItem (subnode p_lngAttachNid of an item) under
@@ -345,6 +339,192 @@ namespace PrinoVex.Recovery.Email
             ReadDataRowFromMessageItem(ref p_objAttachItem, ref dRowAttach);
             p_contItemObj.attachmentObjectTable.Rows.Add(dRowAttach);
             p_objAttachItem.ByteArrPages = null;
+        }
+
+        /// <summary>
+        /// Adds a row to p_allAttachments for each message embedded in f_contItemObj, as the
+        /// item classes read them: "Embedded,bool" (true; the other rows false), the item object
+        /// "EmbeddedMessageObj,object" (EmailItem, ContactItem, ...) and its kind
+        /// "EmbeddedMessageType,int". In the preview only the message's own properties are read.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        protected MessageItem recoverEmbeddedAttachments(ref DataTable p_allAttachments, 
+            MessageItem f_contItemObj)
+        {
+            try
+            {
+                if (f_contItemObj.m_dictEmbeddedMessagesNodes != null 
+                    && f_contItemObj.m_dictEmbeddedMessagesNodes.Count > 0)
+                {
+                    // Column names hold a name and a type after a comma. Existing attachment rows
+                    // are marked false, and only rows added below for embedded messages are marked
+                    // true.
+                    string strValue = "Embedded,bool";
+                    if (p_allAttachments != null && !(p_allAttachments.Columns.Contains(strValue)))
+                    {
+                        p_allAttachments.Columns.Add(strValue,
+                                    typeof(bool));
+                    }
+                    if (p_allAttachments.Rows.Count > 0)
+                    {
+                        for (int iTmp = 0; iTmp < p_allAttachments.Rows.Count; iTmp++)
+                        {
+                            p_allAttachments.Rows[iTmp][strValue] = false;
+                        }
+                    }
+
+                    string strValue2 = "EmbeddedMessageObj,object";
+                    string strValue3 = "EmbeddedMessageType,int";
+                    foreach (KeyValuePair<long, BTreeDescLeafNode> kvpObj 
+                        in f_contItemObj.m_dictEmbeddedMessagesNodes)
+                    {
+                        BTreeDescLeafNode embeddedNodeId = kvpObj.Value;
+                        MessageItem mailItemObj = null;
+                        DataTable p_childAttachments = null;
+                        DataTable p_childRecipients = null; 
+                        DataTable p_tblTmp = null;
+                        DataRow f_childdataRowObj = null;
+                        int iItemType = (int)PSTReaderManager.MAPIItemType.MailItem;
+
+                        p_tblTmp = new DataTable();
+                        f_childdataRowObj = p_tblTmp.NewRow();
+                        iItemType = (int)PSTReaderManager.MAPIItemType.MailItem;
+
+                        // In preview mode, only the descriptor block of the embedded message is
+                        // read, straight into a row. Recipients, attachments and nested messages
+                        // are left out, and the child tables stay null.
+                        if (!PSTReaderManager.IsPreview)
+                        {
+                            recoverItemBase(embeddedNodeId, ref f_childdataRowObj,
+                                out p_childAttachments, out p_childRecipients,
+                                ref iItemType, ref mailItemObj);
+                        }
+                        else
+                        {
+                            long iDataBlockId = embeddedNodeId.DescID & 0x7FFFFFFFFFFFFFFE;
+                            int iOffset = 0;
+                            BTreeIndexLeafNode iNode = null;
+                            if (iDataBlockId > 0 && PSTReaderManager.m_uniqueIndexDictList.TryGetValue(iDataBlockId, out iNode))
+                            {
+                                if (iNode.Offset + iNode.Size <= PSTReaderManager.m_fileStream.Length)
+                                {
+                                    // Read into an item of its own, so the parent's pages are kept.
+                                    MessageItem embeddedItemObj = new MessageItem();
+                                    if (readDescBlock(ref iItemType, ref iOffset, ref iNode, ref embeddedItemObj))
+                                    {
+                                        ReadDataRowFromMessageItem(ref embeddedItemObj, ref f_childdataRowObj);
+                                    }
+                                }
+                            }
+                        }
+                        // Each embedded message gets its own one-row table, because a DataRow has
+                        // to belong to a table and the item classes below are built from the row.
+                        p_tblTmp.Rows.Add(f_childdataRowObj);
+
+                        if (mailItemObj != null && mailItemObj.m_dictEmbeddedMessagesNodes != null
+                            && mailItemObj.m_dictEmbeddedMessagesNodes.Count > 0)
+                        {
+                            // Nested embedded messages are added to the child attachment table, so
+                            // each item object carries its own embedded messages. One call adds them all.
+                            mailItemObj = recoverEmbeddedAttachments(ref p_childAttachments, mailItemObj);
+                        }
+
+                        object Obj = null;
+                        // When the item type matches no case, Obj stays null. A row is still
+                        // added, with a null object and the raw item type.
+                        Obj = MapObjectByItemType(embeddedNodeId, p_childAttachments, p_childRecipients, f_childdataRowObj, iItemType, ref Obj);
+
+                        if (!p_allAttachments.Columns.Contains(strValue2))
+                            p_allAttachments.Columns.Add(strValue2, typeof(System.Object));
+
+                        if (!p_allAttachments.Columns.Contains(strValue3))
+                            p_allAttachments.Columns.Add(strValue3, typeof(int));
+
+                        DataRow newRow = p_allAttachments.NewRow();
+                        newRow[strValue2] = Obj;
+                        newRow[strValue3] = iItemType;
+                        newRow[strValue] = true;
+                        p_allAttachments.Rows.Add(newRow);
+                    }
+                }
+            }
+            catch (Exception exp)
+            {
+                PSTReaderManager.m_objLogFile.Fatal(exp.Message);
+                PSTReaderManager.m_objLogFile.Fatal(exp.StackTrace);
+            }
+            return f_contItemObj;
+        }
+
+        /// <summary>
+        /// Makes the item class of the kind iItemType (MAPIItemType) from an item's row and
+        /// tables, with the node id as the item id; null for a kind it does not know.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object MapObjectByItemType(BTreeDescLeafNode embeddedNodeId, DataTable f_childAttachments, DataTable f_childRecipients, 
+            DataRow f_childdataRowObj, int iItemType, ref object p_GenericObj)
+        {
+            // Each case wraps the row and child tables in the item class for that MAPI item type
+            // and uses the node Id as the item id. Only mail and appointment items get the
+            // recipients.
+            switch ((PSTReaderManager.MAPIItemType)iItemType)
+            {
+                case PSTReaderManager.MAPIItemType.MailItem:
+                    EmailItem eMailObj = null;
+                        eMailObj = new EmailItem(embeddedNodeId.Id, f_childdataRowObj, f_childAttachments,
+                            f_childRecipients);
+                    System.Object eMailSysObj = eMailObj;
+                    p_GenericObj = eMailSysObj;
+                    break;
+
+                case PSTReaderManager.MAPIItemType.ContactItem:
+                    ContactItem COntactObj = null;
+                        COntactObj = new ContactItem(embeddedNodeId.Id, f_childdataRowObj, f_childAttachments);
+                    System.Object COntactSysObj = COntactObj;
+                    p_GenericObj = COntactSysObj;
+                    break;
+
+                case PSTReaderManager.MAPIItemType.AppointmentItem:
+                    AppointmentItem appnItemObj = null;
+                        appnItemObj = new AppointmentItem(embeddedNodeId.Id, f_childdataRowObj, 
+                            f_childAttachments, f_childRecipients);
+                    System.Object appnObj = appnItemObj;
+                    p_GenericObj = appnObj;
+                    break;
+
+                case PSTReaderManager.MAPIItemType.NoteItem:
+                    NoteItem noteItemObj = null;
+                        noteItemObj = new NoteItem(embeddedNodeId.Id, f_childdataRowObj, f_childAttachments);
+                    System.Object noteObj = noteItemObj;
+                    p_GenericObj = noteObj;
+                    break;
+
+                case PSTReaderManager.MAPIItemType.TaskItem:
+                    TaskItem taskItemObj = null;
+                        taskItemObj = new TaskItem(embeddedNodeId.Id, f_childdataRowObj, f_childAttachments);
+                    System.Object taskObj = taskItemObj;
+                    p_GenericObj = taskObj;
+                    break;
+
+                case PSTReaderManager.MAPIItemType.JournalItem:
+                    JournalItem jrnlItemObj = null;
+                        jrnlItemObj = new JournalItem(embeddedNodeId.Id, f_childdataRowObj, f_childAttachments);
+                    System.Object jnrlObj = jrnlItemObj;
+                    p_GenericObj = jnrlObj;
+                    break;
+
+                case PSTReaderManager.MAPIItemType.DistListItem:
+                    DistListItem distListItemObj = null;
+                        distListItemObj = new DistListItem(embeddedNodeId.Id, f_childdataRowObj, 
+                            f_childAttachments);
+                    System.Object distListObj = distListItemObj;
+                    p_GenericObj = distListObj;
+                    break;
+
+                default:
+                    break;
+            }
+            return p_GenericObj;
         }
 
         /// <summary>
@@ -500,6 +680,42 @@ namespace PrinoVex.Recovery.Email
         }
 
         /// <summary>
+        /// Splits a heap reference (HID) into its map page number (bits 16-31) and its record
+        /// number (bits 5-15).
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        protected bool readRefValue(int p_iRefValue, ref int p_iMapPageNo, 
+            ref int p_iMapRecordNo)
+        {
+            // Both outputs are reset to -1 first, so a caller can tell a failed parse from page 0
+            // or record 0.
+            p_iMapPageNo = -1; p_iMapRecordNo = -1;
+            try
+            {
+                // Bits 16-31 of the reference value give the map page number; for 0x00030040 the
+                // page is 3. Masking first keeps the sign bit out of the shift, since the cast to
+                // int of 0xFFFF0000 makes a negative value that an arithmetic shift would fill
+                // with ones.
+                int iTmp = (int)(p_iRefValue & 0xFFFF0000);
+                iTmp = iTmp >> 16;
+                p_iMapPageNo = iTmp;
+
+                // The low 16 bits, shifted right by 5, give the record number; for 0x00030040 the
+                // low word is 0x40, which gives record 2. The lowest 5 bits are dropped.
+                iTmp = p_iRefValue & 0xFFFF;
+                iTmp = iTmp >> 5;
+                p_iMapRecordNo = iTmp;
+                return true;
+            }
+            catch(Exception exp)
+            {
+                PSTReaderManager.m_objLogFile.Fatal(exp.Message);
+                PSTReaderManager.m_objLogFile.Fatal(exp.StackTrace);
+                return false;
+            }
+        }
+
+        /// <summary>
         /// Reads the bytes of a property: from its subnode when its HNID is a node id, else from
         /// its heap item (hidBlockIndex, hidIndex; [MS-PST] 2.3.1.1).
         /// </summary>
@@ -522,9 +738,10 @@ namespace PrinoVex.Recovery.Email
                 }
                 else if (p_data.RefValue != 0)
                 {
-                    int iPageNo = (int)((p_data.RefValue & 0xFFFF0000) >> 16);
-                    int iIndex = (p_data.RefValue & 0xFFFF) >> 5;
-                    if (iPageNo < p_contItemObj.PDataPages.Count && iPageNo < p_contItemObj.ByteArrPages.Count)
+                    int iPageNo = -1;
+                    int iIndex = -1;
+                    readRefValue(p_data.RefValue, ref iPageNo, ref iIndex);
+                    if (iPageNo >= 0 && iPageNo < p_contItemObj.PDataPages.Count && iPageNo < p_contItemObj.ByteArrPages.Count)
                     {
                         ArrayList arrIndex = ((MessageItem.PageData)p_contItemObj.PDataPages[iPageNo]).IndexArray;
                         byte[] arrPage = (byte[])p_contItemObj.ByteArrPages[iPageNo];
@@ -631,6 +848,124 @@ namespace PrinoVex.Recovery.Email
         }
 
         /// <summary>
+        /// Returns Hex value of page at a particular offset (start value)
+        /// </summary>
+        /// <param name="p_Page"></param>
+        /// <param name="p_iStartPos"></param>
+        /// <param name="p_iLen"></param>
+        /// <param name="p_strBuilder"></param>
+        /// <returns></returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        protected bool hexBytesToString(byte[] p_Page, 
+            int p_iStartPos, int p_iLen, 
+            out StringBuilder p_strBuilder)
+        {
+            p_strBuilder = new StringBuilder();
+            try
+            {
+                // The loop stops at p_iLen as an absolute index, not a count from p_iStartPos, and
+                // it never reads past the end of the page.
+                for (int i = p_iStartPos; i < p_iLen && i < p_Page.Length; i++)
+                {
+                    p_strBuilder.Append(p_Page[i].ToString("X2"));
+                }
+            }
+            catch(Exception exp)
+            {
+                PSTReaderManager.m_objLogFile.Fatal(exp.Message);
+                PSTReaderManager.m_objLogFile.Fatal(exp.StackTrace);
+            }
+            // True is returned even when the conversion fails, so the caller can only see what was
+            // built before the error.
+            return true;
+        }
+
+        /// <summary>
+        /// Puts the value of the table cell _7cDataElement into its column (its property id in
+        /// hex) of objDataRow, as text: numbers and times as ToString gives them, booleans
+        /// "1"/"0", strings, GUIDs, binary as hex. A cell of another type is left empty.
+        /// </summary>
+        protected void read7CCellValue(MessageItem._7CDataElement _7cDataElement, DataRow objDataRow)
+        {
+            string strValue = string.Empty;
+            string strColName = _7cDataElement.ItemType.ToString("x");
+            int dwValue = 0;
+
+            if (_7cDataElement.RefType == 0x02)
+            {
+                dwValue = BitConverter.ToInt16(_7cDataElement.Data, 0);
+                objDataRow[strColName] = dwValue.ToString(); ;
+            }
+            else if (_7cDataElement.RefType == 0x03)
+            {
+                dwValue = BitConverter.ToInt32(_7cDataElement.Data, 0);
+                objDataRow[strColName] = dwValue.ToString();
+            }
+            else if (_7cDataElement.RefType == 0x04)
+            {
+                objDataRow[strColName] = BitConverter.ToSingle(_7cDataElement.Data, 0).ToString();
+            }
+            else if (_7cDataElement.RefType == 0x05)
+            {
+                objDataRow[strColName] = BitConverter.ToDouble(_7cDataElement.Data, 0).ToString();
+            }
+            else if (_7cDataElement.RefType == 0x06)
+            {
+                objDataRow[strColName] = BitConverter.ToInt64(_7cDataElement.Data, 0).ToString();
+            }
+            else if (_7cDataElement.RefType == 0x07)
+            {
+                DateTime objDateTime = DateTime.FromFileTime(BitConverter.ToInt64(_7cDataElement.Data, 0));
+                objDataRow[strColName] = objDateTime.ToString();
+            }
+            else if (_7cDataElement.RefType == 0x0a)
+            {
+                dwValue = BitConverter.ToInt32(_7cDataElement.Data, 0);
+                objDataRow[strColName] = dwValue.ToString();
+            }
+            else if (_7cDataElement.RefType == 0x0b)
+            {
+                if (BitConverter.ToBoolean(_7cDataElement.Data, 0))
+                    objDataRow[strColName] = "1";
+                else
+                    objDataRow[strColName] = "0";
+            }
+            else if (_7cDataElement.RefType == 0x14)
+            {
+                objDataRow[strColName] = BitConverter.ToUInt64(_7cDataElement.Data, 0).ToString();
+            }
+            else if (_7cDataElement.RefType == 0x40)
+            {
+                DateTime objDateTime = DateTime.FromFileTime(BitConverter.ToInt64(_7cDataElement.Data, 0));
+                objDataRow[strColName] = objDateTime.ToString();
+            }
+            else if (_7cDataElement.RefType == 0x1e)
+            {
+                strValue = System.Text.Encoding.UTF8.GetString(System.Text.Encoding.Convert(System.Text.Encoding.GetEncoding("iso-8859-1"),
+                    System.Text.Encoding.UTF8, _7cDataElement.Data));
+                objDataRow[strColName] = strValue;
+            }
+
+            else if (_7cDataElement.RefType == 0x1f)
+            {
+                strValue = System.Text.Encoding.Unicode.GetString(_7cDataElement.Data);
+                objDataRow[strColName] = strValue;
+            }
+            else if (_7cDataElement.RefType == 0x48)
+            {
+                if (_7cDataElement.Data.Length != 16) return;
+                Guid objGUID = new Guid(_7cDataElement.Data);
+                objDataRow[strColName] = objGUID.ToString();
+            }
+            else if (_7cDataElement.RefType == 0x102)
+            {
+                System.Text.StringBuilder sb;
+                hexBytesToString(_7cDataElement.Data, 0, _7cDataElement.Data.Length, out sb);
+                objDataRow[strColName] = sb;
+            }
+        }
+
+        /// <summary>
         /// Puts the rows read by read7CRows into p_dataTable: one column per table column, named
         /// by its property id in hex, the values as text (binary as hex).
         /// </summary>
@@ -657,56 +992,7 @@ namespace PrinoVex.Recovery.Email
                     {
                         try
                         {
-                            string strValue = null;
-                            byte[] arrData = objCell.Data;
-                            switch (objCell.RefType)
-                            {
-                                case 0x02:
-                                    strValue = BitConverter.ToInt16(arrData, 0).ToString();
-                                    break;
-                                case 0x03:
-                                case 0x0a:
-                                    strValue = BitConverter.ToInt32(arrData, 0).ToString();
-                                    break;
-                                case 0x04:
-                                    strValue = BitConverter.ToSingle(arrData, 0).ToString();
-                                    break;
-                                case 0x05:
-                                    strValue = BitConverter.ToDouble(arrData, 0).ToString();
-                                    break;
-                                case 0x06:
-                                    strValue = BitConverter.ToInt64(arrData, 0).ToString();
-                                    break;
-                                case 0x07:
-                                case 0x40:
-                                    strValue = DateTime.FromFileTime(BitConverter.ToInt64(arrData, 0)).ToString();
-                                    break;
-                                case 0x0b:
-                                    strValue = (arrData[0] & 0x1) == 1 ? "1" : "0";
-                                    break;
-                                case 0x14:
-                                    strValue = BitConverter.ToUInt64(arrData, 0).ToString();
-                                    break;
-                                case 0x1e:
-                                    strValue = Encoding.GetEncoding("iso-8859-1").GetString(arrData);
-                                    break;
-                                case 0x1f:
-                                    strValue = Encoding.Unicode.GetString(arrData);
-                                    break;
-                                case 0x48:
-                                    if (arrData.Length == 16)
-                                    {
-                                        strValue = new Guid(arrData).ToString();
-                                    }
-                                    break;
-                                case 0x102:
-                                    strValue = BitConverter.ToString(arrData).Replace("-", "");
-                                    break;
-                            }
-                            if (strValue != null)
-                            {
-                                dRowObj[objCell.ItemType.ToString("x")] = strValue;
-                            }
+                            read7CCellValue(objCell, dRowObj);
                         }
                         catch (Exception ex)
                         {
@@ -727,26 +1013,25 @@ namespace PrinoVex.Recovery.Email
         #region Export mappers (items onto Redemption objects)
         // Both families override these four; EmailItemToRDOMail, DistListItemToRDODistLst and
         // MapToRDOEmbeddedAttachmentObject are in PSTReaderManager.Export.cs.
-        public virtual bool ContactItemToRDOCont(ContactItem p_ContactItemObj, ref Redemption.RDOContactItem rdoContObj)
-        {
-            return false;
-        }
+        /// <summary>
+        /// Maps the contact p_ContactItemObj onto the Redemption contact rdoContObj.
+        /// </summary>
+        public abstract bool ContactItemToRDOCont(ContactItem p_ContactItemObj, ref Redemption.RDOContactItem rdoContObj);
 
-        public virtual bool AppointmentItemToRDOAppt(AppointmentItem apptItem, ref Redemption.RDOAppointmentItem rdoAppObj)
-        {
-            return false;
-        }
+        /// <summary>
+        /// Maps the appointment apptItem onto the Redemption appointment rdoAppObj.
+        /// </summary>
+        public abstract bool AppointmentItemToRDOAppt(AppointmentItem apptItem, ref Redemption.RDOAppointmentItem rdoAppObj);
 
-        public virtual bool TaskItemToRDOTask(TaskItem taskItem, ref Redemption.RDOTaskItem rdoTaskObj)
-        {
-            return false;
-        }
+        /// <summary>
+        /// Maps the task taskItem onto the Redemption task rdoTaskObj.
+        /// </summary>
+        public abstract bool TaskItemToRDOTask(TaskItem taskItem, ref Redemption.RDOTaskItem rdoTaskObj);
 
-        public virtual bool JournalItemToRDOJrnl(JournalItem JrnlItem, ref Redemption.RDOJournalItem rdoJrnlObj)
-        {
-            return false;
-        }
-
+        /// <summary>
+        /// Maps the journal entry JrnlItem onto the Redemption journal item rdoJrnlObj.
+        /// </summary>
+        public abstract bool JournalItemToRDOJrnl(JournalItem JrnlItem, ref Redemption.RDOJournalItem rdoJrnlObj);
         #endregion
 
         /// <summary>
