@@ -408,26 +408,7 @@ namespace PrinoVex.Recovery.Email
                         {
                             p_dataTable.Columns.Add(_7cDesc.ItemType.ToString("x"));
                         }
-                        foreach (ArrayList values in alist_rows)
-                        {
-                            DataRow objDataRow = p_dataTable.NewRow();
-                            foreach (MessageItem._7CDataElement _7cDataElement in values)
-                            {
-                                try
-                                {
-                                    nType = 0;
-                                    nIndex = 0;
-
-                                    read7CCellValue(_7cDataElement, objDataRow);
-                                }
-                                catch (Exception ex)
-                                {
-                                    m_objLogFile.Error(ex.StackTrace);
-                                }
-                            }
-                            p_dataTable.Rows.Add(objDataRow);
-
-                        }
+                        add7CRows(alist_rows, p_dataTable);
                     }
                     catch (Exception ex)
                     {

@@ -274,6 +274,42 @@ namespace PrinoVex.Recovery.Email
         protected abstract void getItemValue(ref MessageItem p_contItemObj, ref MessageItem.listdata p_data, ref object p_Value);
 
         /// <summary>
+        /// Splits a heap reference (HID) into its map page number (bits 16-31) and its record
+        /// number (bits 5-15).
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        protected bool readRefValue(int p_iRefValue, ref int p_iMapPageNo, 
+            ref int p_iMapRecordNo)
+        {
+            // Both outputs are reset to -1 first, so a caller can tell a failed parse from page 0
+            // or record 0.
+            p_iMapPageNo = -1; p_iMapRecordNo = -1;
+            try
+            {
+                // Bits 16-31 of the reference value give the map page number; for 0x00030040 the
+                // page is 3. Masking first keeps the sign bit out of the shift, since the cast to
+                // int of 0xFFFF0000 makes a negative value that an arithmetic shift would fill
+                // with ones.
+                int iTmp = (int)(p_iRefValue & 0xFFFF0000);
+                iTmp = iTmp >> 16;
+                p_iMapPageNo = iTmp;
+
+                // The low 16 bits, shifted right by 5, give the record number; for 0x00030040 the
+                // low word is 0x40, which gives record 2. The lowest 5 bits are dropped.
+                iTmp = p_iRefValue & 0xFFFF;
+                iTmp = iTmp >> 5;
+                p_iMapRecordNo = iTmp;
+                return true;
+            }
+            catch(Exception exp)
+            {
+                PSTReaderManager.m_objLogFile.Fatal(exp.Message);
+                PSTReaderManager.m_objLogFile.Fatal(exp.StackTrace);
+                return false;
+            }
+        }
+
+        /// <summary>
         /// Files the attachment object p_objAttachItem (subnode p_lngAttachNid of an item) under
         /// p_contItemObj: an embedded message (PR_ATTACH_METHOD 5) by the subnode its
         /// PR_ATTACH_DATA_OBJ names, for recoverItem to read; any other attachment as a row of
@@ -680,42 +716,6 @@ namespace PrinoVex.Recovery.Email
         }
 
         /// <summary>
-        /// Splits a heap reference (HID) into its map page number (bits 16-31) and its record
-        /// number (bits 5-15).
-        /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        protected bool readRefValue(int p_iRefValue, ref int p_iMapPageNo, 
-            ref int p_iMapRecordNo)
-        {
-            // Both outputs are reset to -1 first, so a caller can tell a failed parse from page 0
-            // or record 0.
-            p_iMapPageNo = -1; p_iMapRecordNo = -1;
-            try
-            {
-                // Bits 16-31 of the reference value give the map page number; for 0x00030040 the
-                // page is 3. Masking first keeps the sign bit out of the shift, since the cast to
-                // int of 0xFFFF0000 makes a negative value that an arithmetic shift would fill
-                // with ones.
-                int iTmp = (int)(p_iRefValue & 0xFFFF0000);
-                iTmp = iTmp >> 16;
-                p_iMapPageNo = iTmp;
-
-                // The low 16 bits, shifted right by 5, give the record number; for 0x00030040 the
-                // low word is 0x40, which gives record 2. The lowest 5 bits are dropped.
-                iTmp = p_iRefValue & 0xFFFF;
-                iTmp = iTmp >> 5;
-                p_iMapRecordNo = iTmp;
-                return true;
-            }
-            catch(Exception exp)
-            {
-                PSTReaderManager.m_objLogFile.Fatal(exp.Message);
-                PSTReaderManager.m_objLogFile.Fatal(exp.StackTrace);
-                return false;
-            }
-        }
-
-        /// <summary>
         /// Reads the bytes of a property: from its subnode when its HNID is a node id, else from
         /// its heap item (hidBlockIndex, hidIndex; [MS-PST] 2.3.1.1).
         /// </summary>
@@ -966,6 +966,32 @@ namespace PrinoVex.Recovery.Email
         }
 
         /// <summary>
+        /// Adds a row to p_dataTable for each row of p_arrRows (an ArrayList of the row's
+        /// _7CDataElement cells), each cell as read7CCellValue puts it; a cell that fails is
+        /// logged and left empty.
+        /// </summary>
+        protected void add7CRows(ArrayList p_arrRows, DataTable p_dataTable)
+        {
+            foreach (ArrayList values in p_arrRows)
+            {
+                DataRow objDataRow = p_dataTable.NewRow();
+                foreach (MessageItem._7CDataElement _7cDataElement in values)
+                {
+                    try
+                    {
+                        read7CCellValue(_7cDataElement, objDataRow);
+                    }
+                    catch (Exception ex)
+                    {
+                        m_objLogFile.Error(ex.StackTrace);
+                    }
+                }
+                p_dataTable.Rows.Add(objDataRow);
+
+            }
+        }
+
+        /// <summary>
         /// Puts the rows read by read7CRows into p_dataTable: one column per table column, named
         /// by its property id in hex, the values as text (binary as hex).
         /// </summary>
@@ -985,22 +1011,7 @@ namespace PrinoVex.Recovery.Email
                         p_dataTable.Columns.Add(strColName, typeof(string));
                     }
                 }
-                foreach (ArrayList arrRow in p_contItemObj._7CRows)
-                {
-                    DataRow dRowObj = p_dataTable.NewRow();
-                    foreach (MessageItem._7CDataElement objCell in arrRow)
-                    {
-                        try
-                        {
-                            read7CCellValue(objCell, dRowObj);
-                        }
-                        catch (Exception ex)
-                        {
-                            m_objLogFile.Error(ex.StackTrace);
-                        }
-                    }
-                    p_dataTable.Rows.Add(dRowObj);
-                }
+                add7CRows(p_contItemObj._7CRows, p_dataTable);
             }
             catch (Exception e)
             {
