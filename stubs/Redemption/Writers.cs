@@ -10,7 +10,11 @@ using MimeKit;
 
 namespace Redemption
 {
-    internal static class ItemText
+    /// <summary>
+    /// What the writers take from an item: its bodies, its attachments' content, and the plain text of
+    /// an RTF body (RtfToText, which the Email items' RTFToText hands on to as well).
+    /// </summary>
+    public static class ItemText
     {
         // Dates the library treats as "none" (4501-01-01) or never set.
         internal static bool IsSet(DateTime p_dtValue)
@@ -59,10 +63,17 @@ namespace Redemption
             return null;
         }
 
-        // Plain text of an RTF document: groups that are destinations (font and colour tables, \*...)
-        // are left out, \par and \line become line breaks, \'hh and \uN become their characters.
-        internal static string RtfToText(string p_strRtf)
+        /// <summary>
+        /// The plain text of an RTF document: groups that are destinations (font and colour tables,
+        /// \*...) are left out, \par and \line become line breaks, \'hh and \uN become their characters.
+        /// Null or empty RTF is given back as it is.
+        /// </summary>
+        public static string RtfToText(string p_strRtf)
         {
+            if (string.IsNullOrEmpty(p_strRtf))
+            {
+                return p_strRtf;
+            }
             StringBuilder pTextObj = new StringBuilder();
             Stack<bool> stkSkip = new Stack<bool>();
             bool bSkip = false;

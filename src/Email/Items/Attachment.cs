@@ -20,12 +20,7 @@ namespace PrinoVex.Recovery.Email
         public bool Hidden { get; set; }
         public bool IsEmbedded { get; set; }
         public object EmbeddedMessage { get; set; }
-        public int EmbeddedMessageType { get; set; }
         public bool AttachmentContactPhoto { get; set; }
         public int AttachmentLinkID { get; set; }
-
-        public Attachment()
-        {
-        }
     }
 }

@@ -25,18 +25,17 @@ namespace PrinoVex.Recovery.Email
         public DistListItem(long p_lngID, DataRow p_dataRowObj, DataTable p_dTblAttachments)
             : base(p_lngID, p_dataRowObj, p_dTblAttachments)
         {
-            DataRow r = p_dataRowObj;
-            BCC = Text(r, "e02");
-            CC = Text(r, "e03");
-            CheckSum = Number(r, "804c");
-            DLName = Text(r, "8053");
-            ExpiryTime = Time(r, "15");
-            FileAs = Text(r, "8005");
-            FlagDueBy = Time(r, "8105");
-            Flags = Number(r, "e07");
-            Members = ReadMembers(Text(r, "8054"));
-            ReceivedOnBehalfOfEntryID = Text(r, "43");
-            To = Text(r, "e04");
+            BCC = getText(p_dataRowObj, "e02");
+            CC = getText(p_dataRowObj, "e03");
+            CheckSum = getNumber(p_dataRowObj, "804c");
+            DLName = getText(p_dataRowObj, "8053");
+            ExpiryTime = getTime(p_dataRowObj, "15");
+            FileAs = getText(p_dataRowObj, "8005");
+            FlagDueBy = getTime(p_dataRowObj, "8105");
+            Flags = getNumber(p_dataRowObj, "e07");
+            Members = readMembers(getText(p_dataRowObj, "8054"));
+            ReceivedOnBehalfOfEntryID = getText(p_dataRowObj, "43");
+            To = getText(p_dataRowObj, "e04");
         }
     }
 }

@@ -28,21 +28,20 @@ namespace PrinoVex.Recovery.Email
         public EmailItem(long p_lngID, DataRow p_dataRowObj, DataTable p_dTblAttachments, DataTable p_dTblRecipients)
             : base(p_lngID, p_dataRowObj, p_dTblAttachments)
         {
-            DataRow r = p_dataRowObj;
-            BCC = Text(r, "e02");
+            BCC = getText(p_dataRowObj, "e02");
             BodyPrefix = RTFToText(RTFBody);
-            CC = Text(r, "e03");
-            InetAcctID = Text(r, "8581");
-            InetAcctName = Text(r, "8580");
-            InternetMessageID = Text(r, "1035");
-            ListUnsubscribe = Text(r, "list-unsubscribe");
-            NextSendAcct = Text(r, "e29");
-            PrimarySentAcct = Text(r, "e28");
-            RemoteEID = Hex(r, "7fc6");
-            To = Text(r, "e04");
-            TransportMessageHeader = Text(r, "7d");
-            UnRead = (Number(r, "e07") & 0x1) == 0;
-            XMailer = Text(r, "x-mailer");
+            CC = getText(p_dataRowObj, "e03");
+            InetAcctID = getText(p_dataRowObj, "8581");
+            InetAcctName = getText(p_dataRowObj, "8580");
+            InternetMessageID = getText(p_dataRowObj, "1035");
+            ListUnsubscribe = getText(p_dataRowObj, "list-unsubscribe");
+            NextSendAcct = getText(p_dataRowObj, "e29");
+            PrimarySentAcct = getText(p_dataRowObj, "e28");
+            RemoteEID = getText(p_dataRowObj, "7fc6");
+            To = getText(p_dataRowObj, "e04");
+            TransportMessageHeader = getText(p_dataRowObj, "7d");
+            UnRead = (getNumber(p_dataRowObj, "e07") & 0x1) == 0;
+            XMailer = getText(p_dataRowObj, "x-mailer");
         }
     }
 }

@@ -30,23 +30,22 @@ namespace PrinoVex.Recovery.Email
         public JournalItem(long p_lngID, DataRow p_dataRowObj, DataTable p_dTblAttachments)
             : base(p_lngID, p_dataRowObj, p_dTblAttachments)
         {
-            DataRow r = p_dataRowObj;
-            BCC = Text(r, "e02");
-            CC = Text(r, "e03");
-            DocPosted = Flag(r, "8711");
-            DocPrinted = Flag(r, "870e");
-            DocRouted = Flag(r, "870d");
-            DocSaved = Flag(r, "870f");
-            Duration = Number(r, "8707");
-            End = Time(r, "8708");
-            ExpiryTime = Time(r, "15");
-            FlagDueBy = Time(r, "8105");
-            Flags = Number(r, "e07");
-            ReceivedOnBehalfOfEntryID = Text(r, "43");
-            Start = Time(r, "8706");
-            To = Text(r, "e04");
-            Type = Text(r, "8700");
-            UnRead = (Number(r, "e07") & 0x1) == 0;
+            BCC = getText(p_dataRowObj, "e02");
+            CC = getText(p_dataRowObj, "e03");
+            DocPosted = getFlag(p_dataRowObj, "8711");
+            DocPrinted = getFlag(p_dataRowObj, "870e");
+            DocRouted = getFlag(p_dataRowObj, "870d");
+            DocSaved = getFlag(p_dataRowObj, "870f");
+            Duration = getNumber(p_dataRowObj, "8707");
+            End = getTime(p_dataRowObj, "8708");
+            ExpiryTime = getTime(p_dataRowObj, "15");
+            FlagDueBy = getTime(p_dataRowObj, "8105");
+            Flags = getNumber(p_dataRowObj, "e07");
+            ReceivedOnBehalfOfEntryID = getText(p_dataRowObj, "43");
+            Start = getTime(p_dataRowObj, "8706");
+            To = getText(p_dataRowObj, "e04");
+            Type = getText(p_dataRowObj, "8700");
+            UnRead = (getNumber(p_dataRowObj, "e07") & 0x1) == 0;
         }
     }
 }

@@ -15,8 +15,7 @@ namespace PrinoVex.Recovery.Email
         public NoteItem(long p_lngID, DataRow p_dataRowObj, DataTable p_dTblAttachments)
             : base(p_lngID, p_dataRowObj, p_dTblAttachments)
         {
-            DataRow r = p_dataRowObj;
-            CreationTime = Time(r, "3007");
+            CreationTime = getTime(p_dataRowObj, "3007");
         }
     }
 }

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Data;
 using System.Globalization;
 using System.Text;
-using System.Text.RegularExpressions;
 
 namespace PrinoVex.Recovery.Email
 {
@@ -20,8 +19,6 @@ namespace PrinoVex.Recovery.Email
         /// The date an item gets for a time it does not have.
         /// </summary>
         public static readonly DateTime NoDate = new DateTime(4500, 1, 1);
-
-        public long ID { get; set; }
 
         public int _Reserved4 { get; set; }
         public bool AlternateRecipientAllowed { get; set; }
@@ -81,57 +78,54 @@ namespace PrinoVex.Recovery.Email
 
         protected OutlookItem(long p_lngID, DataRow p_dataRowObj, DataTable p_dTblAttachments)
         {
-            DataRow r = p_dataRowObj;
-            ID = p_lngID;
-
-            MessageClass = Text(r, "1a");
-            Subject = Text(r, "37");
-            ConversationTopic = Text(r, "70");
-            Importance = Number(r, "17");
-            Sensitivity = Number(r, "36");
-            Size = Number(r, "e08");
-            SenderName = Text(r, "c1a");
-            SenderEmailAddress = Text(r, "c1f");
-            SenderEmailType = Text(r, "c1e");
-            SenderEntryID = Hex(r, "c19");
-            SentOnBehalfOfName = Text(r, "42");
-            SentOnBehalfOfEmailAddress = Text(r, "65");
-            SentOnBehalfOfEmailType = Text(r, "64");
-            SentOnBehalfOfEntryID = Hex(r, "41");
-            ReceivedByName = Text(r, "40");
-            ReceivedOnBehalfOfName = Text(r, "44");
-            ReceivedTime = Time(r, "e06");
-            SentOn = Time(r, "39");
-            DeferredDeliveryTime = Time(r, "3fef");
-            AlternateRecipientAllowed = Flag(r, "2");
-            AutoForwarded = Flag(r, "5");
-            OriginatorDeliveryReportRequested = Flag(r, "23");
-            ReadReceiptRequested = Flag(r, "29");
-            RecipientReassignmentProhibited = Flag(r, "2b");
-            DeleteAfterSubmit = Flag(r, "e01");
-            FlagStatus = Number(r, "1090");
-            FlagIcon = Number(r, "1095");
+            MessageClass = getText(p_dataRowObj, "1a");
+            Subject = getText(p_dataRowObj, "37");
+            ConversationTopic = getText(p_dataRowObj, "70");
+            Importance = getNumber(p_dataRowObj, "17");
+            Sensitivity = getNumber(p_dataRowObj, "36");
+            Size = getNumber(p_dataRowObj, "e08");
+            SenderName = getText(p_dataRowObj, "c1a");
+            SenderEmailAddress = getText(p_dataRowObj, "c1f");
+            SenderEmailType = getText(p_dataRowObj, "c1e");
+            SenderEntryID = getText(p_dataRowObj, "c19");
+            SentOnBehalfOfName = getText(p_dataRowObj, "42");
+            SentOnBehalfOfEmailAddress = getText(p_dataRowObj, "65");
+            SentOnBehalfOfEmailType = getText(p_dataRowObj, "64");
+            SentOnBehalfOfEntryID = getText(p_dataRowObj, "41");
+            ReceivedByName = getText(p_dataRowObj, "40");
+            ReceivedOnBehalfOfName = getText(p_dataRowObj, "44");
+            ReceivedTime = getTime(p_dataRowObj, "e06");
+            SentOn = getTime(p_dataRowObj, "39");
+            DeferredDeliveryTime = getTime(p_dataRowObj, "3fef");
+            AlternateRecipientAllowed = getFlag(p_dataRowObj, "2");
+            AutoForwarded = getFlag(p_dataRowObj, "5");
+            OriginatorDeliveryReportRequested = getFlag(p_dataRowObj, "23");
+            ReadReceiptRequested = getFlag(p_dataRowObj, "29");
+            RecipientReassignmentProhibited = getFlag(p_dataRowObj, "2b");
+            DeleteAfterSubmit = getFlag(p_dataRowObj, "e01");
+            FlagStatus = getNumber(p_dataRowObj, "1090");
+            FlagIcon = getNumber(p_dataRowObj, "1095");
 
             // Named properties of PSETID_Common and PS_PUBLIC_STRINGS
-            Categories = Text(r, "Keywords");
-            ReminderTime = Time(r, "8502");
-            ReminderSet = Flag(r, "8503");
-            NoAging = Flag(r, "850e");
-            ReminderOverrideDefault = Flag(r, "851c");
-            ReminderPlaySound = Flag(r, "851e");
-            ReminderSoundFile = Text(r, "851f");
-            VotingResponse = Text(r, "8524");
-            FlagRequest = Text(r, "8530");
-            Mileage = Text(r, "8534");
-            BillingInformation = Text(r, "8535");
-            Companies = Text(r, "8539");
-            Contacts = Text(r, "853a");
+            Categories = getText(p_dataRowObj, "Keywords");
+            ReminderTime = getTime(p_dataRowObj, "8502");
+            ReminderSet = getFlag(p_dataRowObj, "8503");
+            NoAging = getFlag(p_dataRowObj, "850e");
+            ReminderOverrideDefault = getFlag(p_dataRowObj, "851c");
+            ReminderPlaySound = getFlag(p_dataRowObj, "851e");
+            ReminderSoundFile = getText(p_dataRowObj, "851f");
+            VotingResponse = getText(p_dataRowObj, "8524");
+            FlagRequest = getText(p_dataRowObj, "8530");
+            Mileage = getText(p_dataRowObj, "8534");
+            BillingInformation = getText(p_dataRowObj, "8535");
+            Companies = getText(p_dataRowObj, "8539");
+            Contacts = getText(p_dataRowObj, "853a");
 
             // The bodies: plain text, HTML (decoded with the item's code page) and RTF
             // (decompressed).
-            Body = Text(r, "1000");
-            InternetCodepage = Number(r, "3fde");
-            ByteArrHtmlBody = Bytes(r, "1013");
+            Body = getText(p_dataRowObj, "1000");
+            InternetCodepage = getNumber(p_dataRowObj, "3fde");
+            ByteArrHtmlBody = getBytes(p_dataRowObj, "1013");
             if (ByteArrHtmlBody != null)
             {
                 try
@@ -145,29 +139,29 @@ namespace PrinoVex.Recovery.Email
             }
             else
             {
-                HTMLBody = Text(r, "1013");
+                HTMLBody = getText(p_dataRowObj, "1013");
             }
-            byte[] arrRtf = Bytes(r, "1009");
+            byte[] arrRtf = getBytes(p_dataRowObj, "1009");
             if (arrRtf != null)
             {
                 RTFBody = DecompressRTF(arrRtf);
             }
             BodyFormat = !string.IsNullOrEmpty(HTMLBody) ? 2 : (!string.IsNullOrEmpty(RTFBody) && string.IsNullOrEmpty(Body) ? 3 : 1);
 
-            Attachments = ReadAttachments(p_dTblAttachments);
+            Attachments = readAttachments(p_dTblAttachments);
         }
 
         #region Reading the row
-        protected static bool Has(DataRow p_dataRowObj, string p_strColumn)
+        protected static bool hasValue(DataRow p_dataRowObj, string p_strColumn)
         {
             return p_dataRowObj != null && p_dataRowObj.Table != null && p_dataRowObj.Table.Columns.Contains(p_strColumn) &&
                    p_dataRowObj[p_strColumn] != DBNull.Value;
         }
 
         /// <summary> A text value, or null when the row has none. </summary>
-        protected static string Text(DataRow p_dataRowObj, string p_strColumn)
+        protected static string getText(DataRow p_dataRowObj, string p_strColumn)
         {
-            if (!Has(p_dataRowObj, p_strColumn))
+            if (!hasValue(p_dataRowObj, p_strColumn))
             {
                 return null;
             }
@@ -175,22 +169,16 @@ namespace PrinoVex.Recovery.Email
             return (objValue is byte[]) ? BitConverter.ToString((byte[])objValue).Replace("-", "") : objValue.ToString();
         }
 
-        /// <summary> A binary value as hex text (entry ids), or null. </summary>
-        protected static string Hex(DataRow p_dataRowObj, string p_strColumn)
-        {
-            return Text(p_dataRowObj, p_strColumn);
-        }
-
         /// <summary> A binary value, or null. </summary>
-        protected static byte[] Bytes(DataRow p_dataRowObj, string p_strColumn)
+        protected static byte[] getBytes(DataRow p_dataRowObj, string p_strColumn)
         {
-            return Has(p_dataRowObj, p_strColumn) ? p_dataRowObj[p_strColumn] as byte[] : null;
+            return hasValue(p_dataRowObj, p_strColumn) ? p_dataRowObj[p_strColumn] as byte[] : null;
         }
 
         /// <summary> An integer value, 0 when the row has none. </summary>
-        protected static int Number(DataRow p_dataRowObj, string p_strColumn)
+        protected static int getNumber(DataRow p_dataRowObj, string p_strColumn)
         {
-            string strValue = Text(p_dataRowObj, p_strColumn);
+            string strValue = getText(p_dataRowObj, p_strColumn);
             int iValue = 0;
             double dValue = 0;
             if (strValue == null || int.TryParse(strValue, out iValue))
@@ -205,10 +193,10 @@ namespace PrinoVex.Recovery.Email
         }
 
         /// <summary> A floating value, 0 when the row has none. </summary>
-        protected static double Real(DataRow p_dataRowObj, string p_strColumn)
+        protected static double getReal(DataRow p_dataRowObj, string p_strColumn)
         {
             double dValue = 0;
-            string strValue = Text(p_dataRowObj, p_strColumn);
+            string strValue = getText(p_dataRowObj, p_strColumn);
             if (strValue != null)
             {
                 double.TryParse(strValue, out dValue);
@@ -217,16 +205,16 @@ namespace PrinoVex.Recovery.Email
         }
 
         /// <summary> A boolean ("1"/"0", or any non-zero number), false when the row has none. </summary>
-        protected static bool Flag(DataRow p_dataRowObj, string p_strColumn)
+        protected static bool getFlag(DataRow p_dataRowObj, string p_strColumn)
         {
-            return Number(p_dataRowObj, p_strColumn) != 0;
+            return getNumber(p_dataRowObj, p_strColumn) != 0;
         }
 
         /// <summary> A time, NoDate when the row has none. </summary>
-        protected static DateTime Time(DataRow p_dataRowObj, string p_strColumn)
+        protected static DateTime getTime(DataRow p_dataRowObj, string p_strColumn)
         {
             DateTime dtValue;
-            string strValue = Text(p_dataRowObj, p_strColumn);
+            string strValue = getText(p_dataRowObj, p_strColumn);
             if (strValue != null && DateTime.TryParse(strValue, out dtValue))
             {
                 return dtValue;
@@ -237,21 +225,20 @@ namespace PrinoVex.Recovery.Email
         /// <summary>
         /// The attachments of the item: one Attachment per row of the attachment table.
         /// </summary>
-        protected static ArrayList ReadAttachments(DataTable p_dTblAttachments)
+        protected static ArrayList readAttachments(DataTable p_dTblAttachments)
         {
             ArrayList arrAttachments = new ArrayList();
             if (p_dTblAttachments == null)
             {
                 return arrAttachments;
             }
-            foreach (DataRow r in p_dTblAttachments.Rows)
+            foreach (DataRow dRowAttach in p_dTblAttachments.Rows)
             {
                 Attachment objAttachment = new Attachment();
-                if (Has(r, "Embedded,bool") && (bool)r["Embedded,bool"])
+                if (hasValue(dRowAttach, "Embedded,bool") && (bool)dRowAttach["Embedded,bool"])
                 {
                     objAttachment.IsEmbedded = true;
-                    objAttachment.EmbeddedMessage = Has(r, "EmbeddedMessageObj,object") ? r["EmbeddedMessageObj,object"] : null;
-                    objAttachment.EmbeddedMessageType = Has(r, "EmbeddedMessageType,int") ? (int)r["EmbeddedMessageType,int"] : 0;
+                    objAttachment.EmbeddedMessage = hasValue(dRowAttach, "EmbeddedMessageObj,object") ? dRowAttach["EmbeddedMessageObj,object"] : null;
                     objAttachment.Type = 5;
                     OutlookItem objMessage = objAttachment.EmbeddedMessage as OutlookItem;
                     if (objMessage != null)
@@ -262,18 +249,18 @@ namespace PrinoVex.Recovery.Email
                 }
                 else
                 {
-                    objAttachment.FileName = Text(r, "3707") ?? Text(r, "3704");
-                    objAttachment.DisplayName = Text(r, "3001") ?? objAttachment.FileName;
-                    objAttachment.Extension = Text(r, "3703");
-                    objAttachment.PathName = Text(r, "3708") ?? Text(r, "370d");
-                    objAttachment.ContentID = Text(r, "3712");
-                    objAttachment.ContentLocation = Text(r, "3713");
-                    objAttachment.AsArray = Bytes(r, "3701");
-                    objAttachment.Type = Number(r, "3705");
-                    objAttachment.Position = Number(r, "370b");
-                    objAttachment.Hidden = Flag(r, "7ffe");
-                    objAttachment.AttachmentContactPhoto = Flag(r, "7fff");
-                    objAttachment.AttachmentLinkID = Number(r, "7ffa");
+                    objAttachment.FileName = getText(dRowAttach, "3707") ?? getText(dRowAttach, "3704");
+                    objAttachment.DisplayName = getText(dRowAttach, "3001") ?? objAttachment.FileName;
+                    objAttachment.Extension = getText(dRowAttach, "3703");
+                    objAttachment.PathName = getText(dRowAttach, "3708") ?? getText(dRowAttach, "370d");
+                    objAttachment.ContentID = getText(dRowAttach, "3712");
+                    objAttachment.ContentLocation = getText(dRowAttach, "3713");
+                    objAttachment.AsArray = getBytes(dRowAttach, "3701");
+                    objAttachment.Type = getNumber(dRowAttach, "3705");
+                    objAttachment.Position = getNumber(dRowAttach, "370b");
+                    objAttachment.Hidden = getFlag(dRowAttach, "7ffe");
+                    objAttachment.AttachmentContactPhoto = getFlag(dRowAttach, "7fff");
+                    objAttachment.AttachmentLinkID = getNumber(dRowAttach, "7ffa");
                 }
                 arrAttachments.Add(objAttachment);
             }
@@ -281,28 +268,24 @@ namespace PrinoVex.Recovery.Email
         }
 
         /// <summary>
-        /// The recipients: one DistListEntry per row of the recipient table ("c15" type, "3001"
-        /// name, "3003" address, "3002" address type, "fff" entry id, "5ffd" flags).
+        /// The recipients: one DistListEntry per row of the recipient table ("3001" name,
+        /// "3003" address, "3002" address type, "fff" entry id, "5ffd" flags).
         /// </summary>
-        protected static ArrayList ReadRecipients(DataTable p_dTblRecipients, int p_iRecipientType)
+        protected static ArrayList readRecipients(DataTable p_dTblRecipients)
         {
             ArrayList arrRecipients = new ArrayList();
             if (p_dTblRecipients == null)
             {
                 return arrRecipients;
             }
-            foreach (DataRow r in p_dTblRecipients.Rows)
+            foreach (DataRow dRowRecipient in p_dTblRecipients.Rows)
             {
-                if (p_iRecipientType != 0 && Number(r, "c15") != p_iRecipientType)
-                {
-                    continue;
-                }
                 DistListEntry objEntry = new DistListEntry();
-                objEntry.Name = Text(r, "3001");
-                objEntry.EmailID = Text(r, "3003") ?? Text(r, "39fe");
-                objEntry.Type = Text(r, "3002");
-                objEntry.EntryID = Text(r, "fff");
-                objEntry.flags = Number(r, "5ffd").ToString();
+                objEntry.Name = getText(dRowRecipient, "3001");
+                objEntry.EmailID = getText(dRowRecipient, "3003") ?? getText(dRowRecipient, "39fe");
+                objEntry.Type = getText(dRowRecipient, "3002");
+                objEntry.EntryID = getText(dRowRecipient, "fff");
+                objEntry.flags = getNumber(dRowRecipient, "5ffd").ToString();
                 arrRecipients.Add(objEntry);
             }
             return arrRecipients;
@@ -312,7 +295,7 @@ namespace PrinoVex.Recovery.Email
         /// The user properties of an item: its string-named properties other than the
         /// categories ("Keywords"), with their values as text.
         /// </summary>
-        protected static ArrayList ReadUserProperties(DataRow p_dataRowObj)
+        protected static ArrayList readUserProperties(DataRow p_dataRowObj)
         {
             ArrayList arrProperties = new ArrayList();
             foreach (DataColumn objColumn in p_dataRowObj.Table.Columns)
@@ -320,13 +303,13 @@ namespace PrinoVex.Recovery.Email
                 int iTag;
                 if (objColumn.ColumnName == "Keywords" ||
                     int.TryParse(objColumn.ColumnName, NumberStyles.AllowHexSpecifier, null, out iTag) ||
-                    !Has(p_dataRowObj, objColumn.ColumnName))
+                    !hasValue(p_dataRowObj, objColumn.ColumnName))
                 {
                     continue;
                 }
                 UDefProp objProperty = new UDefProp();
                 objProperty.name = objColumn.ColumnName;
-                objProperty.value = Text(p_dataRowObj, objColumn.ColumnName);
+                objProperty.value = getText(p_dataRowObj, objColumn.ColumnName);
                 arrProperties.Add(objProperty);
             }
             return arrProperties;
@@ -336,7 +319,7 @@ namespace PrinoVex.Recovery.Email
         /// The members of a distribution list from its one-off entry ids ([MS-OXCDATA] 2.2.5.1),
         /// given as hex joined with ",": display name, address type and address of each.
         /// </summary>
-        protected static ArrayList ReadMembers(string p_strEntryIDs)
+        protected static ArrayList readMembers(string p_strEntryIDs)
         {
             ArrayList arrMembers = new ArrayList();
             if (string.IsNullOrEmpty(p_strEntryIDs))
@@ -351,9 +334,9 @@ namespace PrinoVex.Recovery.Email
                     continue;
                 }
                 byte[] arrEntry = new byte[strHex.Length / 2];
-                for (int i = 0; i < arrEntry.Length; i++)
+                for (int iIndex = 0; iIndex < arrEntry.Length; iIndex++)
                 {
-                    arrEntry[i] = byte.Parse(strHex.Substring(i * 2, 2), NumberStyles.HexNumber);
+                    arrEntry[iIndex] = byte.Parse(strHex.Substring(iIndex * 2, 2), NumberStyles.HexNumber);
                 }
                 bool bUnicode = (BitConverter.ToUInt16(arrEntry, 22) & 0x8000) != 0;
                 int iPos = 24;
@@ -436,9 +419,9 @@ namespace PrinoVex.Recovery.Email
                 {
                     if ((iControl & (1 << iBit)) == 0)
                     {
-                        byte b = p_arrCompressed[iPos++];
-                        sbOut.Append((char)b);
-                        arrDict[iWrite] = b;
+                        byte byteValue = p_arrCompressed[iPos++];
+                        sbOut.Append((char)byteValue);
+                        arrDict[iWrite] = byteValue;
                         iWrite = (iWrite + 1) % 4096;
                     }
                     else
@@ -456,11 +439,11 @@ namespace PrinoVex.Recovery.Email
                         {
                             return sbOut.ToString();
                         }
-                        for (int i = 0; i < iLength; i++)
+                        for (int iIndex = 0; iIndex < iLength; iIndex++)
                         {
-                            byte b = arrDict[(iOffset + i) % 4096];
-                            sbOut.Append((char)b);
-                            arrDict[iWrite] = b;
+                            byte byteValue = arrDict[(iOffset + iIndex) % 4096];
+                            sbOut.Append((char)byteValue);
+                            arrDict[iWrite] = byteValue;
                             iWrite = (iWrite + 1) % 4096;
                         }
                     }
@@ -470,69 +453,11 @@ namespace PrinoVex.Recovery.Email
         }
 
         /// <summary>
-        /// The plain text of an RTF document: control words and the font, colour and style
-        /// tables left out, \par and \line as line breaks, \'hh as that character.
+        /// The plain text of an RTF document (Redemption.ItemText.RtfToText, which the writers use too).
         /// </summary>
         public static string RTFToText(string p_strRtf)
         {
-            if (string.IsNullOrEmpty(p_strRtf))
-            {
-                return p_strRtf;
-            }
-            StringBuilder sbText = new StringBuilder();
-            int iSkipDepth = -1;
-            int iDepth = 0;
-            for (int i = 0; i < p_strRtf.Length; i++)
-            {
-                char c = p_strRtf[i];
-                if (c == '{')
-                {
-                    iDepth++;
-                    Match objDest = Regex.Match(p_strRtf.Substring(i + 1, Math.Min(20, p_strRtf.Length - i - 1)), @"^\\(\*|fonttbl|colortbl|stylesheet|info|pict)");
-                    if (iSkipDepth < 0 && objDest.Success)
-                    {
-                        iSkipDepth = iDepth;
-                    }
-                }
-                else if (c == '}')
-                {
-                    if (iDepth == iSkipDepth)
-                    {
-                        iSkipDepth = -1;
-                    }
-                    iDepth--;
-                }
-                else if (c == '\\')
-                {
-                    Match objWord = Regex.Match(p_strRtf.Substring(i), @"^\\([a-z]+)(-?\d+)? ?|^\\'([0-9a-fA-F]{2})|^\\(.)");
-                    i += objWord.Length - 1;
-                    if (iSkipDepth >= 0)
-                    {
-                        continue;
-                    }
-                    if (objWord.Groups[1].Value == "par" || objWord.Groups[1].Value == "line")
-                    {
-                        sbText.Append("\r\n");
-                    }
-                    else if (objWord.Groups[1].Value == "tab")
-                    {
-                        sbText.Append('\t');
-                    }
-                    else if (objWord.Groups[3].Success)
-                    {
-                        sbText.Append((char)int.Parse(objWord.Groups[3].Value, NumberStyles.HexNumber));
-                    }
-                    else if (objWord.Groups[4].Success && "\\{}".IndexOf(objWord.Groups[4].Value) >= 0)
-                    {
-                        sbText.Append(objWord.Groups[4].Value);
-                    }
-                }
-                else if (iSkipDepth < 0 && c != '\r' && c != '\n')
-                {
-                    sbText.Append(c);
-                }
-            }
-            return sbText.ToString();
+            return Redemption.ItemText.RtfToText(p_strRtf);
         }
         #endregion
     }

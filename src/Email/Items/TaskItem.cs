@@ -56,33 +56,32 @@ namespace PrinoVex.Recovery.Email
         public TaskItem(long p_lngID, DataRow p_dataRowObj, DataTable p_dTblAttachments)
             : base(p_lngID, p_dataRowObj, p_dTblAttachments)
         {
-            DataRow r = p_dataRowObj;
-            ActualWork = Number(r, "8110");
-            BCC = Text(r, "e02");
-            CC = Text(r, "e03");
-            Complete = Flag(r, "811c");
-            DateCompleted = Time(r, "810f");
-            DueDate = Time(r, "8105");
-            ExpiryTime = Time(r, "15");
-            FlagDueBy = Time(r, "8105");
-            Flags = Number(r, "e07");
-            Ordinal = Number(r, "8123");
-            Owner = Text(r, "811f");
-            PercentComplete = (int)Math.Round(Real(r, "8102") * 100);
-            ReceivedOnBehalfOfEntryID = Text(r, "43");
-            Recurrence = Hex(r, "8116");
-            Role = Text(r, "8127");
-            StartDate = Time(r, "8104");
-            Status = Number(r, "8101");
-            TaskAccepted = Flag(r, "8108");
-            TaskDeadOccur = Flag(r, "8109");
-            TaskFCreator = Flag(r, "811e");
-            TaskHistory = Number(r, "811a");
-            TaskResetReminder = Flag(r, "8107");
-            TeamTask = Flag(r, "8103");
-            To = Text(r, "e04");
-            TotalWork = Number(r, "8111");
-            UnRead = (Number(r, "e07") & 0x1) == 0;
+            ActualWork = getNumber(p_dataRowObj, "8110");
+            BCC = getText(p_dataRowObj, "e02");
+            CC = getText(p_dataRowObj, "e03");
+            Complete = getFlag(p_dataRowObj, "811c");
+            DateCompleted = getTime(p_dataRowObj, "810f");
+            DueDate = getTime(p_dataRowObj, "8105");
+            ExpiryTime = getTime(p_dataRowObj, "15");
+            FlagDueBy = getTime(p_dataRowObj, "8105");
+            Flags = getNumber(p_dataRowObj, "e07");
+            Ordinal = getNumber(p_dataRowObj, "8123");
+            Owner = getText(p_dataRowObj, "811f");
+            PercentComplete = (int)Math.Round(getReal(p_dataRowObj, "8102") * 100);
+            ReceivedOnBehalfOfEntryID = getText(p_dataRowObj, "43");
+            Recurrence = getText(p_dataRowObj, "8116");
+            Role = getText(p_dataRowObj, "8127");
+            StartDate = getTime(p_dataRowObj, "8104");
+            Status = getNumber(p_dataRowObj, "8101");
+            TaskAccepted = getFlag(p_dataRowObj, "8108");
+            TaskDeadOccur = getFlag(p_dataRowObj, "8109");
+            TaskFCreator = getFlag(p_dataRowObj, "811e");
+            TaskHistory = getNumber(p_dataRowObj, "811a");
+            TaskResetReminder = getFlag(p_dataRowObj, "8107");
+            TeamTask = getFlag(p_dataRowObj, "8103");
+            To = getText(p_dataRowObj, "e04");
+            TotalWork = getNumber(p_dataRowObj, "8111");
+            UnRead = (getNumber(p_dataRowObj, "e07") & 0x1) == 0;
         }
     }
 }
