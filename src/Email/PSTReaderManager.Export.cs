@@ -900,6 +900,22 @@ namespace PrinoVex.Recovery.Email
 		}
 
         /// <summary>
+        /// Method to create a Redemption sticky note from a NoteItem: no reader family maps a note,
+        /// so its class, subject, body and creation time (as SentOn) are copied.
+        /// </summary>
+        /// <param name="p_NoteItemObj">NoteItem object</param>
+        /// <param name="p_RDONoteObj">Redemption Mail object</param>
+        /// <returns>true</returns>
+        public bool NoteItemToRDONote(NoteItem p_NoteItemObj, ref RDOMail p_RDONoteObj)
+        {
+            p_RDONoteObj.MessageClass = "IPM.StickyNote";
+            p_RDONoteObj.Subject = p_NoteItemObj.Subject;
+            p_RDONoteObj.Body = p_NoteItemObj.Body;
+            p_RDONoteObj.SentOn = p_NoteItemObj.CreationTime;
+            return true;
+        }
+
+        /// <summary>
         /// Adds the message embedded in p_objAttachment (its EmbeddedMessage: an EmailItem,
         /// ContactItem, ...) to the RDO item p_objParent as an embedded item (olEmbeddeditem),
         /// copied by the mapper of its kind; an item embedded in it is added the same way by that
@@ -956,13 +972,8 @@ namespace PrinoVex.Recovery.Email
                 }
                 else if (objItem is NoteItem)
                 {
-                    // No mapper takes a note: its class, subject and body are copied, as the export does.
-                    NoteItem objNote = (NoteItem)objItem;
                     objEmbedded = new RDOMail();
-                    objEmbedded.MessageClass = "IPM.StickyNote";
-                    objEmbedded.Subject = objNote.Subject;
-                    objEmbedded.Body = objNote.Body;
-                    bMapped = true;
+                    bMapped = NoteItemToRDONote((NoteItem)objItem, ref objEmbedded);
                 }
                 if (!bMapped)
                     return false;

@@ -19,6 +19,8 @@ namespace PrinoVex.Recovery.OST
         public static log4net.ILog m_objLogFile = log4net.LogManager.GetLogger("EmailRecoveryUI");
 
         PrinoVex.UIFramework.RecentFiles.MethodToCall m_method;
+        // the path chosen under File > Recent Files while its click opens it; null otherwise
+        private string m_strRecentFile;
         //welcome control object
         private PrinoVex.UIFramework.WelCome m_objWelcomeCntrl;
 
@@ -478,28 +480,35 @@ namespace PrinoVex.Recovery.OST
         }
 
         /// <summary>
-        /// Shows the open file dialog for .ost/.pst files; the chosen file becomes the file to scan
-        /// and is added to the recent files.
+        /// Shows the open file dialog for .ost/.pst files, unless a file was chosen under File > Recent
+        /// Files; the chosen file becomes the file to scan and is added to the recent files.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]      
         /// <returns> true when a file was chosen </returns>
         private bool browse()
         {
-            bool bFileSelected = false;
-            OpenFileDialog oFD = new OpenFileDialog();
-            oFD.Filter = "Outlook data file(*.ost;*.pst)|*.ost;*.pst|All files(*.*)|*.*";
-            oFD.Title = "Open File";
-            oFD.CheckFileExists = true;
-            oFD.RestoreDirectory = true;
-            if (oFD.ShowDialog() == DialogResult.OK)
+            string strFile = m_strRecentFile;
+            if (strFile == null)
             {
-                m_StrFilePath = oFD.FileName;
-                PrinoVex.UIFramework.RecentFiles.AddFile(m_StrFilePath);
-                SetHeaderTitle();
-                bFileSelected = true;
+                OpenFileDialog oFD = new OpenFileDialog();
+                oFD.Filter = "Outlook data file(*.ost;*.pst)|*.ost;*.pst|All files(*.*)|*.*";
+                oFD.Title = "Open File";
+                oFD.CheckFileExists = true;
+                oFD.RestoreDirectory = true;
+                if (oFD.ShowDialog() == DialogResult.OK)
+                {
+                    strFile = oFD.FileName;
+                }
+                oFD.Dispose();
             }
-            oFD.Dispose();
-            return bFileSelected;
+            if (strFile == null)
+            {
+                return false;
+            }
+            m_StrFilePath = strFile;
+            PrinoVex.UIFramework.RecentFiles.AddFile(m_StrFilePath);
+            SetHeaderTitle();
+            return true;
         }
 
         /// <summary>
@@ -509,27 +518,9 @@ namespace PrinoVex.Recovery.OST
         /// <returns> void </returns>
         private void RecentFiles_Click(object sender, EventArgs e)
         {
-            if (m_bWorkInProgressFlag)
-            {
-                PrinoVex.Gadgets.Util.ShowAlert(Company_Name, 
-                    PrinoVex.UIFramework.Settings.GetSettingValue("AppName"),
-                    "Another work in progress, Please wait till it finish.",
-                    PrinoVex.Gadgets.Choice.OK,
-                    PrinoVex.Gadgets.IconType.INFORMATION);
-                return;
-            }
-            closeToolStripMenuItem_Click(sender, e);
-            if (Company_Name == "QuareNor")
-            {
-                panelForUsrControl.Controls.Clear();
-            }
-
-            m_StrFilePath = ((ToolStripItem)sender).Text;
-            PrinoVex.UIFramework.RecentFiles.AddFile(m_StrFilePath);
-            SetHeaderTitle();
-
-            // Invoking User Control and passing control to it
-            initUserControl();
+            m_strRecentFile = ((ToolStripItem)sender).Text;
+            openPSTToolStripMenuItem_Click(sender, e);
+            m_strRecentFile = null;
         }
 
         /// <summary>

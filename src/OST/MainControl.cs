@@ -2078,13 +2078,8 @@ namespace PrinoVex.Recovery.OST
                     RDODistListItem objDistLst = (RDODistListItem)p_RDOFolderObj.Items.Add("IPM.DistList");
                     return pstReaderGenericObj.DistListItemToRDODistLst((DistListItem)p_ItemObj, ref objDistLst) ? objDistLst : null;
                 case RecoverableItemsTypes.NOTEITEM:
-                    // No reader maps a note; its class, subject, body and time are copied here.
-                    NoteItem objNoteItem = (NoteItem)p_ItemObj;
                     RDOMail objNote = p_RDOFolderObj.Items.Add("IPM.StickyNote");
-                    objNote.Subject = objNoteItem.Subject;
-                    objNote.Body = objNoteItem.Body;
-                    objNote.SentOn = objNoteItem.CreationTime;
-                    return objNote;
+                    return pstReaderGenericObj.NoteItemToRDONote((NoteItem)p_ItemObj, ref objNote) ? objNote : null;
                 default:
                     return null;
             }

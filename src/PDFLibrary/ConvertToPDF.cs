@@ -36,6 +36,17 @@ namespace PrinoVex.IExporter.PDFLibrary
                 }
                 return null;
             }
+
+            /// <summary> An img tag stays when its src names a related picture, else it is left out. </summary>
+            internal string KeepRelatedImage(Match p_objImgTag)
+            {
+                Match objSrc = m_objSrc.Match(p_objImgTag.Value);
+                if (objSrc.Success && m_objImages.ContainsKey(getRelatedID(objSrc.Groups["src"].Value)))
+                {
+                    return p_objImgTag.Value;
+                }
+                return string.Empty;
+            }
         }
 
         private static Regex m_objHiddenParts = new Regex(@"<(head|style|script|title)\b.*?</\1\s*>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
@@ -95,18 +106,11 @@ namespace PrinoVex.IExporter.PDFLibrary
                     // picture it is not given from its src (a file or the web). So those parts, and img tags
                     // that don't name a readable related picture, are left out.
                     string strHtml = m_objHiddenParts.Replace(p_objMail.HTMLBody, string.Empty);
-                    strHtml = m_objImgTag.Replace(strHtml, objMatch =>
-                    {
-                        Match objSrc = m_objSrc.Match(objMatch.Value);
-                        if (objSrc.Success && objImages.ContainsKey(getRelatedID(objSrc.Groups["src"].Value)))
-                        {
-                            return objMatch.Value;
-                        }
-                        return string.Empty;
-                    });
+                    RelatedImageProvider objImageProvider = new RelatedImageProvider(objImages);
+                    strHtml = m_objImgTag.Replace(strHtml, objImageProvider.KeepRelatedImage);
 
                     INullValueDictionary<string, object> objProps = new NullValueDictionary<string, object>();
-                    objProps["img_provider"] = new RelatedImageProvider(objImages);
+                    objProps["img_provider"] = objImageProvider;
                     List<IElement> objElements = HtmlWorker.ParseToList(new StringReader(strHtml), new StyleSheet(), objProps);
                     foreach (IElement objElement in objElements)
                     {

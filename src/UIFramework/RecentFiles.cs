@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Windows.Forms;
 
 namespace PrinoVex.UIFramework
@@ -31,14 +30,26 @@ namespace PrinoVex.UIFramework
         {
             m_objMenu = p_objMenu;
             m_objMethod = p_objMethod;
-            m_lstFiles = File.Exists(ListFilePath) ? File.ReadAllLines(ListFilePath).Where(f => f.Length > 0).Take(MAX_FILES).ToList() : new List<string>();
+            m_lstFiles = new List<string>();
+            if (File.Exists(ListFilePath))
+            {
+                foreach (string strFile in File.ReadAllLines(ListFilePath))
+                {
+                    if (strFile.Length > 0 && m_lstFiles.Count < MAX_FILES)
+                    {
+                        m_lstFiles.Add(strFile);
+                    }
+                }
+            }
             fillMenu();
         }
 
         /// <summary> Puts the file at the top of the list, dropping the oldest beyond MAX_FILES. </summary>
         public static void AddFile(string p_strFilePath)
         {
-            m_lstFiles.RemoveAll(f => string.Equals(f, p_strFilePath, StringComparison.Ordinal));
+            while (m_lstFiles.Remove(p_strFilePath))
+            {
+            }
             m_lstFiles.Insert(0, p_strFilePath);
             if (m_lstFiles.Count > MAX_FILES)
             {

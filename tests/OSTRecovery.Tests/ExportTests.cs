@@ -33,11 +33,6 @@ namespace OSTRecovery.Tests
             return p_strText.Replace("\r\n", "\n");
         }
 
-        private static object Call(object p_objOwner, string p_strMethod, params object[] p_arrArgs)
-        {
-            return p_objOwner.GetType().GetMethod(p_strMethod, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(p_objOwner, p_arrArgs);
-        }
-
         /// <summary>
         /// Scans the fixture, unchecks p_arrUnchecked then checks p_arrChecked, runs RecoverAs as
         /// FrmMain's Save as handlers do past the licence check, waits for the export worker to end
@@ -70,7 +65,7 @@ namespace OSTRecovery.Tests
                     Application.DoEvents();
                 }
                 // The progress the worker reported, which the message loop runs before its completion.
-                Call(objMain, p_strWorker + "_ProgressChanged", null, new ProgressChangedEventArgs(100, null));
+                StartTests.Call(objMain, p_strWorker + "_ProgressChanged", null, new ProgressChangedEventArgs(100, null));
                 strMessage = StartTests.Field<string>(objMain, "m_strDisplayMsg");
                 objMain.Dispose();
                 frm.Dispose();
@@ -217,11 +212,11 @@ namespace OSTRecovery.Tests
             {
                 FrmMain frm = new FrmMain();
                 // As initUserControl: the menus are disabled and the scan's status goes to FrmMain.
-                Call(frm, "disableAllControls");
+                StartTests.Call(frm, "disableAllControls");
                 MainControl objMain = new MainControl(ScanTests.Fixture("unicode_none.pst"), frm);
-                objMain.Status += (s, e) => Call(frm, "update_Status", s, e);
-                Call(objMain, "scanThread_DoWork", null, new DoWorkEventArgs(null));
-                Call(objMain, "scanThread_RunWorkerCompleted", null, new RunWorkerCompletedEventArgs(null, null, false));
+                objMain.Status += (s, e) => StartTests.Call(frm, "update_Status", s, e);
+                StartTests.Call(objMain, "scanThread_DoWork", null, new DoWorkEventArgs(null));
+                StartTests.Call(objMain, "scanThread_RunWorkerCompleted", null, new RunWorkerCompletedEventArgs(null, null, false));
                 foreach (string strItem in new[] { "MenuItem_SaveAsPST", "saveAsEMLToolStripMenuItem", "saveAsMSGToolStripMenuItem",
                                                    "Menu_ExportPST", "Menu_ExportAsEML", "Menu_ExportAsMSG" })
                 {

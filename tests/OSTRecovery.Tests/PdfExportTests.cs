@@ -76,7 +76,7 @@ namespace OSTRecovery.Tests
                 // The scan as ScanTests.Scan runs it.
                 MainControl objMain = (MainControl)typeof(ScanTests).GetMethod("Scan", BindingFlags.NonPublic | BindingFlags.Static)
                     .Invoke(null, new object[] { Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", p_strFile), frm });
-                foreach (TreeNode objNode in Flatten(objMain.folderTree.Nodes[0]).Where(n => n.Text == "Sent Items"))
+                foreach (TreeNode objNode in ScanTests.Flatten(objMain.folderTree.Nodes[0]).Where(n => n.Text == "Sent Items"))
                 {
                     objNode.Checked = false;
                 }
@@ -124,11 +124,6 @@ namespace OSTRecovery.Tests
             Assert.Contains("30. Agenda item 30 for the project kickoff meeting.", strKickoff);
             Assert.Contains("\n30.\n", strKickoff);                                // the HTML body's numbered list
             Directory.Delete(strDir, true);
-        }
-
-        private static TreeNode[] Flatten(TreeNode p_objNode)
-        {
-            return new[] { p_objNode }.Concat(p_objNode.Nodes.Cast<TreeNode>().SelectMany(Flatten)).ToArray();
         }
 
         /// <summary> Rows as the reader gives them: columns named by property id in hex (one name/value list per row). </summary>

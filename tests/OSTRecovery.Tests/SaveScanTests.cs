@@ -12,16 +12,6 @@ namespace OSTRecovery.Tests
 {
     public class SaveScanTests
     {
-        private static object Call(object p_objOwner, string p_strMethod, params object[] p_arrArgs)
-        {
-            return p_objOwner.GetType().GetMethod(p_strMethod, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(p_objOwner, p_arrArgs);
-        }
-
-        private static string Tree(TreeNode p_objNode)
-        {
-            return p_objNode.Text + "[" + string.Join(",", p_objNode.Nodes.Cast<TreeNode>().Select(Tree)) + "]";
-        }
-
         /// <summary>
         /// The tree, the Inbox rows and the preview of its first mail, as a click shows them.
         /// </summary>
@@ -29,11 +19,11 @@ namespace OSTRecovery.Tests
         {
             TreeNode objRoot = p_objMain.folderTree.Nodes[0];
             TreeNode objInbox = objRoot.Nodes.Find("Inbox", true).Single();
-            Assert.True((bool)Call(p_objMain, "populateDataTable", objInbox));
+            Assert.True((bool)StartTests.Call(p_objMain, "populateDataTable", objInbox));
             object[] arrArgs = { 0, new PrinoVex.UIFramework.PreviewDetails() };
-            Assert.True((bool)Call(p_objMain, "populateEmailFields", arrArgs));
+            Assert.True((bool)StartTests.Call(p_objMain, "populateEmailFields", arrArgs));
             var objPreview = (PrinoVex.UIFramework.PreviewDetails)arrArgs[1];
-            return Tree(objRoot) + "|" + StartTests.Field<System.Data.DataTable>(p_objMain, "m_objDataTable").Rows.Count +
+            return ScanTests.Tree(objRoot) + "|" + StartTests.Field<System.Data.DataTable>(p_objMain, "m_objDataTable").Rows.Count +
                 "|" + objPreview.Subject + "|" + objPreview.Body;
         }
 
@@ -48,21 +38,21 @@ namespace OSTRecovery.Tests
                 // The scan as FrmMain.initUserControl starts it, its worker run here in its two steps.
                 MainControl objScanned = new MainControl(strFile, frm);
                 objScanned.Status += (s, e) => { };
-                Call(objScanned, "scanThread_DoWork", null, new DoWorkEventArgs(null));
-                Call(objScanned, "scanThread_RunWorkerCompleted", null, new RunWorkerCompletedEventArgs(null, null, false));
+                StartTests.Call(objScanned, "scanThread_DoWork", null, new DoWorkEventArgs(null));
+                StartTests.Call(objScanned, "scanThread_RunWorkerCompleted", null, new RunWorkerCompletedEventArgs(null, null, false));
                 string strShown = Shown(objScanned);
                 Assert.Contains("Quarterly report", strShown);
 
-                Call(frm, "saveScan", MainControl.pstReaderGenericObj, strSsf);
+                StartTests.Call(frm, "saveScan", MainControl.pstReaderGenericObj, strSsf);
                 // As after a restart: no reader, no shared state, the file closed.
                 MainControl.pstReaderGenericObj.Close();
                 MainControl.pstReaderGenericObj = null;
                 objScanned.Dispose();
 
-                PSTReaderManager objLoaded = (PSTReaderManager)Call(frm, "loadScan", strSsf);
+                PSTReaderManager objLoaded = (PSTReaderManager)StartTests.Call(frm, "loadScan", strSsf);
                 Assert.IsType<PSTReader64Bit>(objLoaded);
                 Assert.Equal(strFile, PSTReaderManager.m_StrFileName);
-                Call(frm, "initUserControl", objLoaded);
+                StartTests.Call(frm, "initUserControl", objLoaded);
                 MainControl objOpened = StartTests.Field<MainControl>(frm, "m_objMainCntrl");
                 Assert.Same(objLoaded, MainControl.pstReaderGenericObj);
                 Assert.Equal(strShown, Shown(objOpened));

@@ -19,39 +19,6 @@ namespace OSTRecovery.Tests
     /// </summary>
     public class Scan32Tests
     {
-        private static TreeNode[] Flatten(TreeNode p_objNode)
-        {
-            return new[] { p_objNode }.Concat(p_objNode.Nodes.Cast<TreeNode>().SelectMany(Flatten)).ToArray();
-        }
-
-        private static string Tree(TreeNode p_objNode)
-        {
-            if (p_objNode.Nodes.Count == 0)
-            {
-                return p_objNode.Text;
-            }
-            return p_objNode.Text + "[" + string.Join(",", p_objNode.Nodes.Cast<TreeNode>().Select(Tree)) + "]";
-        }
-
-        private static object Call(object p_objOwner, string p_strMethod, params object[] p_arrArgs)
-        {
-            return p_objOwner.GetType().GetMethod(p_strMethod, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(p_objOwner, p_arrArgs);
-        }
-
-        /// <summary>
-        /// As FrmMain.initUserControl does after File > Open, then the scan worker that Init
-        /// starts, in its two steps (Mono delivers a BackgroundWorker's completion only to the
-        /// first UI thread of a process).
-        /// </summary>
-        private static MainControl Scan(string p_strPath, FrmMain p_objFrmMain)
-        {
-            MainControl objMain = new MainControl(p_strPath, p_objFrmMain);
-            objMain.Status += (s, e) => { };
-            Call(objMain, "scanThread_DoWork", null, new DoWorkEventArgs(null));
-            Call(objMain, "scanThread_RunWorkerCompleted", null, new RunWorkerCompletedEventArgs(null, null, false));
-            return objMain;
-        }
-
         /// <summary>
         /// Clicks each folder of p_strFile (MainControl.populateDataTable) and selects each mail
         /// it lists (populateEmailFields, as the preview does): a line per grid row, without the
@@ -63,11 +30,11 @@ namespace OSTRecovery.Tests
             StartTests.RunWithDialogsClosed(lstDialogs =>
             {
                 FrmMain frm = new FrmMain();
-                MainControl objMain = Scan(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", p_strFile), frm);
-                foreach (TreeNode objNode in Flatten(objMain.folderTree.Nodes[0]))
+                MainControl objMain = ScanTests.Scan(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", p_strFile), frm);
+                foreach (TreeNode objNode in ScanTests.Flatten(objMain.folderTree.Nodes[0]))
                 {
                     // (false for the top folder of a PST, which holds no items)
-                    if (!(bool)Call(objMain, "populateDataTable", objNode))
+                    if (!(bool)StartTests.Call(objMain, "populateDataTable", objNode))
                     {
                         continue;
                     }
@@ -79,7 +46,7 @@ namespace OSTRecovery.Tests
                         if ("IPM.Note".Equals(dTbl.Rows[i][0]))
                         {
                             object[] arrArgs = { i, new PreviewDetails() };
-                            Assert.True((bool)Call(objMain, "populateEmailFields", arrArgs));
+                            Assert.True((bool)StartTests.Call(objMain, "populateEmailFields", arrArgs));
                             PreviewDetails objPreview = (PreviewDetails)arrArgs[1];
                             lstLines.Add(string.Join("|", objPreview.From, objPreview.SentOn, objPreview.To, objPreview.CC, objPreview.Subject,
                                 objPreview.Body, objPreview.HTMLBody, objPreview.RTFBody, string.Join(",", objPreview.Attachments.Select(a =>
@@ -122,7 +89,7 @@ namespace OSTRecovery.Tests
             Func<int, object> Value = iRefValue =>
             {
                 object[] arrArgs = { objItem, new MessageItem.listdata { ItemType = 0x37, RefType = 0x1E, RefValue = iRefValue }, null };
-                Call(objReader, "getItemValue", arrArgs);
+                StartTests.Call(objReader, "getItemValue", arrArgs);
                 return arrArgs[2];
             };
             Assert.Equal("Caf\u00E9", Value(0x20));     // HID: page 0, item 1
@@ -138,14 +105,14 @@ namespace OSTRecovery.Tests
             StartTests.RunWithDialogsClosed(lstDialogs =>
             {
                 FrmMain frm = new FrmMain();
-                MainControl objMain = Scan(strPath, frm);
+                MainControl objMain = ScanTests.Scan(strPath, frm);
 
                 Assert.IsType<PSTReader32Bit>(MainControl.pstReaderGenericObj);
                 Assert.Equal("The OST file selected from " + strPath + " is scanned successfully.",
                     StartTests.Field<string>(objMain, "m_strDisplayMsg"));
                 Assert.Single(objMain.folderTree.Nodes);
                 Assert.Equal(string.Format(p_strTree,
-                    "Calendar,Contacts,Deleted Items,Inbox[Projects],Journal,Notes,Sent Items,Tasks"), Tree(objMain.folderTree.Nodes[0]));
+                    "Calendar,Contacts,Deleted Items,Inbox[Projects],Journal,Notes,Sent Items,Tasks"), ScanTests.Tree(objMain.folderTree.Nodes[0]));
 
                 objMain.Dispose();
                 frm.Dispose();
@@ -162,20 +129,8 @@ namespace OSTRecovery.Tests
         public void A_cyclic_encoded_block_gets_the_code_of_its_context(byte p_bClientSig, int p_iCode)
         {
             byte[] arrPlain = { 0x0C, 0x00, 0xEC, p_bClientSig, 0x20, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
-            byte[] mpbbCrypt = PSTReaderManager.m_mpbbCrypt;
             uint uiBlockID = 0x2468;
-            ushort w = (ushort)(uiBlockID ^ (uiBlockID >> 16));
-            byte[] arrEncoded = new byte[arrPlain.Length];
-            for (int i = 0; i < arrPlain.Length; i++, w++)
-            {
-                byte b = (byte)(arrPlain[i] + (byte)w);
-                b = mpbbCrypt[b];
-                b = (byte)(b + (byte)(w >> 8));
-                b = mpbbCrypt[b + 256];
-                b = (byte)(b - (byte)(w >> 8));
-                b = mpbbCrypt[b + 512];
-                arrEncoded[i] = (byte)(b - (byte)w);
-            }
+            byte[] arrEncoded = ScanTests.CyclicEncode(arrPlain, uiBlockID);
 
             string strFile = Path.GetTempFileName();
             File.WriteAllBytes(strFile, arrEncoded);

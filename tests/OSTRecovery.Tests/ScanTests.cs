@@ -22,7 +22,7 @@ namespace OSTRecovery.Tests
             return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", p_strName);
         }
 
-        private static string Tree(TreeNode p_objNode)
+        internal static string Tree(TreeNode p_objNode)
         {
             if (p_objNode.Nodes.Count == 0)
             {
@@ -66,17 +66,12 @@ namespace OSTRecovery.Tests
             });
         }
 
-        private static object Call(object p_objOwner, string p_strMethod, params object[] p_arrArgs)
-        {
-            return p_objOwner.GetType().GetMethod(p_strMethod, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(p_objOwner, p_arrArgs);
-        }
-
         internal static MainControl Scan(string p_strPath, FrmMain p_objFrmMain)
         {
             MainControl objMain = new MainControl(p_strPath, p_objFrmMain);
             objMain.Status += (s, e) => { };
-            Call(objMain, "scanThread_DoWork", null, new DoWorkEventArgs(null));
-            Call(objMain, "scanThread_RunWorkerCompleted", null, new RunWorkerCompletedEventArgs(null, null, false));
+            StartTests.Call(objMain, "scanThread_DoWork", null, new DoWorkEventArgs(null));
+            StartTests.Call(objMain, "scanThread_RunWorkerCompleted", null, new RunWorkerCompletedEventArgs(null, null, false));
             return objMain;
         }
 
@@ -86,7 +81,7 @@ namespace OSTRecovery.Tests
         private static string[] Grid(MainControl p_objMain, TreeNode p_objRoot, string p_strFolder)
         {
             TreeNode objNode = Flatten(p_objRoot).First(n => n.Text == p_strFolder);
-            Assert.True((bool)Call(p_objMain, "populateDataTable", objNode));
+            Assert.True((bool)StartTests.Call(p_objMain, "populateDataTable", objNode));
             DataTable dTbl = StartTests.Field<DataTable>(p_objMain, "m_objDataTable");
             return dTbl.Rows.Cast<DataRow>().Select(r => string.Join("|", r.ItemArray.Skip(1).Take(r.ItemArray.Length - 2))).ToArray();
         }
@@ -122,7 +117,7 @@ namespace OSTRecovery.Tests
         private static PrinoVex.UIFramework.PreviewDetails Preview(MainControl p_objMain, int p_iRow)
         {
             object[] arrArgs = { p_iRow, new PrinoVex.UIFramework.PreviewDetails() };
-            Assert.True((bool)Call(p_objMain, "populateEmailFields", arrArgs));
+            Assert.True((bool)StartTests.Call(p_objMain, "populateEmailFields", arrArgs));
             return (PrinoVex.UIFramework.PreviewDetails)arrArgs[1];
         }
 
@@ -149,6 +144,11 @@ namespace OSTRecovery.Tests
                 Assert.Contains("<img src=\"" + strLogo + "\"", objHtml.HTMLBody);
                 Assert.Equal(120, File.ReadAllBytes(strLogo).Length);
                 Assert.True(objHtml.Attachments.Single().Hidden);
+                // Shown as MainControl shows it: the HTML body as text, the hidden picture not listed.
+                PrinoVex.UIFramework.MSGPreview objPreview = StartTests.Field<PrinoVex.UIFramework.MSGPreview>(objMain, "m_objmsgPreview");
+                objPreview.ShowMessage(objHtml);
+                Assert.Equal("Our new logo:\nPicture inside, as promised.|", StartTests.Field<RichTextBox>(objPreview, "rtbBody").Text + "|" +
+                             StartTests.Field<Label>(objPreview, "lblAttachments").Text);
 
                 var objRtf = Preview(objMain, 2);
                 Assert.StartsWith("{\\rtf1\\ansi\\ansicpg1252", objRtf.RTFBody);
@@ -291,13 +291,19 @@ namespace OSTRecovery.Tests
             byte[] arrPermuted = arrPlain.Select(b => mpbbCrypt[b]).ToArray();
             Assert.Equal(arrPlain, Decode("permute", arrPermuted, 0x24));
 
-            // NDB_CRYPT_CYCLIC ([MS-PST] 5.2), keyed on the block id; the same function encodes.
-            uint uiKey = 0x12345678;
-            ushort w = (ushort)(uiKey ^ (uiKey >> 16));
-            byte[] arrCyclic = new byte[arrPlain.Length];
-            for (int i = 0; i < arrPlain.Length; i++, w++)
+            // NDB_CRYPT_CYCLIC ([MS-PST] 5.2), keyed on the block id.
+            Assert.Equal(arrPlain, Decode("cyclic", CyclicEncode(arrPlain, 0x12345678), 0x12345678));
+        }
+
+        /// <summary> NDB_CRYPT_CYCLIC ([MS-PST] 5.2) with the key p_uiKey (the block id); the same function decodes. </summary>
+        internal static byte[] CyclicEncode(byte[] p_arrPlain, uint p_uiKey)
+        {
+            byte[] mpbbCrypt = PSTReaderManager.m_mpbbCrypt;
+            ushort w = (ushort)(p_uiKey ^ (p_uiKey >> 16));
+            byte[] arrCyclic = new byte[p_arrPlain.Length];
+            for (int i = 0; i < p_arrPlain.Length; i++, w++)
             {
-                byte b = (byte)(arrPlain[i] + (byte)w);
+                byte b = (byte)(p_arrPlain[i] + (byte)w);
                 b = mpbbCrypt[b];
                 b = (byte)(b + (byte)(w >> 8));
                 b = mpbbCrypt[b + 256];
@@ -305,7 +311,7 @@ namespace OSTRecovery.Tests
                 b = mpbbCrypt[b + 512];
                 arrCyclic[i] = (byte)(b - (byte)w);
             }
-            Assert.Equal(arrPlain, Decode("cyclic", arrCyclic, uiKey));
+            return arrCyclic;
         }
     }
 }

@@ -59,6 +59,11 @@ namespace OSTRecovery.Tests
             }
         }
 
+        internal static object Call(object p_objOwner, string p_strMethod, params object[] p_arrArgs)
+        {
+            return p_objOwner.GetType().GetMethod(p_strMethod, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(p_objOwner, p_arrArgs);
+        }
+
         internal static T Field<T>(object p_objOwner, string p_strName)
         {
             return (T)p_objOwner.GetType().GetField(p_strName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(p_objOwner);
@@ -92,33 +97,6 @@ namespace OSTRecovery.Tests
                 objMain.Dispose();
                 frm.Dispose();
             });
-        }
-
-        [Fact]
-        public void Settings_come_from_the_config_and_a_cancel_stops_the_work_by_default()
-        {
-            Assert.Equal("PrinoVex", Settings.GetSettingValue("BrandName"));
-            Assert.Null(Settings.GetSettingValue("NoSuchKey"));
-            Assert.True(new CancelExportEventArgs().m_bStopExport);
-        }
-
-        [Fact]
-        public void Preview_shows_the_HTML_body_as_text_before_the_plain_body()
-        {
-            MSGPreview objPreview = new MSGPreview();
-            objPreview.ShowMessage(new PreviewDetails
-            {
-                Subject = "Hi",
-                HTMLBody = "<html><head><style>p{}</style></head><body><p>Hello &amp; <b>welcome</b></p>Bye</body></html>",
-                Body = "plain text",
-                Attachments = new List<PreviewDetails.attachmentData>
-                {
-                    new PreviewDetails.attachmentData { FileName = "a.txt" },
-                    new PreviewDetails.attachmentData { FileName = "inline.png", Hidden = true }
-                }
-            });
-            Assert.Equal("Hello & welcome\nBye", Field<RichTextBox>(objPreview, "rtbBody").Text);
-            Assert.Equal("a.txt", Field<Label>(objPreview, "lblAttachments").Text);
         }
     }
 }
