@@ -13,8 +13,6 @@ namespace PrinoVex.Recovery.Email
     /// </summary>
     public partial class PSTReader32Bit : PSTReaderManager
     {
-        private AdvSettings m_AdvSettingsObj = null;
-
         bool m_bNameToIDSuccess = false;
         Folder[] m_FolderObj = null;
 
@@ -94,18 +92,6 @@ namespace PrinoVex.Recovery.Email
             }
         }
         #endregion
-
-        /// <summary>
-        /// Returns AdvSettingObj; Publicly available property; contains all flags
-        /// setting for recovery
-        /// </summary>
-        public AdvSettings AdvSettingsObj
-        {
-            [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return m_AdvSettingsObj; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
-            set { m_AdvSettingsObj = value; }
-        }
 
         /// <summary>
         /// Reads the table context of a node (its data block and subnodes) into p_dataTable.

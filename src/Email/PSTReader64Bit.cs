@@ -15,7 +15,6 @@ namespace PrinoVex.Recovery.Email
     public partial class PSTReader64Bit : PSTReaderManager
     {
         private System.Collections.ArrayList m_arrListmissingFolderIds = null;
-        private AdvSettings m_AdvSettingsObj = null;
 
         bool m_bNameToIDSuccess = false;
         Folder[] m_FolderObj = null;
@@ -110,20 +109,6 @@ namespace PrinoVex.Recovery.Email
              }
          }
         #endregion
-
-        /// <summary>
-        /// IEmailReader interface property definition;
-        /// Returns AdvSettingObj; Publicly available 
-        /// property; contains all flags 
-        /// setting for recovery
-        /// </summary>
-        public AdvSettings AdvSettingsObj
-        {
-            [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return m_AdvSettingsObj; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
-            set { m_AdvSettingsObj = value; }
-        }
 
         /// <summary>
         /// Recover Mail Items from specified PST/OST file.

@@ -18,6 +18,22 @@ namespace PrinoVex.Recovery.Email
     [Serializable]
     public abstract partial class PSTReaderManager
     {
+        protected AdvSettings m_AdvSettingsObj = null;
+
+        /// <summary>
+        /// IEmailReader interface property definition;
+        /// Returns AdvSettingObj; Publicly available 
+        /// property; contains all flags 
+        /// setting for recovery
+        /// </summary>
+        public AdvSettings AdvSettingsObj
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return m_AdvSettingsObj; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { m_AdvSettingsObj = value; }
+        }
+
         #region Delegates and enums
         /// <summary>
         /// Progress of a scan: the percentage done and the bytes read.
