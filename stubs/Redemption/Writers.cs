@@ -420,18 +420,33 @@ namespace Redemption
             }
             // MsgKit writes only the note, appointment, task and contact classes; any other class
             // (journal entry, distribution list, sticky note) is put in place of the note class.
-            if (!(p_objItem is RDOContactItem) && !(p_objItem is RDOAppointmentItem) && !(p_objItem is RDOTaskItem)
+            bool bOtherClass = !(p_objItem is RDOContactItem) && !(p_objItem is RDOAppointmentItem) && !(p_objItem is RDOTaskItem)
                 && !string.IsNullOrEmpty(p_objItem.MessageClass)
-                && !p_objItem.MessageClass.Equals("IPM.Note", StringComparison.OrdinalIgnoreCase))
-            {
-                arrMsg = WithMessageClass(arrMsg, p_objItem.MessageClass);
-            }
+                && !p_objItem.MessageClass.Equals("IPM.Note", StringComparison.OrdinalIgnoreCase);
             RDODistListItem pDistListObj = p_objItem as RDODistListItem;
-            if (pDistListObj != null && pDistListObj.m_lstMembers.Count > 0)
+            bool bMembers = pDistListObj != null && pDistListObj.m_lstMembers.Count > 0;
+            if (!bOtherClass && !bMembers)
             {
-                arrMsg = WithDistListMembers(arrMsg, pDistListObj.m_lstMembers);
+                return arrMsg;
             }
-            return arrMsg;
+            using (MemoryStream pFileObj = new MemoryStream())
+            {
+                pFileObj.Write(arrMsg, 0, arrMsg.Length);
+                pFileObj.Position = 0;
+                using (OpenMcdf.RootStorage pRootObj = OpenMcdf.RootStorage.Open(pFileObj, OpenMcdf.StorageModeFlags.LeaveOpen))
+                {
+                    if (bOtherClass)
+                    {
+                        setMessageClass(pRootObj, p_objItem.MessageClass);
+                    }
+                    if (bMembers)
+                    {
+                        addDistListMembers(pRootObj, pDistListObj.m_lstMembers);
+                    }
+                    pRootObj.Flush();
+                }
+                return pFileObj.ToArray();
+            }
         }
 
         // Outlook keeps a list's members in the named properties PidLidDistributionListMembers (0x8055)
@@ -439,54 +454,44 @@ namespace Redemption
         // as one-off entry ids. MsgKit writes no multiple binary values, so they are added to the .msg
         // here ([MS-OXMSG]): the named property mapping (GUID, entry and hash bucket streams), a length
         // stream and a stream per value for each, and their entries in the property stream.
-        private static byte[] WithDistListMembers(byte[] p_arrMsg, List<string[]> p_lstMembers)
+        private static void addDistListMembers(OpenMcdf.RootStorage p_objRoot, List<string[]> p_lstMembers)
         {
             Guid objAddressGuid = new Guid("00062004-0000-0000-C000-000000000046");
             uint[] arrIds = { 0x8055, 0x8054 };
-            using (MemoryStream pFileObj = new MemoryStream())
+            OpenMcdf.Storage pNameIdObj = p_objRoot.OpenStorage("__nameid_version1.0");
+            byte[] arrGuids = readStream(pNameIdObj, "__substg1.0_00020102");
+            byte[] arrEntries = readStream(pNameIdObj, "__substg1.0_00030102");
+            ushort iGuidIndex = (ushort)(3 + arrGuids.Length / 16);
+            writeStream(pNameIdObj, "__substg1.0_00020102", arrGuids, objAddressGuid.ToByteArray());
+
+            List<byte> lstProps = new List<byte>(readStream(p_objRoot, "__properties_version1.0"));
+            foreach (uint iId in arrIds)
             {
-                pFileObj.Write(p_arrMsg, 0, p_arrMsg.Length);
-                pFileObj.Position = 0;
-                using (OpenMcdf.RootStorage pRootObj = OpenMcdf.RootStorage.Open(pFileObj, OpenMcdf.StorageModeFlags.LeaveOpen))
+                ushort iPropIndex = (ushort)(arrEntries.Length / 8);
+                byte[] arrEntry = new byte[8];
+                BitConverter.GetBytes(iId).CopyTo(arrEntry, 0);
+                BitConverter.GetBytes((ushort)(iGuidIndex << 1)).CopyTo(arrEntry, 4);
+                BitConverter.GetBytes(iPropIndex).CopyTo(arrEntry, 6);
+                arrEntries = concat(arrEntries, arrEntry);
+                string strBucket = string.Format("__substg1.0_{0:X4}0102", 0x1000 + (iId ^ (uint)(iGuidIndex << 1)) % 0x1F);
+                writeStream(pNameIdObj, strBucket, pNameIdObj.ContainsEntry(strBucket) ? readStream(pNameIdObj, strBucket) : new byte[0], arrEntry);
+
+                string strTag = string.Format("__substg1.0_{0:X4}1102", 0x8000 + iPropIndex);
+                byte[] arrLengths = new byte[0];
+                for (int iIndex = 0; iIndex < p_lstMembers.Count; iIndex++)
                 {
-                    OpenMcdf.Storage pNameIdObj = pRootObj.OpenStorage("__nameid_version1.0");
-                    byte[] arrGuids = readStream(pNameIdObj, "__substg1.0_00020102");
-                    byte[] arrEntries = readStream(pNameIdObj, "__substg1.0_00030102");
-                    ushort iGuidIndex = (ushort)(3 + arrGuids.Length / 16);
-                    writeStream(pNameIdObj, "__substg1.0_00020102", arrGuids, objAddressGuid.ToByteArray());
-
-                    List<byte> lstProps = new List<byte>(readStream(pRootObj, "__properties_version1.0"));
-                    foreach (uint iId in arrIds)
-                    {
-                        ushort iPropIndex = (ushort)(arrEntries.Length / 8);
-                        byte[] arrEntry = new byte[8];
-                        BitConverter.GetBytes(iId).CopyTo(arrEntry, 0);
-                        BitConverter.GetBytes((ushort)(iGuidIndex << 1)).CopyTo(arrEntry, 4);
-                        BitConverter.GetBytes(iPropIndex).CopyTo(arrEntry, 6);
-                        arrEntries = concat(arrEntries, arrEntry);
-                        string strBucket = string.Format("__substg1.0_{0:X4}0102", 0x1000 + (iId ^ (uint)(iGuidIndex << 1)) % 0x1F);
-                        writeStream(pNameIdObj, strBucket, pNameIdObj.ContainsEntry(strBucket) ? readStream(pNameIdObj, strBucket) : new byte[0], arrEntry);
-
-                        string strTag = string.Format("__substg1.0_{0:X4}1102", 0x8000 + iPropIndex);
-                        byte[] arrLengths = new byte[0];
-                        for (int iIndex = 0; iIndex < p_lstMembers.Count; iIndex++)
-                        {
-                            byte[] arrValue = oneOffEntryId(p_lstMembers[iIndex]);
-                            writeStream(pRootObj, strTag + "-" + iIndex.ToString("X8"), new byte[0], arrValue);
-                            arrLengths = concat(arrLengths, BitConverter.GetBytes((long)arrValue.Length));
-                        }
-                        writeStream(pRootObj, strTag, new byte[0], arrLengths);
-                        // Property stream entry: tag, flags (readable, writable), size of the length stream, reserved.
-                        lstProps.AddRange(BitConverter.GetBytes((uint)(0x8000 + iPropIndex) << 16 | 0x1102));
-                        lstProps.AddRange(BitConverter.GetBytes(6));
-                        lstProps.AddRange(BitConverter.GetBytes((long)arrLengths.Length));
-                    }
-                    writeStream(pNameIdObj, "__substg1.0_00030102", arrEntries, new byte[0]);
-                    writeStream(pRootObj, "__properties_version1.0", lstProps.ToArray(), new byte[0]);
-                    pRootObj.Flush();
+                    byte[] arrValue = oneOffEntryId(p_lstMembers[iIndex]);
+                    writeStream(p_objRoot, strTag + "-" + iIndex.ToString("X8"), new byte[0], arrValue);
+                    arrLengths = concat(arrLengths, BitConverter.GetBytes((long)arrValue.Length));
                 }
-                return pFileObj.ToArray();
+                writeStream(p_objRoot, strTag, new byte[0], arrLengths);
+                // Property stream entry: tag, flags (readable, writable), size of the length stream, reserved.
+                lstProps.AddRange(BitConverter.GetBytes((uint)(0x8000 + iPropIndex) << 16 | 0x1102));
+                lstProps.AddRange(BitConverter.GetBytes(6));
+                lstProps.AddRange(BitConverter.GetBytes((long)arrLengths.Length));
             }
+            writeStream(pNameIdObj, "__substg1.0_00030102", arrEntries, new byte[0]);
+            writeStream(p_objRoot, "__properties_version1.0", lstProps.ToArray(), new byte[0]);
         }
 
         // A one-off entry id ([MS-OXCDATA] 2.2.5.1) of a member kept as name, address and address type:
@@ -535,38 +540,19 @@ namespace Redemption
         // Rewrites PR_MESSAGE_CLASS_W of a .msg file: its string stream and, in the top-level
         // property stream (32-byte header, then 16-byte entries: tag, flags, size), its size, which
         // counts the terminating null that the stream leaves out.
-        private static byte[] WithMessageClass(byte[] p_arrMsg, string p_strClass)
+        private static void setMessageClass(OpenMcdf.RootStorage p_objRoot, string p_strClass)
         {
             byte[] arrValue = Encoding.Unicode.GetBytes(p_strClass);
-            using (MemoryStream pFileObj = new MemoryStream())
+            writeStream(p_objRoot, "__substg1.0_001A001F", arrValue, new byte[0]);
+            byte[] arrProps = readStream(p_objRoot, "__properties_version1.0");
+            for (int iOffset = 32; iOffset + 16 <= arrProps.Length; iOffset += 16)
             {
-                pFileObj.Write(p_arrMsg, 0, p_arrMsg.Length);
-                pFileObj.Position = 0;
-                using (OpenMcdf.RootStorage pRootObj = OpenMcdf.RootStorage.Open(pFileObj, OpenMcdf.StorageModeFlags.LeaveOpen))
+                if (BitConverter.ToUInt32(arrProps, iOffset) == 0x001A001F)
                 {
-                    using (OpenMcdf.CfbStream pValueObj = pRootObj.OpenStream("__substg1.0_001A001F"))
-                    {
-                        pValueObj.SetLength(0);
-                        pValueObj.Write(arrValue, 0, arrValue.Length);
-                    }
-                    using (OpenMcdf.CfbStream pPropsObj = pRootObj.OpenStream("__properties_version1.0"))
-                    {
-                        byte[] arrProps = new byte[pPropsObj.Length];
-                        pPropsObj.Read(arrProps, 0, arrProps.Length);
-                        for (int iOffset = 32; iOffset + 16 <= arrProps.Length; iOffset += 16)
-                        {
-                            if (BitConverter.ToUInt32(arrProps, iOffset) == 0x001A001F)
-                            {
-                                BitConverter.GetBytes(arrValue.Length + 2).CopyTo(arrProps, iOffset + 8);
-                                pPropsObj.Position = 0;
-                                pPropsObj.Write(arrProps, 0, arrProps.Length);
-                                break;
-                            }
-                        }
-                    }
-                    pRootObj.Flush();
+                    BitConverter.GetBytes(arrValue.Length + 2).CopyTo(arrProps, iOffset + 8);
+                    writeStream(p_objRoot, "__properties_version1.0", arrProps, new byte[0]);
+                    break;
                 }
-                return pFileObj.ToArray();
             }
         }
 
