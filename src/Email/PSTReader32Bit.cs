@@ -647,7 +647,7 @@ namespace PrinoVex.Recovery.Email
         /// <param name="p_contItemObj">MessageItem object corresponding to the mail item</param>
         /// <param name="p_data">List_Data object to be read</param>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void readRefValuefull(ref MessageItem p_contItemObj,ref MessageItem.listdata p_data)
+		protected override void readRefValuefull(ref MessageItem p_contItemObj,ref MessageItem.listdata p_data)
         {
 			// References whose low four bits are all set are looked up in ListDNodesItemsData.
 			// When the lookup fails, Data and ItemSize are left unchanged.

@@ -550,7 +550,7 @@ namespace PrinoVex.Recovery.Email
         /// gives PageNo, BeginOffset and ItemSize inside a page. Zero clears Data.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void readRefValuefull(ref MessageItem p_contItemObj, ref MessageItem.listdata p_data)
+        protected override void readRefValuefull(ref MessageItem p_contItemObj, ref MessageItem.listdata p_data)
         {
             try
             {

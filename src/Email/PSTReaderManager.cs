@@ -290,6 +290,13 @@ namespace PrinoVex.Recovery.Email
         protected abstract void getItemValue(ref MessageItem p_contItemObj, ref MessageItem.listdata p_data, ref object p_Value);
 
         /// <summary>
+        /// Works out where the value of the property p_data of p_contItemObj lives: the raw bytes
+        /// of a subnode into Data, or PageNo, BeginOffset and ItemSize inside a heap page. Each
+        /// reader reads the references of its own format.
+        /// </summary>
+        protected abstract void readRefValuefull(ref MessageItem p_contItemObj, ref MessageItem.listdata p_data);
+
+        /// <summary>
         /// Splits a heap reference (HID) into its map page number (bits 16-31) and its record
         /// number (bits 5-15).
         /// </summary>
@@ -731,58 +738,32 @@ namespace PrinoVex.Recovery.Email
             }
         }
 
-        /// <summary>
-        /// Reads the bytes of a property: from its subnode when its HNID is a node id, else from
-        /// its heap item (hidBlockIndex, hidIndex; [MS-PST] 2.3.1.1).
+		/// <summary>
+        /// Function to convert RawData to binary data
         /// </summary>
-        protected void getBinaryValue(ref MessageItem p_contItemObj, ref MessageItem.listdata p_data, ref byte[] arrBuffer)
+        /// <param name="p_contItemObj">MessageItem object corresponding to the mail item</param>
+        /// <param name="p_data">List_Data object from where the ItemValue has to be read</param>
+        /// <param name="arrBuffer">value extracted</param>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		protected void getBinaryValue(ref MessageItem p_contItemObj,ref MessageItem.listdata p_data,ref byte[] arrBuffer)
         {
-            arrBuffer = new byte[0];
-            try
-            {
-                MessageItem.ListDNodeItem objNodeData = null;
-                if ((p_data.RefValue & 0xf) == 0xf)
-                {
-                    if (p_contItemObj.ListDNodesItemsData != null &&
-                        p_contItemObj.ListDNodesItemsData.TryGetValue(p_data.RefValue, out objNodeData) &&
-                        objNodeData.RawData != null)
-                    {
-                        p_data.Data = objNodeData.RawData;
-                        p_data.ItemSize = objNodeData.RawData.Length;
-                        arrBuffer = objNodeData.RawData;
-                    }
-                }
-                else if (p_data.RefValue != 0)
-                {
-                    int iPageNo = -1;
-                    int iIndex = -1;
-                    readRefValue(p_data.RefValue, ref iPageNo, ref iIndex);
-                    if (iPageNo >= 0 && iPageNo < p_contItemObj.PDataPages.Count && iPageNo < p_contItemObj.ByteArrPages.Count)
-                    {
-                        ArrayList arrIndex = ((MessageItem.PageData)p_contItemObj.PDataPages[iPageNo]).IndexArray;
-                        byte[] arrPage = (byte[])p_contItemObj.ByteArrPages[iPageNo];
-                        if (iIndex >= 0 && iIndex + 1 < arrIndex.Count)
-                        {
-                            int iBegin = (int)arrIndex[iIndex];
-                            int iEnd = (int)arrIndex[iIndex + 1];
-                            if (iBegin >= 0 && iEnd > iBegin && iEnd <= arrPage.Length)
-                            {
-                                p_data.PageNo = (short)iPageNo;
-                                p_data.BeginOffset = iBegin;
-                                p_data.ItemSize = iEnd - iBegin;
-                                arrBuffer = new byte[iEnd - iBegin];
-                                Array.Copy(arrPage, iBegin, arrBuffer, 0, iEnd - iBegin);
-                            }
-                        }
-                    }
-                }
-            }
-            catch (Exception ex)
-            {
-                m_objLogFile.Fatal(ex.Message);
-                m_objLogFile.Fatal(ex.StackTrace);
-            }
-        }
+			arrBuffer = new byte[0];
+			
+			readRefValuefull(ref p_contItemObj,ref p_data);
+			if(p_data.Data == null && p_data.PageNo >= 0 && p_data.PageNo < p_contItemObj.ByteArrPages.Count 
+				&& p_data.BeginOffset >= 0 && p_data.ItemSize > 0 
+				&& (p_data.BeginOffset+p_data.ItemSize) < ((byte[])p_contItemObj.ByteArrPages[p_data.PageNo]).Length)
+			{
+				arrBuffer = new byte[p_data.ItemSize];
+				Array.Copy((byte[])p_contItemObj.ByteArrPages[p_data.PageNo],(int)p_data.BeginOffset,arrBuffer,0,p_data.ItemSize);
+			}
+			else if (p_data.Data != null)
+			{
+				// List-node data is returned as the same array, not a copy, so changing arrBuffer
+				// also changes the cached node data.
+				arrBuffer = (byte[])p_data.Data;
+			}
+		}
 
         /// <summary>
         /// Reads a multi-valued property ([MS-PST] 2.3.3.4): fixed-size values one after the
