@@ -512,14 +512,15 @@ namespace PrinoVex.Recovery.OST
         }
 
         /// <summary>
-        /// Opens the file chosen under File > Recent Files (the sender's text is its path) as Open does.
+        /// Opens the file chosen under File > Recent Files (the sender's text is its path) as File > Open
+        /// does: the Open command is handed on as the sender.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]      
         /// <returns> void </returns>
         private void RecentFiles_Click(object sender, EventArgs e)
         {
             m_strRecentFile = ((ToolStripItem)sender).Text;
-            openPSTToolStripMenuItem_Click(sender, e);
+            openPSTToolStripMenuItem_Click(openPSTToolStripMenuItem, e);
             m_strRecentFile = null;
         }
 

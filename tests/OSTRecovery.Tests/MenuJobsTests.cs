@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
 using Microsoft.Win32;
@@ -55,22 +56,50 @@ namespace OSTRecovery.Tests
         }
 
         [Fact]
-        public void Recent_files_keep_the_last_five_newest_first_across_starts_and_a_click_hands_on_the_path()
+        public void Recent_files_keep_the_last_five_newest_first_across_starts_and_a_click_opens_the_file_as_Open_does()
         {
-            List<string> lstClicked = new List<string>();
-            RecentFiles.MethodToCall objMethod = (s, e) => lstClicked.Add(((ToolStripItem)s).Text);
-            RecentFiles.Init(new ToolStripMenuItem(), objMethod);
-            foreach (string strFile in new[] { "/d/1.ost", "/d/2.ost", "/d/3.pst", "/d/4.ost", "/d/5.ost", "/d/6.ost", "/d/2.ost" })
+            string strAnsi = ScanTests.Fixture("ansi_permute.pst"), strUnicode = ScanTests.Fixture("unicode_none.ost");
+            StartTests.RunWithDialogsClosed(lstDialogs =>
             {
-                RecentFiles.AddFile(strFile);
-            }
+                RecentFiles.Init(new ToolStripMenuItem(), null);
+                foreach (string strFile in new[] { "/d/1.ost", "/d/2.ost", "/d/3.pst", "/d/4.ost", "/d/5.ost", "/d/6.ost", "/d/2.ost" })
+                {
+                    RecentFiles.AddFile(strFile);
+                }
 
-            ToolStripMenuItem objMenu = new ToolStripMenuItem();
-            RecentFiles.Init(objMenu, objMethod);                 // as at the next start
-            Assert.Equal(new[] { "/d/2.ost", "/d/6.ost", "/d/5.ost", "/d/4.ost", "/d/3.pst" },
-                objMenu.DropDownItems.Cast<ToolStripItem>().Select(i => i.Text).ToArray());
-            objMenu.DropDownItems[3].PerformClick();
-            Assert.Equal(new[] { "/d/4.ost" }, lstClicked);
+                FrmMain frm = new FrmMain();                          // as at the next start
+                frm.Show();
+                ToolStripMenuItem objMenu = StartTests.Field<ToolStripMenuItem>(frm, "toolStripMenuItemRecentFiles");
+                Assert.Equal(new[] { "/d/2.ost", "/d/6.ost", "/d/5.ost", "/d/4.ost", "/d/3.pst" },
+                    objMenu.DropDownItems.Cast<ToolStripItem>().Select(i => i.Text).ToArray());
+
+                // One file opened from the list, then, while its scan is open, another.
+                RecentFiles.AddFile(strAnsi);
+                RecentFiles.AddFile(strUnicode);
+                MainControl objMain = null;
+                foreach (string strFile in new[] { strAnsi, strUnicode })
+                {
+                    objMenu.DropDownItems.Cast<ToolStripItem>().First(i => i.Text == strFile).PerformClick();
+                    objMain = StartTests.Field<MainControl>(frm, "m_objMainCntrl");
+                    // The scan worker's completion reaches only a process's first UI thread under Mono.
+                    DateTime dtEnd = DateTime.Now.AddMinutes(1);
+                    while (!StartTests.Field<string>(objMain, "m_strDisplayMsg").EndsWith(" is scanned successfully.") && DateTime.Now < dtEnd)
+                    {
+                        Application.DoEvents();
+                        System.Threading.Thread.Sleep(20);
+                    }
+                    Application.DoEvents();
+                    if (StartTests.Field<bool>(objMain, "m_bWorkInProgressFlag"))
+                    {
+                        StartTests.Call(objMain, "scanThread_RunWorkerCompleted", null, new RunWorkerCompletedEventArgs(null, null, false));
+                    }
+                }
+                Assert.EndsWith(" - Demo Version (unicode_none.ost)", frm.Text);
+                Assert.Equal("Root - Mailbox[IPM_SUBTREE[Calendar,Contacts,Deleted Items,Inbox[Projects],Journal,Notes,Sent Items,Tasks]]",
+                    ScanTests.Tree(objMain.folderTree.Nodes[0]));
+                Assert.Equal(strUnicode, objMenu.DropDownItems[0].Text);
+                frm.Dispose();
+            });
         }
     }
 }
