@@ -350,7 +350,7 @@ namespace PrinoVex.Recovery.Email
                         {
                             rdoAppObj.Recipients[iCount + 1].set_Fields("http://schemas.microsoft.com/mapi/proptag/0x5FFD0003", (object)lFlags);
                             rdoAppObj.Recipients[iCount + 1].set_Fields("http://schemas.microsoft.com/mapi/proptag/0x3003001E", (object)dlEntry.EmailID);
-                            rdoAppObj.Recipients[iCount + 1].set_Fields("http://schemas.microsoft.com/mapi/proptag/0x3002000A", (object)dlEntry.Type);
+                            rdoAppObj.Recipients[iCount + 1].set_Fields("http://schemas.microsoft.com/mapi/proptag/0x3002001E", (object)dlEntry.Type);
                             rdoAppObj.Recipients[iCount + 1].set_Fields("http://schemas.microsoft.com/mapi/proptag/0x5FF70102", (object)dlEntry.EntryID);
                         }
                         else
@@ -359,6 +359,7 @@ namespace PrinoVex.Recovery.Email
                             // against the required, optional and resource attendee strings, in
                             // that order, so a name that appears in several lists takes the first
                             // match: 1 for required, 2 for optional, 3 for resources.
+                            recipientType = -1;
                             if (apptItem.RequiredAttendees != null && apptItem.RequiredAttendees.IndexOf(dlEntry.Name) != -1)
                             {
                                 recipientType = 1L;
@@ -372,11 +373,11 @@ namespace PrinoVex.Recovery.Email
                                 recipientType = 3L;
                             }
 
-                            // recipientType is declared outside the loop, so a recipient that
-                            // matches no attendee list keeps the type left by the previous
-                            // recipient, or -1 if there was none yet.
-                            rdoAppObj.Recipients[iCount + 1].set_Fields(
-                                "http://schemas.microsoft.com/mapi/proptag/0x0C150003", (object)recipientType);
+                            // A recipient that matches no attendee list keeps the type it was
+                            // given when added.
+                            if (recipientType != -1)
+                                rdoAppObj.Recipients[iCount + 1].set_Fields(
+                                    "http://schemas.microsoft.com/mapi/proptag/0x0C150003", (object)recipientType);
 
                             if (dlEntry.EmailID != null)
                             {
@@ -384,7 +385,7 @@ namespace PrinoVex.Recovery.Email
                             }
                             if (dlEntry.Type != null)
                             {
-                                rdoAppObj.Recipients[iCount + 1].set_Fields("http://schemas.microsoft.com/mapi/proptag/0x3002000A", (object)dlEntry.Type);
+                                rdoAppObj.Recipients[iCount + 1].set_Fields("http://schemas.microsoft.com/mapi/proptag/0x3002001E", (object)dlEntry.Type);
                             }
                             if (dlEntry.EntryID != null)
                             {
@@ -600,10 +601,10 @@ namespace PrinoVex.Recovery.Email
 
             try
             {
-                if (apptItem.AllowNewTimeProposal == true)
+                if (apptItem.AllowNewTimeProposal == false)
                 {
                     rdoAppObj.set_Fields("http://schemas.microsoft.com/mapi/id/{00062002-0000-0000-C000-000000000046}/825A000B",
-                        (object)apptItem.AllowNewTimeProposal);
+                        (object)(!apptItem.AllowNewTimeProposal));
                 }
             }
             catch (Exception ex)
