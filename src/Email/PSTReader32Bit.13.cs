@@ -206,13 +206,13 @@ namespace PrinoVex.Recovery.Email
 
             // The date 1/1/4500 is the "no date" value, so only real dates are copied. The same
             // check is used for every date field below. DateTime.Parse reads this string with the
-            // current culture.
-            if (taskItem.DateCompleted != DateTime.Parse("1/1/4500 12:00:00 AM"))
+            // invariant culture.
+            if (taskItem.DateCompleted != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
             {
                 rdoTaskObj.DateCompleted = taskItem.DateCompleted;
             }
 
-            if (taskItem.DeferredDeliveryTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+            if (taskItem.DeferredDeliveryTime != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
             {
                 rdoTaskObj.DeferredDeliveryTime = taskItem.DeferredDeliveryTime;
             }
@@ -227,12 +227,12 @@ namespace PrinoVex.Recovery.Email
                 rdoTaskObj.DownloadPictures = taskItem.DownloadPictures;
             }
 
-            if (taskItem.ExpiryTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+            if (taskItem.ExpiryTime != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
             {
                 rdoTaskObj.ExpiryTime = taskItem.ExpiryTime;
             }
 
-            if (taskItem.FlagDueBy != DateTime.Parse("1/1/4500 12:00:00 AM"))
+            if (taskItem.FlagDueBy != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
             {
                 rdoTaskObj.FlagDueBy = taskItem.FlagDueBy;
             }
@@ -337,7 +337,7 @@ namespace PrinoVex.Recovery.Email
                 rdoTaskObj.ReceivedOnBehalfOfName = taskItem.ReceivedOnBehalfOfName;
             }
 
-            if (taskItem.ReceivedTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+            if (taskItem.ReceivedTime != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
             {
                 rdoTaskObj.ReceivedTime = taskItem.ReceivedTime;
             }
@@ -373,7 +373,7 @@ namespace PrinoVex.Recovery.Email
                 rdoTaskObj.ReminderSoundFile = taskItem.ReminderSoundFile;
             }
 
-            if (taskItem.ReminderTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+            if (taskItem.ReminderTime != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
             {
                 rdoTaskObj.ReminderTime = taskItem.ReminderTime;
             }
@@ -419,7 +419,7 @@ namespace PrinoVex.Recovery.Email
                 rdoTaskObj.Sensitivity = taskItem.Sensitivity;
             }
 
-            if (taskItem.SentOn != DateTime.Parse("1/1/4500 12:00:00 AM"))
+            if (taskItem.SentOn != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
             {
                 rdoTaskObj.SentOn = taskItem.SentOn;
             }
@@ -444,12 +444,12 @@ namespace PrinoVex.Recovery.Email
                 rdoTaskObj.SentOnBehalfOfName = taskItem.SentOnBehalfOfName;
             }
 
-            if (taskItem.StartDate != DateTime.Parse("1/1/4500 12:00:00 AM"))
+            if (taskItem.StartDate != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
             {
                 rdoTaskObj.StartDate = taskItem.StartDate;
             }
 
-            if (taskItem.DueDate != DateTime.Parse("1/1/4500 12:00:00 AM"))
+            if (taskItem.DueDate != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
             {
                 rdoTaskObj.DueDate = taskItem.DueDate;
             }
