@@ -14,6 +14,7 @@ namespace PrinoVex.Recovery.Email
         _7CCompType,
         XBlockType,
         XXBlockType,
-        SLBlockType
+        SLBlockType,
+        SIBlockType
     }
 }

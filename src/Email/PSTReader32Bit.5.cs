@@ -720,7 +720,7 @@ namespace PrinoVex.Recovery.Email
                         GenericItem siItem = new GenericItem();
                         siItem.FileOffset = (Int64)m_arrSIBlockMarkLst[iCounter];
                         siItem.Id = iItemOffsetIndexAsInt64;
-                        siItem.itemType = BlockType.SLBlockType;
+                        siItem.itemType = BlockType.SIBlockType;
                         siItem.size = iItemSize;
                         GenericItem tempItem;
                         // Blocks that share an Id are grouped together. The first block seen is
