@@ -298,6 +298,13 @@ namespace PrinoVex.Recovery.Email
                 m_objLogFile.Fatal("exportAsPST: Exception adding contact No:" + iCount + "; Exception 3: " + ex.Message);
                 return false;
             }
+            finally
+            {
+                if (objSession != null && objSession.LoggedOn)
+                {
+                    objSession.Logoff();
+                }
+            }
 
         }
 
