@@ -155,6 +155,8 @@ namespace PrinoVex.Recovery.Email
                     // pass.
                     for (int iTemp = 0; iTemp < drr.Length - 1; iTemp++)
                     {
+                        if (drr[iTemp]["Parent ID"] == System.DBNull.Value)
+                            continue;
                         lparentID = (long)(long.Parse((string)drr[iTemp]["Parent ID"]));
                         for (int iTemp2 = 0; iTemp2 < drr.Length; iTemp2++)
                         {
@@ -429,7 +431,7 @@ namespace PrinoVex.Recovery.Email
 
             try
             {
-                foreach (KeyValuePair<long, BTreeIndexLeafNode> kp in m_uniqueIndexDictList)
+                foreach (KeyValuePair<long, BTreeIndexLeafNode> kp in new List<KeyValuePair<long, BTreeIndexLeafNode>>(m_uniqueIndexDictList))
                 {
                     iTest = kp.Key;
                     objTemp = kp.Value;
@@ -456,9 +458,8 @@ namespace PrinoVex.Recovery.Email
                         if (!blnFound && objRefItem.ChildNodes == null)
                         {
                             objTemp.Offset = objRefItem.FileOffset;
-                            // Remove plus Add replaces the entry while the dictionary is being
-                            // enumerated. Whether that is allowed depends on how the dictionary is
-                            // implemented.
+                            // Remove plus Add replaces the entry; the loop runs over a copy of
+                            // the entries, so the dictionary may change.
                             m_uniqueIndexDictList.Remove(iTest);
                             m_uniqueIndexDictList.Add(iTest, objTemp);
                         }
@@ -631,6 +632,7 @@ namespace PrinoVex.Recovery.Email
                                                         // read at 200000 leaves Position at 300000, and i=40
                                                         // maps to 200040.
                                                         objNewObj.childOffsets.Add(m_fileStream.Position - data.Length + i);
+                                                        m_listLostObjs[(long)p_AlistObj[iTemp]] = objNewObj;
                                                         break;
                                                     }
                                                     else
