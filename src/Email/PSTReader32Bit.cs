@@ -285,10 +285,13 @@ namespace PrinoVex.Recovery.Email
 											((MessageItem.PageData)p_contItemObj.PDataPages[m_iPageNo]).IndexArray.Count)
 										{
                                             m_iBeginOffset = (int)((MessageItem.PageData)p_contItemObj.PDataPages[m_iPageNo]).IndexArray[m_iRecordNo];
-                                            // IndexArray[m_iRecordNo + 1] is read without checking
-                                            // the count, so the last record of a page throws here
-                                            // and the whole table read fails through the catch.
-                                            m_iEndOffset = (int)((MessageItem.PageData)p_contItemObj.PDataPages[m_iPageNo]).IndexArray[m_iRecordNo + 1];
+                                            // The last record of a page has no following entry,
+                                            // so its end equals its start and the cell is empty.
+                                            m_iEndOffset = m_iBeginOffset;
+                                            if ((m_iRecordNo + 1) < ((MessageItem.PageData)p_contItemObj.PDataPages[m_iPageNo]).IndexArray.Count)
+                                            {
+                                                m_iEndOffset = (int)((MessageItem.PageData)p_contItemObj.PDataPages[m_iPageNo]).IndexArray[m_iRecordNo + 1];
+                                            }
 											
 											m_iRange = m_iEndOffset - m_iBeginOffset;
 											m_strmMapRecord1.Seek(m_iBeginOffset,SeekOrigin.Begin);
@@ -330,9 +333,13 @@ namespace PrinoVex.Recovery.Email
 											{
                                                 m_iBeginOffset = (int)((MessageItem.PageData)p_contItemObj.PDataPages[m_iPageNo]).IndexArray[m_iRecordNo];
                                                 // Same as the variable-size branch: the last record
-                                                // of a page has no following entry, and the read
-                                                // throws.
-                                                m_iEndOffset = (int)((MessageItem.PageData)p_contItemObj.PDataPages[m_iPageNo]).IndexArray[m_iRecordNo + 1];
+                                                // of a page has no following entry, and its range
+                                                // is empty.
+                                                m_iEndOffset = m_iBeginOffset;
+                                                if ((m_iRecordNo + 1) < ((MessageItem.PageData)p_contItemObj.PDataPages[m_iPageNo]).IndexArray.Count)
+                                                {
+                                                    m_iEndOffset = (int)((MessageItem.PageData)p_contItemObj.PDataPages[m_iPageNo]).IndexArray[m_iRecordNo + 1];
+                                                }
 												
 												m_iRange = m_iEndOffset - m_iBeginOffset;
 												m_strmMapRecord1.Seek(m_iBeginOffset,SeekOrigin.Begin);
@@ -804,17 +811,17 @@ namespace PrinoVex.Recovery.Email
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void getTimeAppValue(ref MessageItem p_contItemObj, ref MessageItem.listdata p_data, ref string p_strValue)
         {
-			long m_lngResult = 0;
+			double m_dbResult = 0;
 			readRefValuefull(ref p_contItemObj,ref p_data);
 			if(p_data.Data == null &&  p_data.PageNo >= 0 && p_data.PageNo < p_contItemObj.ByteArrPages.Count 
 				&& p_data.BeginOffset >= 0 && (p_data.BeginOffset+8) < ((byte[])p_contItemObj.ByteArrPages[p_data.PageNo]).Length)
 			{
-				m_lngResult = BitConverter.ToInt64((byte[])p_contItemObj.ByteArrPages[p_data.PageNo],(int)p_data.BeginOffset);
+				m_dbResult = BitConverter.ToDouble((byte[])p_contItemObj.ByteArrPages[p_data.PageNo],(int)p_data.BeginOffset);
 			}
-			// A value that was not read stays 0, and FromFileTime(0) gives the file time epoch in
-			// local time, not an empty string. A negative value throws, and this method has no
+			// A value that was not read stays 0, and FromOADate(0) gives the OLE automation
+			// epoch, not an empty string. An out-of-range value throws, and this method has no
 			// catch, so the exception goes to getItemValue.
-			DateTime dtTimeOfValue = DateTime.FromFileTime(m_lngResult);
+			DateTime dtTimeOfValue = DateTime.FromOADate(m_dbResult);
 			p_strValue = dtTimeOfValue.ToString(); 
 		}
 		
