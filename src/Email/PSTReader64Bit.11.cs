@@ -155,7 +155,10 @@ namespace PrinoVex.Recovery.Email
 					// pass.
 					for (int i = 0; i < rows.Length - 1; i++)
 					{
-						ParentID = long.Parse((string)rows[i]["Parent ID"]);
+						if (!long.TryParse(rows[i]["Parent ID"] as string, out ParentID))
+						{
+							continue;
+						}
 
 						for (int j = 0; j < rows.Length; j++)
 						{
@@ -522,7 +525,7 @@ namespace PrinoVex.Recovery.Email
 				System.Collections.ArrayList lstnotfoundIndexIDs = new ArrayList();
 
 				int n = 0;
-				foreach (KeyValuePair<long, BTreeIndexLeafNode> item in m_uniqueIndexDictList)
+				foreach (KeyValuePair<long, BTreeIndexLeafNode> item in new List<KeyValuePair<long, BTreeIndexLeafNode>>(m_uniqueIndexDictList))
 				{
 					Key = item.Key;
 					BTreeIndexLeafNode indexBlk = item.Value;
@@ -752,6 +755,7 @@ namespace PrinoVex.Recovery.Email
 													// For example, position 200000, length 100000 and i
 													// 10 give 100010.
 													currObj.childOffsets.Add(PSTReaderManager.m_fileStream.Position - bTmpArr.Length + i);
+													lstObjsfound[(long)p_AlistObj[j]] = currObj;
 													break;
 												}
 												else
