@@ -144,7 +144,7 @@ namespace PrinoVex.Recovery.Email
                                         // assumes this fits in 16 bits, which holds while iSize
                                         // stays below 8180 and the count stays small.
                                         short iBidSize = (short)(m_fileStream.Position - lCurrentOffset);
-                                        long lPageSize = getAllocationSize((short)(iBidSize + lPageTrailerSize));
+                                        long lPageSize = getAllocationSize(iBidSize);
 
                                         // Rewind to the candidate start, then jump to the last 16
                                         // bytes of the allocated page. For example, iBidSize 40
@@ -200,11 +200,11 @@ namespace PrinoVex.Recovery.Email
                                     }
                                         }
                                 }
-                                // Advance a single byte from where this candidate began, whether
-                                // it matched or not. The scan is byte-by-byte, so a trailer at any
-                                // alignment inside the free block can be found.
-                                m_fileStream.Position = lCurrentOffset + 1;
                             }
+                            // Advance a single byte from where this candidate began, whatever its
+                            // size and whether it matched or not. The scan is byte-by-byte, so a
+                            // trailer at any alignment inside the free block can be found.
+                            m_fileStream.Position = lCurrentOffset + 1;
 
                     }
                 }
@@ -334,8 +334,7 @@ namespace PrinoVex.Recovery.Email
             
             // Returns the size plus the 16-byte trailer, rounded to a multiple of 64 with a
             // minimum of 64. For example, 40 gives 64 and 100 gives 116, which becomes 128. An
-            // exact multiple still gains a full page, so 112 gives 128 where 128 would fit;
-            // validatePageTrailer does not add this extra page.
+            // exact multiple is kept as it is, so 112 gives 128, as in validatePageTrailer.
             long lRet = f_i16Size + PAGE_TRAILER_SIZE;
 
             if (lRet <= cnstPageSize)
@@ -345,7 +344,8 @@ namespace PrinoVex.Recovery.Email
             else
             {
                 long mod = lRet % cnstPageSize;
-                lRet = (lRet - mod) + cnstPageSize;
+                if (0 != mod)
+                    lRet = (lRet - mod) + cnstPageSize;
             }
 
             return lRet;
