@@ -182,7 +182,7 @@ namespace PrinoVex.Recovery.Email
                             {
                                 rdoAppObj.Recipients[(i + 1)].Fields["http://schemas.microsoft.com/mapi/proptag/0x5FFD0003"] = type;
                                 rdoAppObj.Recipients[(i + 1)].Fields["http://schemas.microsoft.com/mapi/proptag/0x3003001E"] = recipient.EmailID;
-                                rdoAppObj.Recipients[(i + 1)].Fields["http://schemas.microsoft.com/mapi/proptag/0x3002000A"] = recipient.Type;
+                                rdoAppObj.Recipients[(i + 1)].Fields["http://schemas.microsoft.com/mapi/proptag/0x3002001E"] = recipient.Type;
                                 rdoAppObj.Recipients[(i + 1)].Fields["http://schemas.microsoft.com/mapi/proptag/0x5FF70102"] = recipient.EntryID;
                             }
                             else
@@ -190,15 +190,15 @@ namespace PrinoVex.Recovery.Email
                                 // The attendee type is found by substring search of the name in
                                 // the attendee strings, checked in the order required, optional,
                                 // resources; a name contained in another name can match the wrong
-                                // list. resultType is not reset per recipient, so an unmatched
-                                // recipient inherits the previous recipient's type, or -1 if none
-                                // matched yet.
+                                // list. A recipient that matches no list keeps the type it was
+                                // given when added.
+                                resultType = -1;
                                 if (apptItem.RequiredAttendees != null && apptItem.RequiredAttendees.IndexOf(recipient.Name) != -1) resultType = 1;
                                 else if (apptItem.OptionalAttendees != null && apptItem.OptionalAttendees.IndexOf(recipient.Name) != -1) resultType = 2;
                                 else if (apptItem.Resources != null && apptItem.Resources.IndexOf(recipient.Name) != -1) resultType = 3;
-                                rdoAppObj.Recipients[(i + 1)].Fields["http://schemas.microsoft.com/mapi/proptag/0x0C150003"] = resultType;
+                                if (resultType != -1) rdoAppObj.Recipients[(i + 1)].Fields["http://schemas.microsoft.com/mapi/proptag/0x0C150003"] = resultType;
                                 if (recipient.EmailID != null) rdoAppObj.Recipients[(i + 1)].Fields["http://schemas.microsoft.com/mapi/proptag/0x3003001E"] = recipient.EmailID;
-                                if (recipient.Type != null) rdoAppObj.Recipients[(i + 1)].Fields["http://schemas.microsoft.com/mapi/proptag/0x3002000A"] = recipient.Type;
+                                if (recipient.Type != null) rdoAppObj.Recipients[(i + 1)].Fields["http://schemas.microsoft.com/mapi/proptag/0x3002001E"] = recipient.Type;
                                 if (recipient.EntryID != null) rdoAppObj.Recipients[(i + 1)].Fields["http://schemas.microsoft.com/mapi/proptag/0x5FF70102"] = recipient.EntryID;
                             }
                         }
@@ -325,7 +325,7 @@ namespace PrinoVex.Recovery.Email
 
                 try
                 {
-                    if (apptItem.AllowNewTimeProposal) rdoAppObj.Fields["http://schemas.microsoft.com/mapi/id/{00062002-0000-0000-C000-000000000046}/825A000B"] = apptItem.AllowNewTimeProposal;
+                    if (!apptItem.AllowNewTimeProposal) rdoAppObj.Fields["http://schemas.microsoft.com/mapi/id/{00062002-0000-0000-C000-000000000046}/825A000B"] = !apptItem.AllowNewTimeProposal;
                 }
                 catch (Exception excep)
                 {
