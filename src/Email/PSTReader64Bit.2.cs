@@ -258,10 +258,12 @@ namespace PrinoVex.Recovery.Email
                 int chk_blk = 0;
                 if ((ibClientSignature > 0 && ibClientSignature < 8192) && isSignature == 0x7CEC)
                 {
+                    if (ibClientSignature + 2 > ltpDataPages.Length)
+                        return false;
                     stream.Seek(ibClientSignature, System.IO.SeekOrigin.Begin);
 
                     int cEnt = binaryReader.ReadInt16();
-                    if (cEnt < 0 || ibClientSignature + (cEnt + 2) * 2 > 8192)//for getting last element in HID array(rgibWidth[cEnt+1])
+                    if (cEnt < 0 || ibClientSignature + 2 + (cEnt + 2) * 2 > ltpDataPages.Length)//for getting last element in HID array(rgibWidth[cEnt+1])
                         return false;
                     int rgibWidth = 0;
                     System.Collections.ArrayList alist_value = new System.Collections.ArrayList();//stores values of all HID blocks rgibWidth from from
