@@ -234,10 +234,13 @@ namespace PrinoVex.Recovery.Email
                                     {
                                         lBegin = (Int32)(((MessageItem.PageData)p_contItemObj.PDataPages[lNo]).IndexArray[lOffset]);
                                         // The cell's length is taken from the distance to the next
-                                        // index entry. lOffset is only checked against Count, not
-                                        // Count - 1, so the last entry of a page has no successor
-                                        // to read here.
-                                        lEnd = (Int32)(((MessageItem.PageData)p_contItemObj.PDataPages[lNo]).IndexArray[lOffset + 1]);
+                                        // index entry. The last entry of a page has no successor,
+                                        // so its cell comes out empty.
+                                        lEnd = lBegin;
+                                        if (lOffset + 1 < ((MessageItem.PageData)p_contItemObj.PDataPages[lNo]).IndexArray.Count)
+                                        {
+                                            lEnd = (Int32)(((MessageItem.PageData)p_contItemObj.PDataPages[lNo]).IndexArray[lOffset + 1]);
+                                        }
                                         lSize = lEnd - lBegin;
                                         stmArrArr.Seek((long)lBegin, SeekOrigin.Begin);
                                         _r.Data = brArrArr.ReadBytes(lSize);
