@@ -511,7 +511,7 @@ namespace PrinoVex.Recovery.Email
                         item = new GenericItem(); ;
                         item.FileOffset = (long)m_arrSIBlockMarkLst[i];
                         item.Id = i_RefBID;
-                        item.itemType = BlockType.SLBlockType;
+                        item.itemType = BlockType.SIBlockType;
                         item.size = i_BlockSize;
                         // If the identifier is already present, this block becomes a child of the
                         // existing entry. A child with the same file offset and size is not added
