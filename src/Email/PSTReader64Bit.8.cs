@@ -825,8 +825,8 @@ namespace PrinoVex.Recovery.Email
                         break;
                     }
                 }
-                // The done event is set only when the loop ends normally or on stop. An exception
-                // caught by the outer handler leaves it unset.
+                // The done event is set when the loop ends normally, on stop, or in the outer
+                // exception handler below.
                 tParam.doneEvent.Set();
                 m_objLogFile.Info("findObjectsMarker: File scanned successfully from " + tParam.startPos + " to " + tParam.endPos);
             }
@@ -834,6 +834,7 @@ namespace PrinoVex.Recovery.Email
             {
                 m_objLogFile.Fatal(ex.Message);
                 m_objLogFile.Fatal(ex.StackTrace);
+                tParam.doneEvent.Set();
             }
         }
 
