@@ -141,6 +141,11 @@ namespace PrinoVex.Recovery.Email
                 m_objLogFile.Fatal(ex.StackTrace);
                 return false;
             }
+            finally
+            {
+                if (objSession != null && objSession.LoggedOn)
+                    objSession.Logoff();
+            }
         }
 
 
