@@ -40,6 +40,7 @@ namespace PrinoVex.Recovery.OST
 
         private String m_strSelectedFolderPath;
         private int m_iSelectedRowIndex;
+        private List<string> m_lstPreviewTempFiles = new List<string>();
 
         private FrmMain m_objfrmMain;
         private int m_iPercentScan;
@@ -253,32 +254,26 @@ namespace PrinoVex.Recovery.OST
 
 
         /// <summary>
-        /// Deletes every file directly under the user's temp folder, not only files this control
-        /// wrote. A file that cannot be deleted, for example because it is locked, is skipped
+        /// Deletes the inline attachment files that the preview wrote to the user's temp folder.
+        /// A file that cannot be deleted, for example because it is locked, is skipped
         /// without logging.
         /// </summary>
         private void cleanTempFolder()
         {
-            DirectoryInfo diObj = null;
-            FileInfo[] fiObj = null;
             try
             {
-                diObj = new DirectoryInfo(Path.GetTempPath());
-                fiObj = diObj.GetFiles();
-                if (fiObj != null)
+                foreach (var file in m_lstPreviewTempFiles)
                 {
-                    foreach (var file in fiObj)
+                    try
                     {
-                        try
-                        {
-                            File.Delete(file.FullName);
-                        }
-                        catch (Exception)
-                        {
-                            
-                        }
+                        File.Delete(file);
+                    }
+                    catch (Exception)
+                    {
+                        
                     }
                 }
+                m_lstPreviewTempFiles.Clear();
             }
             catch (Exception exObj)
             {
@@ -376,6 +371,7 @@ namespace PrinoVex.Recovery.OST
                                         // Two attachments with the same name overwrite each other.
                                         string strTempFilePath = Path.Combine(Path.GetTempPath(), Path.GetFileName(objAttachta.FileName));
                                         File.WriteAllBytes(strTempFilePath, objAttachta.AsArray);
+                                        m_lstPreviewTempFiles.Add(strTempFilePath);
                                         //replace cid with temp directory
                                         if (p_objPreviewDetails.HTMLBody != null)
                                         {
@@ -1356,8 +1352,7 @@ namespace PrinoVex.Recovery.OST
                 }
                 if (m_objDataTable != null)
                 {
-                    m_objDataTable.Rows.Clear();
-                    m_objDataTable.Columns.Clear();
+                    m_objDataTable = null;
                 }
 
                 ShowPreviewEventArgs spEventArg = new ShowPreviewEventArgs(true);
