@@ -707,7 +707,7 @@ namespace PrinoVex.Recovery.Email
         {
             try
             {
-                Int64 _Value = 0;
+                double _Value = 0;
                 readRefValuefull(ref p_contItemObj, ref p_data);
                 if (p_data.Data == null)
                 {
@@ -716,15 +716,14 @@ namespace PrinoVex.Recovery.Email
                     {
                         if (p_data.BeginOffset >= 0 && (p_data.BeginOffset + 8) < ((byte[])p_contItemObj.ByteArrPages[p_data.PageNo]).Length)
                         {
-                            _Value = BitConverter.ToInt64((byte[])p_contItemObj.ByteArrPages[p_data.PageNo], (Int32)p_data.BeginOffset);
+                            _Value = BitConverter.ToDouble((byte[])p_contItemObj.ByteArrPages[p_data.PageNo], (Int32)p_data.BeginOffset);
 
                         }
                     }
                 }
-                // The eight bytes are a FILETIME count of 100-nanosecond ticks, converted to local
-                // time. A value that was never read stays 0, which gives the start of 1601 rather
-                // than an empty string.
-                DateTime dt = DateTime.FromFileTime(_Value);
+                // The eight bytes are an OLE automation date. A value that was never read stays 0,
+                // which gives 30 December 1899 rather than an empty string.
+                DateTime dt = DateTime.FromOADate(_Value);
                 p_strValue = dt.ToString();
             }
             catch (Exception ex)

@@ -799,7 +799,7 @@ namespace PrinoVex.Recovery.Email
                             case 0x05: lstValues.Add(BitConverter.ToDouble(arrData, iPos).ToString()); break;
                             case 0x06: lstValues.Add(BitConverter.ToInt64(arrData, iPos).ToString()); break;
                             case 0x14: lstValues.Add(BitConverter.ToUInt64(arrData, iPos).ToString()); break;
-                            case 0x07:
+                            case 0x07: lstValues.Add(DateTime.FromOADate(BitConverter.ToDouble(arrData, iPos)).ToString()); break;
                             case 0x40: lstValues.Add(DateTime.FromFileTime(BitConverter.ToInt64(arrData, iPos)).ToString()); break;
                             case 0x48:
                                 byte[] arrGuid = new byte[16];
@@ -912,7 +912,7 @@ namespace PrinoVex.Recovery.Email
             }
             else if (_7cDataElement.RefType == 0x07)
             {
-                DateTime objDateTime = DateTime.FromFileTime(BitConverter.ToInt64(_7cDataElement.Data, 0));
+                DateTime objDateTime = DateTime.FromOADate(BitConverter.ToDouble(_7cDataElement.Data, 0));
                 objDataRow[strColName] = objDateTime.ToString();
             }
             else if (_7cDataElement.RefType == 0x0a)
