@@ -54,7 +54,7 @@ namespace PrinoVex.Recovery.Email
                 // The year-4500 midnight date is the value the source model uses for an unset
                 // date. Only dates that differ from it are copied. The same check is applied to
                 // every date field below.
-                if (p_ContactItemObj.Anniversary != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (p_ContactItemObj.Anniversary != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                     rdoContObj.Anniversary = p_ContactItemObj.Anniversary;
 
                 if (!string.IsNullOrEmpty(p_ContactItemObj.AssistantName))
@@ -311,7 +311,7 @@ namespace PrinoVex.Recovery.Email
                 if (!string.IsNullOrEmpty(p_ContactItemObj.BillingInformation))
                     rdoContObj.BillingInformation = p_ContactItemObj.BillingInformation;
 
-                if (p_ContactItemObj.Birthday != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (p_ContactItemObj.Birthday != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                     rdoContObj.Birthday = p_ContactItemObj.Birthday;
 
                 if (!string.IsNullOrEmpty(p_ContactItemObj.Body))
@@ -420,7 +420,7 @@ namespace PrinoVex.Recovery.Email
                     }
                 }
 
-                if (p_ContactItemObj.DeferredDeliveryTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (p_ContactItemObj.DeferredDeliveryTime != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                     rdoContObj.DeferredDeliveryTime = p_ContactItemObj.DeferredDeliveryTime;
 
                 if (p_ContactItemObj.DeleteAfterSubmit == true)
@@ -468,7 +468,7 @@ namespace PrinoVex.Recovery.Email
                 if (!string.IsNullOrEmpty(p_ContactItemObj.Email3EntryID))
                     rdoContObj.Email3EntryID = p_ContactItemObj.Email3EntryID;
 
-                if (p_ContactItemObj.ExpiryTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (p_ContactItemObj.ExpiryTime != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                     rdoContObj.ExpiryTime = p_ContactItemObj.ExpiryTime;
 
                 if (!string.IsNullOrEmpty(p_ContactItemObj.FileAs))
@@ -477,7 +477,7 @@ namespace PrinoVex.Recovery.Email
                 if (!string.IsNullOrEmpty(p_ContactItemObj.FirstName))
                     rdoContObj.FirstName = p_ContactItemObj.FirstName;
 
-                if (p_ContactItemObj.FlagDueBy != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (p_ContactItemObj.FlagDueBy != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                     rdoContObj.FlagDueBy = p_ContactItemObj.FlagDueBy;
 
                 // Flag icons are copied only in the range 1 to 6. Zero means no icon and is left
@@ -689,7 +689,7 @@ namespace PrinoVex.Recovery.Email
                 if (!string.IsNullOrEmpty(p_ContactItemObj.ReceivedOnBehalfOfName))
                     rdoContObj.ReceivedOnBehalfOfName = p_ContactItemObj.ReceivedOnBehalfOfName;
 
-                if (p_ContactItemObj.ReceivedTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (p_ContactItemObj.ReceivedTime != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                     rdoContObj.ReceivedTime = p_ContactItemObj.ReceivedTime;
 
                 if (p_ContactItemObj.RecipientReassignmentProhibited == true)
@@ -714,7 +714,7 @@ namespace PrinoVex.Recovery.Email
                 if (!string.IsNullOrEmpty(p_ContactItemObj.ReminderSoundFile))
                     rdoContObj.ReminderSoundFile = p_ContactItemObj.ReminderSoundFile;
 
-                if (p_ContactItemObj.ReminderTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (p_ContactItemObj.ReminderTime != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                     rdoContObj.ReminderTime = p_ContactItemObj.ReminderTime;
 
                 if (!string.IsNullOrEmpty(p_ContactItemObj.RTFBody))
@@ -742,7 +742,7 @@ namespace PrinoVex.Recovery.Email
                 if (p_ContactItemObj.Sensitivity >= 0 && p_ContactItemObj.Sensitivity < 4)
                     rdoContObj.Sensitivity = p_ContactItemObj.Sensitivity;
 
-                if (p_ContactItemObj.SentOn != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (p_ContactItemObj.SentOn != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                     rdoContObj.SentOn = p_ContactItemObj.SentOn;
 
                 if (!string.IsNullOrEmpty(p_ContactItemObj.SentOnBehalfOfEmailAddress))

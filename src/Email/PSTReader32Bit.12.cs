@@ -190,9 +190,8 @@ namespace PrinoVex.Recovery.Email
                 rdoAppObj.ConversationTopic = apptItem.ConversationTopic;
             }
             // The date 1/1/4500 marks an unset date throughout this method; only dates different
-            // from it are copied. DateTime.Parse uses the current culture, so this comparison
-            // depends on a culture that reads the string as month/day/year.
-            if (apptItem.DeferredDeliveryTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+            // from it are copied. DateTime.Parse reads the string with the invariant culture.
+            if (apptItem.DeferredDeliveryTime != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
             {
                 rdoAppObj.DeferredDeliveryTime = apptItem.DeferredDeliveryTime;
             }
@@ -204,11 +203,11 @@ namespace PrinoVex.Recovery.Email
             {
                 rdoAppObj.DownloadPictures = apptItem.DownloadPictures;
             }
-            if (apptItem.ExpiryTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+            if (apptItem.ExpiryTime != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
             {
                 rdoAppObj.ExpiryTime = apptItem.ExpiryTime;
             }
-            if (apptItem.FlagDueBy != DateTime.Parse("1/1/4500 12:00:00 AM"))
+            if (apptItem.FlagDueBy != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
             {
                 rdoAppObj.FlagDueBy = apptItem.FlagDueBy;
             }
@@ -316,7 +315,7 @@ namespace PrinoVex.Recovery.Email
             {
                 rdoAppObj.ReceivedOnBehalfOfName = apptItem.ReceivedOnBehalfOfName;
             }
-            if (apptItem.ReceivedTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+            if (apptItem.ReceivedTime != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
             {
                 rdoAppObj.ReceivedTime = apptItem.ReceivedTime;
             }
@@ -427,11 +426,11 @@ namespace PrinoVex.Recovery.Email
             {
                 rdoAppObj.ReminderSoundFile = apptItem.ReminderSoundFile;
             }
-            if (apptItem.ReminderTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+            if (apptItem.ReminderTime != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
             {
                 rdoAppObj.ReminderTime = apptItem.ReminderTime;
             }
-            if (apptItem.ReplyTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+            if (apptItem.ReplyTime != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
             {
                 rdoAppObj.ReplyTime = apptItem.ReplyTime;
             }
@@ -467,7 +466,7 @@ namespace PrinoVex.Recovery.Email
             {
                 rdoAppObj.Sensitivity = apptItem.Sensitivity;
             }
-            if (apptItem.SentOn != DateTime.Parse("1/1/4500 12:00:00 AM"))
+            if (apptItem.SentOn != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
             {
                 rdoAppObj.SentOn = apptItem.SentOn;
             }
@@ -494,11 +493,11 @@ namespace PrinoVex.Recovery.Email
             {
                 rdoAppObj.Duration = apptItem.Duration;
             }
-            if (apptItem.Start != DateTime.Parse("1/1/4500 12:00:00 AM"))
+            if (apptItem.Start != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
             {
                 rdoAppObj.Start = apptItem.Start;
             }
-            if (apptItem.End != DateTime.Parse("1/1/4500 12:00:00 AM"))
+            if (apptItem.End != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
             {
                 rdoAppObj.End = apptItem.End;
             }
@@ -668,7 +667,7 @@ namespace PrinoVex.Recovery.Email
             // other dates to mean unset.
             try
             {
-                if (apptItem.ClipStart != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (apptItem.ClipStart != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                 {
                     rdoAppObj.set_Fields("http://schemas.microsoft.com/mapi/id/{00062002-0000-0000-C000-000000000046}/82350040",
                         (object)apptItem.ClipStart);
@@ -679,7 +678,7 @@ namespace PrinoVex.Recovery.Email
 
             try
             {
-                if (apptItem.ClipEnd != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (apptItem.ClipEnd != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                 {
                     rdoAppObj.set_Fields("http://schemas.microsoft.com/mapi/id/{00062002-0000-0000-C000-000000000046}/82360040",
                         (object)apptItem.ClipEnd);
@@ -701,7 +700,7 @@ namespace PrinoVex.Recovery.Email
 
             try
             {
-                if (apptItem.CommonStart != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (apptItem.CommonStart != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                 {
                     rdoAppObj.set_Fields("http://schemas.microsoft.com/mapi/id/{00062008-0000-0000-C000-000000000046}/85160040", (object)apptItem.CommonStart);
                 }
@@ -711,7 +710,7 @@ namespace PrinoVex.Recovery.Email
 
             try
             {
-                if (apptItem.CommonEnd != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (apptItem.CommonEnd != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                 {
                     rdoAppObj.set_Fields("http://schemas.microsoft.com/mapi/id/{00062008-0000-0000-C000-000000000046}/85170040",
                         (object)apptItem.CommonEnd);

@@ -190,7 +190,7 @@ namespace PrinoVex.Recovery.Email
 
             // A date equal to 1/1/4500 is treated as unset and is not copied, so the target keeps
             // its own default. The same sentinel is used for every date field in both methods.
-            if (JrnlItem.DeferredDeliveryTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+            if (JrnlItem.DeferredDeliveryTime != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
             {
                 rdoJrnlObj.DeferredDeliveryTime = JrnlItem.DeferredDeliveryTime;
             }
@@ -230,12 +230,12 @@ namespace PrinoVex.Recovery.Email
                 rdoJrnlObj.Duration = JrnlItem.Duration;
             }
 
-            if (JrnlItem.ExpiryTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+            if (JrnlItem.ExpiryTime != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
             {
                 rdoJrnlObj.ExpiryTime = JrnlItem.ExpiryTime;
             }
 
-            if (JrnlItem.FlagDueBy != DateTime.Parse("1/1/4500 12:00:00 AM"))
+            if (JrnlItem.FlagDueBy != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
             {
                 rdoJrnlObj.FlagDueBy = JrnlItem.FlagDueBy;
             }
@@ -326,7 +326,7 @@ namespace PrinoVex.Recovery.Email
                 rdoJrnlObj.ReceivedOnBehalfOfName = JrnlItem.ReceivedOnBehalfOfName;
             }
 
-            if (JrnlItem.ReceivedTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+            if (JrnlItem.ReceivedTime != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
             {
                 rdoJrnlObj.ReceivedTime = JrnlItem.ReceivedTime;
             }
@@ -362,7 +362,7 @@ namespace PrinoVex.Recovery.Email
                 rdoJrnlObj.ReminderSoundFile = JrnlItem.ReminderSoundFile;
             }
 
-            if (JrnlItem.ReminderTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+            if (JrnlItem.ReminderTime != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
             {
                 rdoJrnlObj.ReminderTime = JrnlItem.ReminderTime;
             }
@@ -398,7 +398,7 @@ namespace PrinoVex.Recovery.Email
                 rdoJrnlObj.Sensitivity = JrnlItem.Sensitivity;
             }
 
-            if (JrnlItem.SentOn != DateTime.Parse("1/1/4500 12:00:00 AM"))
+            if (JrnlItem.SentOn != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
             {
                 rdoJrnlObj.SentOn = JrnlItem.SentOn;
             }
@@ -423,12 +423,12 @@ namespace PrinoVex.Recovery.Email
                 rdoJrnlObj.SentOnBehalfOfName = JrnlItem.SentOnBehalfOfName;
             }
 
-            if (JrnlItem.Start != DateTime.Parse("1/1/4500 12:00:00 AM"))
+            if (JrnlItem.Start != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
             {
                 rdoJrnlObj.Start = JrnlItem.Start;
             }
 
-            if (JrnlItem.End != DateTime.Parse("1/1/4500 12:00:00 AM"))
+            if (JrnlItem.End != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
             {
                 rdoJrnlObj.End = JrnlItem.End;
             }

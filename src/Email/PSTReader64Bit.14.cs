@@ -46,9 +46,8 @@ namespace PrinoVex.Recovery.Email
                 // Convert.ToDateTime("1/1/4500 12:00:00 AM") is the value that marks a date as
                 // unset. Any date equal to it is skipped, so the target keeps its own default. The
                 // same comparison guards every date field below. The string is parsed with the
-                // current culture each time, so it has to parse in the culture the process runs
-                // under.
-                if (p_ContactItemObj.Anniversary != Convert.ToDateTime("1/1/4500 12:00:00 AM"))
+                // invariant culture.
+                if (p_ContactItemObj.Anniversary != Convert.ToDateTime("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                     rdoContObj.Anniversary = p_ContactItemObj.Anniversary;
                 if (!string.IsNullOrEmpty(p_ContactItemObj.AssistantName))
                     rdoContObj.AssistantName = p_ContactItemObj.AssistantName;
@@ -263,7 +262,7 @@ namespace PrinoVex.Recovery.Email
                     rdoContObj.BCC = p_ContactItemObj.BCC;
                 if (!string.IsNullOrEmpty(p_ContactItemObj.BillingInformation))
                     rdoContObj.BillingInformation = p_ContactItemObj.BillingInformation;
-                if (p_ContactItemObj.Birthday != Convert.ToDateTime("1/1/4500 12:00:00 AM"))
+                if (p_ContactItemObj.Birthday != Convert.ToDateTime("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                     rdoContObj.Birthday = p_ContactItemObj.Birthday;
                 if (!string.IsNullOrEmpty(p_ContactItemObj.Body))
                     rdoContObj.Body = p_ContactItemObj.Body;
@@ -341,7 +340,7 @@ namespace PrinoVex.Recovery.Email
                         rdoContObj.Fields["http://schemas.microsoft.com/mapi/id/{00062004-0000-0000-C000-000000000046}/80071003"] = objValues;
                     }
                 }
-                if (p_ContactItemObj.DeferredDeliveryTime != Convert.ToDateTime("1/1/4500 12:00:00 AM"))
+                if (p_ContactItemObj.DeferredDeliveryTime != Convert.ToDateTime("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                     rdoContObj.DeferredDeliveryTime = p_ContactItemObj.DeferredDeliveryTime;
                 if (p_ContactItemObj.DeleteAfterSubmit == true)
                     rdoContObj.DeleteAfterSubmit = p_ContactItemObj.DeleteAfterSubmit;
@@ -373,13 +372,13 @@ namespace PrinoVex.Recovery.Email
                     rdoContObj.Email3DisplayName = p_ContactItemObj.Email3DisplayName;
                 if (!string.IsNullOrEmpty(p_ContactItemObj.Email3EntryID))
                     rdoContObj.Email3EntryID = p_ContactItemObj.Email3EntryID;
-                if (p_ContactItemObj.ExpiryTime != Convert.ToDateTime("1/1/4500 12:00:00 AM"))
+                if (p_ContactItemObj.ExpiryTime != Convert.ToDateTime("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                     rdoContObj.ExpiryTime = p_ContactItemObj.ExpiryTime;
                 if (!string.IsNullOrEmpty(p_ContactItemObj.FileAs))
                     rdoContObj.FileAs = p_ContactItemObj.FileAs;
                 if (!string.IsNullOrEmpty(p_ContactItemObj.FirstName))
                     rdoContObj.FirstName = p_ContactItemObj.FirstName;
-                if (p_ContactItemObj.FlagDueBy != Convert.ToDateTime("1/1/4500 12:00:00 AM"))
+                if (p_ContactItemObj.FlagDueBy != Convert.ToDateTime("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                     rdoContObj.FlagDueBy = p_ContactItemObj.FlagDueBy;
                 // FlagIcon values from 1 through 6 are copied. Zero means no flag.
                 if (p_ContactItemObj.FlagIcon > 0 && p_ContactItemObj.FlagIcon <= 6)
@@ -523,7 +522,7 @@ namespace PrinoVex.Recovery.Email
                     rdoContObj.ReceivedByName = p_ContactItemObj.ReceivedByName;
                 if (!string.IsNullOrEmpty(p_ContactItemObj.ReceivedOnBehalfOfName))
                     rdoContObj.ReceivedOnBehalfOfName = p_ContactItemObj.ReceivedOnBehalfOfName;
-                if (p_ContactItemObj.ReceivedTime != Convert.ToDateTime("1/1/4500 12:00:00 AM"))
+                if (p_ContactItemObj.ReceivedTime != Convert.ToDateTime("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                     rdoContObj.ReceivedTime = p_ContactItemObj.ReceivedTime;
                 if (p_ContactItemObj.RecipientReassignmentProhibited == true)
                     rdoContObj.RecipientReassignmentProhibited = p_ContactItemObj.RecipientReassignmentProhibited;
@@ -541,7 +540,7 @@ namespace PrinoVex.Recovery.Email
                     rdoContObj.ReminderSet = false;
                 if (!string.IsNullOrEmpty(p_ContactItemObj.ReminderSoundFile))
                     rdoContObj.ReminderSoundFile = p_ContactItemObj.ReminderSoundFile;
-                if (p_ContactItemObj.ReminderTime != Convert.ToDateTime("1/1/4500 12:00:00 AM"))
+                if (p_ContactItemObj.ReminderTime != Convert.ToDateTime("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                     rdoContObj.ReminderTime = p_ContactItemObj.ReminderTime;
                 if (!string.IsNullOrEmpty(p_ContactItemObj.RTFBody))
                     rdoContObj.RTFBody = p_ContactItemObj.RTFBody;
@@ -561,7 +560,7 @@ namespace PrinoVex.Recovery.Email
                 // here.
                 if (p_ContactItemObj.Sensitivity >= 0 && p_ContactItemObj.Sensitivity < 4)
                     rdoContObj.Sensitivity = p_ContactItemObj.Sensitivity;
-                if (p_ContactItemObj.SentOn != Convert.ToDateTime("1/1/4500 12:00:00 AM"))
+                if (p_ContactItemObj.SentOn != Convert.ToDateTime("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                     rdoContObj.SentOn = p_ContactItemObj.SentOn;
                 if (!string.IsNullOrEmpty(p_ContactItemObj.SentOnBehalfOfEmailAddress))
                     rdoContObj.SentOnBehalfOfEmailAddress = p_ContactItemObj.SentOnBehalfOfEmailAddress;

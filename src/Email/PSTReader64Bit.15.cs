@@ -120,11 +120,11 @@ namespace PrinoVex.Recovery.Email
                 // 1/1/4500 is the "no date" value of the source item; any date equal to it is left
                 // unset on the target. The same sentinel is used for every date below, so all
                 // comparisons must keep the identical string.
-                if (apptItem.DeferredDeliveryTime != DateTime.Parse("1/1/4500 12:00:00 AM")) rdoAppObj.DeferredDeliveryTime = apptItem.DeferredDeliveryTime;
+                if (apptItem.DeferredDeliveryTime != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture)) rdoAppObj.DeferredDeliveryTime = apptItem.DeferredDeliveryTime;
                 if (apptItem.DeleteAfterSubmit) rdoAppObj.DeleteAfterSubmit = apptItem.DeleteAfterSubmit;
                 if (apptItem.DownloadPictures) rdoAppObj.DownloadPictures = apptItem.DownloadPictures;
-                if (apptItem.ExpiryTime != DateTime.Parse("1/1/4500 12:00:00 AM")) rdoAppObj.ExpiryTime = apptItem.ExpiryTime;
-                if (apptItem.FlagDueBy != DateTime.Parse("1/1/4500 12:00:00 AM")) rdoAppObj.FlagDueBy = apptItem.FlagDueBy;
+                if (apptItem.ExpiryTime != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture)) rdoAppObj.ExpiryTime = apptItem.ExpiryTime;
+                if (apptItem.FlagDueBy != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture)) rdoAppObj.FlagDueBy = apptItem.FlagDueBy;
                 if (apptItem.FlagIcon > 0 && apptItem.FlagIcon <= 6) rdoAppObj.FlagIcon = apptItem.FlagIcon;
                 if (!string.IsNullOrEmpty(apptItem.FlagRequest)) rdoAppObj.FlagRequest = apptItem.FlagRequest;
                 if (apptItem.FlagStatus > 0) rdoAppObj.FlagStatus = apptItem.FlagStatus;
@@ -152,7 +152,7 @@ namespace PrinoVex.Recovery.Email
                 if (apptItem.ReadReceiptRequested) rdoAppObj.ReadReceiptRequested = apptItem.ReadReceiptRequested;
                 if (!string.IsNullOrEmpty(apptItem.ReceivedByName)) rdoAppObj.ReceivedByName = apptItem.ReceivedByName;
                 if (!string.IsNullOrEmpty(apptItem.ReceivedOnBehalfOfName)) rdoAppObj.ReceivedOnBehalfOfName = apptItem.ReceivedOnBehalfOfName;
-                if (apptItem.ReceivedTime != DateTime.Parse("1/1/4500 12:00:00 AM")) rdoAppObj.ReceivedTime = apptItem.ReceivedTime;
+                if (apptItem.ReceivedTime != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture)) rdoAppObj.ReceivedTime = apptItem.ReceivedTime;
                 if (apptItem.RecipientReassignmentProhibited) rdoAppObj.RecipientReassignmentProhibited = apptItem.RecipientReassignmentProhibited;
                 if (apptItem.Recipients != null)
                 {
@@ -216,8 +216,8 @@ namespace PrinoVex.Recovery.Email
                 // reminder explicitly clears any default reminder on the target.
                 if (apptItem.ReminderSet) rdoAppObj.ReminderSet = true; else rdoAppObj.ReminderSet = false;
                 if (!string.IsNullOrEmpty(apptItem.ReminderSoundFile)) rdoAppObj.ReminderSoundFile = apptItem.ReminderSoundFile;
-                if (apptItem.ReminderTime != DateTime.Parse("1/1/4500 12:00:00 AM")) rdoAppObj.ReminderTime = apptItem.ReminderTime;
-                if (apptItem.ReplyTime != DateTime.Parse("1/1/4500 12:00:00 AM")) rdoAppObj.ReplyTime = apptItem.ReplyTime;
+                if (apptItem.ReminderTime != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture)) rdoAppObj.ReminderTime = apptItem.ReminderTime;
+                if (apptItem.ReplyTime != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture)) rdoAppObj.ReplyTime = apptItem.ReplyTime;
                 if (apptItem.ResponseRequested) rdoAppObj.ResponseRequested = apptItem.ResponseRequested;
                 if (!string.IsNullOrEmpty(apptItem.RTFBody)) rdoAppObj.RTFBody = apptItem.RTFBody;
                 if (apptItem.SendAsICal) rdoAppObj.SendAsICal = apptItem.SendAsICal;
@@ -226,7 +226,7 @@ namespace PrinoVex.Recovery.Email
                 if (!string.IsNullOrEmpty(apptItem.SenderEntryID)) rdoAppObj.SenderEntryID = apptItem.SenderEntryID;
                 if (!string.IsNullOrEmpty(apptItem.SenderName)) rdoAppObj.SenderName = apptItem.SenderName;
                 if (apptItem.Sensitivity >= 0 && apptItem.Sensitivity < 4) rdoAppObj.Sensitivity = apptItem.Sensitivity;
-                if (apptItem.SentOn != DateTime.Parse("1/1/4500 12:00:00 AM")) rdoAppObj.SentOn = apptItem.SentOn;
+                if (apptItem.SentOn != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture)) rdoAppObj.SentOn = apptItem.SentOn;
                 if (!string.IsNullOrEmpty(apptItem.SentOnBehalfOfEmailAddress)) rdoAppObj.SentOnBehalfOfEmailAddress = apptItem.SentOnBehalfOfEmailAddress;
                 if (!string.IsNullOrEmpty(apptItem.SentOnBehalfOfEmailType)) rdoAppObj.SentOnBehalfOfEmailType = apptItem.SentOnBehalfOfEmailType;
                 if (!string.IsNullOrEmpty(apptItem.SentOnBehalfOfEntryID)) rdoAppObj.SentOnBehalfOfEntryID = apptItem.SentOnBehalfOfEntryID;
@@ -235,8 +235,8 @@ namespace PrinoVex.Recovery.Email
                 // a Duration inconsistent with Start and End is overridden by the explicit times
                 // when both are present.
                 if (apptItem.Duration > 0) rdoAppObj.Duration = apptItem.Duration;
-                if (apptItem.Start != DateTime.Parse("1/1/4500 12:00:00 AM")) rdoAppObj.Start = apptItem.Start;
-                if (apptItem.End != DateTime.Parse("1/1/4500 12:00:00 AM")) rdoAppObj.End = apptItem.End;
+                if (apptItem.Start != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture)) rdoAppObj.Start = apptItem.Start;
+                if (apptItem.End != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture)) rdoAppObj.End = apptItem.End;
                 if (!string.IsNullOrEmpty(apptItem.Subject)) rdoAppObj.Subject = apptItem.Subject;
                 // UnRead is copied unconditionally so read items do not appear unread in the
                 // target store.
@@ -390,7 +390,7 @@ namespace PrinoVex.Recovery.Email
 
                 try
                 {
-                    if (apptItem.ClipStart != DateTime.Parse("1/1/4500 12:00:00 AM")) rdoAppObj.Fields["http://schemas.microsoft.com/mapi/id/{00062002-0000-0000-C000-000000000046}/82350040"] = apptItem.ClipStart;
+                    if (apptItem.ClipStart != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture)) rdoAppObj.Fields["http://schemas.microsoft.com/mapi/id/{00062002-0000-0000-C000-000000000046}/82350040"] = apptItem.ClipStart;
                 }
                 catch (Exception excep)
                 {
@@ -400,7 +400,7 @@ namespace PrinoVex.Recovery.Email
 
                 try
                 {
-                    if (apptItem.ClipEnd != DateTime.Parse("1/1/4500 12:00:00 AM")) rdoAppObj.Fields["http://schemas.microsoft.com/mapi/id/{00062002-0000-0000-C000-000000000046}/82360040"] = apptItem.ClipEnd;
+                    if (apptItem.ClipEnd != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture)) rdoAppObj.Fields["http://schemas.microsoft.com/mapi/id/{00062002-0000-0000-C000-000000000046}/82360040"] = apptItem.ClipEnd;
                 }
                 catch (Exception excep)
                 {
@@ -426,7 +426,7 @@ namespace PrinoVex.Recovery.Email
                 // 4500 "no date" sentinel.
                 try
                 {
-                    if (apptItem.CommonStart != DateTime.Parse("1/1/4500 12:00:00 AM")) rdoAppObj.Fields["http://schemas.microsoft.com/mapi/id/{00062008-0000-0000-C000-000000000046}/85160040"] = apptItem.CommonStart;
+                    if (apptItem.CommonStart != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture)) rdoAppObj.Fields["http://schemas.microsoft.com/mapi/id/{00062008-0000-0000-C000-000000000046}/85160040"] = apptItem.CommonStart;
                 }
                 catch (Exception excep)
                 {
@@ -436,7 +436,7 @@ namespace PrinoVex.Recovery.Email
 
                 try
                 {
-                    if (apptItem.CommonEnd != DateTime.Parse("1/1/4500 12:00:00 AM")) rdoAppObj.Fields["http://schemas.microsoft.com/mapi/id/{00062008-0000-0000-C000-000000000046}/85170040"] = apptItem.CommonEnd;
+                    if (apptItem.CommonEnd != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture)) rdoAppObj.Fields["http://schemas.microsoft.com/mapi/id/{00062008-0000-0000-C000-000000000046}/85170040"] = apptItem.CommonEnd;
                 }
                 catch (Exception excep)
                 {

@@ -212,12 +212,12 @@ namespace PrinoVex.Recovery.Email
 
                 // A date equal to 1/1/4500 is the Outlook object model's value for "no date", so
                 // it is left unset on the target. The same check guards every date property below.
-                if (taskItem.DateCompleted != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (taskItem.DateCompleted != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                 {
                     rdoTaskObj.DateCompleted = taskItem.DateCompleted;
                 }
 
-                if (taskItem.DeferredDeliveryTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (taskItem.DeferredDeliveryTime != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                 {
                     rdoTaskObj.DeferredDeliveryTime = taskItem.DeferredDeliveryTime;
                 }
@@ -232,12 +232,12 @@ namespace PrinoVex.Recovery.Email
                     rdoTaskObj.DownloadPictures = taskItem.DownloadPictures;
                 }
 
-                if (taskItem.ExpiryTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (taskItem.ExpiryTime != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                 {
                     rdoTaskObj.ExpiryTime = taskItem.ExpiryTime;
                 }
 
-                if (taskItem.FlagDueBy != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (taskItem.FlagDueBy != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                 {
                     rdoTaskObj.FlagDueBy = taskItem.FlagDueBy;
                 }
@@ -345,7 +345,7 @@ namespace PrinoVex.Recovery.Email
                     rdoTaskObj.ReceivedOnBehalfOfName = taskItem.ReceivedOnBehalfOfName;
                 }
 
-                if (taskItem.ReceivedTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (taskItem.ReceivedTime != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                 {
                     rdoTaskObj.ReceivedTime = taskItem.ReceivedTime;
                 }
@@ -381,7 +381,7 @@ namespace PrinoVex.Recovery.Email
                     rdoTaskObj.ReminderSoundFile = taskItem.ReminderSoundFile;
                 }
 
-                if (taskItem.ReminderTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (taskItem.ReminderTime != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                 {
                     rdoTaskObj.ReminderTime = taskItem.ReminderTime;
                 }
@@ -428,7 +428,7 @@ namespace PrinoVex.Recovery.Email
                     rdoTaskObj.Sensitivity = taskItem.Sensitivity;
                 }
 
-                if (taskItem.SentOn != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (taskItem.SentOn != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                 {
                     rdoTaskObj.SentOn = taskItem.SentOn;
                 }
@@ -453,12 +453,12 @@ namespace PrinoVex.Recovery.Email
                     rdoTaskObj.SentOnBehalfOfName = taskItem.SentOnBehalfOfName;
                 }
 
-                if (taskItem.StartDate != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (taskItem.StartDate != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                 {
                     rdoTaskObj.StartDate = taskItem.StartDate;
                 }
 
-                if (taskItem.DueDate != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (taskItem.DueDate != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                 {
                     rdoTaskObj.DueDate = taskItem.DueDate;
                 }

@@ -189,7 +189,7 @@ namespace PrinoVex.Recovery.Email
 
                 // 1/1/4500 marks a date that was never set, so the target keeps its default. The
                 // same marker is used for every date below.
-                if (JrnlItem.DeferredDeliveryTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (JrnlItem.DeferredDeliveryTime != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                     rdoJrnlObj.DeferredDeliveryTime = JrnlItem.DeferredDeliveryTime;
 
                 if (JrnlItem.DeleteAfterSubmit)
@@ -214,10 +214,10 @@ namespace PrinoVex.Recovery.Email
                 if (JrnlItem.Duration > 0)
                     rdoJrnlObj.Duration = JrnlItem.Duration;
 
-                if (JrnlItem.ExpiryTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (JrnlItem.ExpiryTime != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                     rdoJrnlObj.ExpiryTime = JrnlItem.ExpiryTime;
 
-                if (JrnlItem.FlagDueBy != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (JrnlItem.FlagDueBy != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                     rdoJrnlObj.FlagDueBy = JrnlItem.FlagDueBy;
 
                 // Only flag icons 1 to 6 are copied.
@@ -278,7 +278,7 @@ namespace PrinoVex.Recovery.Email
                 if (string.IsNullOrEmpty(JrnlItem.ReceivedOnBehalfOfName) == false)
                     rdoJrnlObj.ReceivedOnBehalfOfName = JrnlItem.ReceivedOnBehalfOfName;
 
-                if (JrnlItem.ReceivedTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (JrnlItem.ReceivedTime != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                     rdoJrnlObj.ReceivedTime = JrnlItem.ReceivedTime;
 
                 if (JrnlItem.RecipientReassignmentProhibited)
@@ -300,7 +300,7 @@ namespace PrinoVex.Recovery.Email
                 if (string.IsNullOrEmpty(JrnlItem.ReminderSoundFile) == false)
                     rdoJrnlObj.ReminderSoundFile = JrnlItem.ReminderSoundFile;
 
-                if (JrnlItem.ReminderTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (JrnlItem.ReminderTime != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                     rdoJrnlObj.ReminderTime = JrnlItem.ReminderTime;
 
                 if (string.IsNullOrEmpty(JrnlItem.RTFBody) == false)
@@ -322,7 +322,7 @@ namespace PrinoVex.Recovery.Email
                 if ((JrnlItem.Sensitivity >= 0) && (JrnlItem.Sensitivity < 4))
                     rdoJrnlObj.Sensitivity = JrnlItem.Sensitivity;
 
-                if (JrnlItem.SentOn != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (JrnlItem.SentOn != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                     rdoJrnlObj.SentOn = JrnlItem.SentOn;
 
                 if (string.IsNullOrEmpty(JrnlItem.SentOnBehalfOfEmailAddress) == false)
@@ -337,10 +337,10 @@ namespace PrinoVex.Recovery.Email
                 if (string.IsNullOrEmpty(JrnlItem.SentOnBehalfOfName) == false)
                     rdoJrnlObj.SentOnBehalfOfName = JrnlItem.SentOnBehalfOfName;
 
-                if (JrnlItem.Start != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (JrnlItem.Start != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                     rdoJrnlObj.Start = JrnlItem.Start;
 
-                if (JrnlItem.End != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (JrnlItem.End != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
                     rdoJrnlObj.End = JrnlItem.End;
 
                 if (string.IsNullOrEmpty(JrnlItem.Subject) == false)

@@ -296,9 +296,9 @@ namespace PrinoVex.Recovery.Email
                 if (!string.IsNullOrEmpty(p_EmailItemObj.ReceivedOnBehalfOfName))
                     p_RDOMailObj.ReceivedOnBehalfOfName = p_EmailItemObj.ReceivedOnBehalfOfName;
 
-                // DateTime.Parse uses the current culture. A value equal to this date is treated
+                // DateTime.Parse uses the invariant culture. A value equal to this date is treated
                 // as no time and is not copied.
-                if (p_EmailItemObj.ReceivedTime != DateTime.Parse("1/1/4500 12:00:00 AM")) p_RDOMailObj.ReceivedTime = p_EmailItemObj.ReceivedTime;
+                if (p_EmailItemObj.ReceivedTime != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture)) p_RDOMailObj.ReceivedTime = p_EmailItemObj.ReceivedTime;
 
                 if (p_EmailItemObj.RecipientReassignmentProhibited == true)
                     p_RDOMailObj.RecipientReassignmentProhibited = p_EmailItemObj.RecipientReassignmentProhibited;
@@ -319,7 +319,7 @@ namespace PrinoVex.Recovery.Email
                 if (!string.IsNullOrEmpty(p_EmailItemObj.ReminderSoundFile))
                     p_RDOMailObj.ReminderSoundFile = p_EmailItemObj.ReminderSoundFile;
 
-                if (p_EmailItemObj.ReminderTime != DateTime.Parse("1/1/4500 12:00:00 AM")) p_RDOMailObj.ReminderTime = p_EmailItemObj.ReminderTime;
+                if (p_EmailItemObj.ReminderTime != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture)) p_RDOMailObj.ReminderTime = p_EmailItemObj.ReminderTime;
 
                 if (!string.IsNullOrEmpty(p_EmailItemObj.RTFBody))
                     p_RDOMailObj.RTFBody = p_EmailItemObj.RTFBody;
@@ -347,7 +347,7 @@ namespace PrinoVex.Recovery.Email
                     p_RDOMailObj.Sent = true;
 
                 // SentOn is copied only when it differs from the no-time date.
-                if (p_EmailItemObj.SentOn != DateTime.Parse("1/1/4500 12:00:00 AM")) p_RDOMailObj.SentOn = p_EmailItemObj.SentOn;
+                if (p_EmailItemObj.SentOn != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture)) p_RDOMailObj.SentOn = p_EmailItemObj.SentOn;
 
                 if (!string.IsNullOrEmpty(p_EmailItemObj.SentOnBehalfOfEmailAddress))
                     p_RDOMailObj.SentOnBehalfOfEmailAddress = p_EmailItemObj.SentOnBehalfOfEmailAddress;
@@ -647,7 +647,7 @@ namespace PrinoVex.Recovery.Email
                 rdoDistLstObj.ConversationTopic = distListItem.ConversationTopic;
             }
 
-            if (distListItem.DeferredDeliveryTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+            if (distListItem.DeferredDeliveryTime != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
             {
                 rdoDistLstObj.DeferredDeliveryTime = distListItem.DeferredDeliveryTime;
             }
@@ -667,12 +667,12 @@ namespace PrinoVex.Recovery.Email
                 rdoDistLstObj.DownloadPictures = distListItem.DownloadPictures;
             }
 
-            if (distListItem.ExpiryTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+            if (distListItem.ExpiryTime != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
             {
                 rdoDistLstObj.ExpiryTime = distListItem.ExpiryTime;
             }
 
-            if (distListItem.FlagDueBy != DateTime.Parse("1/1/4500 12:00:00 AM"))
+            if (distListItem.FlagDueBy != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
             {
                 rdoDistLstObj.FlagDueBy = distListItem.FlagDueBy;
             }
@@ -764,7 +764,7 @@ namespace PrinoVex.Recovery.Email
                 rdoDistLstObj.ReceivedOnBehalfOfName = distListItem.ReceivedOnBehalfOfName;
             }
 
-            if (distListItem.ReceivedTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+            if (distListItem.ReceivedTime != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
             {
                 rdoDistLstObj.ReceivedTime = distListItem.ReceivedTime;
             }
@@ -799,7 +799,7 @@ namespace PrinoVex.Recovery.Email
                 rdoDistLstObj.ReminderSoundFile = distListItem.ReminderSoundFile;
             }
 
-            if (distListItem.ReminderTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+            if (distListItem.ReminderTime != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
             {
                 rdoDistLstObj.ReminderTime = distListItem.ReminderTime;
             }
@@ -837,7 +837,7 @@ namespace PrinoVex.Recovery.Email
             // Sent is always set to true, whatever the source says.
             rdoDistLstObj.Sent = true;
 
-            if (distListItem.SentOn != DateTime.Parse("1/1/4500 12:00:00 AM"))
+            if (distListItem.SentOn != DateTime.Parse("1/1/4500 12:00:00 AM", System.Globalization.CultureInfo.InvariantCulture))
             {
                 rdoDistLstObj.SentOn = distListItem.SentOn;
             }
