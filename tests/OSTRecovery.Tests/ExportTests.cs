@@ -293,5 +293,37 @@ namespace OSTRecovery.Tests
             Assert.Equal(new[] { "Alice Example <alice@example.com>", "Bob Example <bob@example.com>" },
                 StartTests.Field<List<string[]>>(objList, "m_lstMembers").Select(m => m[0] + " <" + m[1] + ">"));
         }
+
+        [Theory]
+        [InlineData("Outlook 97-2000 File format detected")]
+        [InlineData("Outlook 2003/2007/2010 File format detected")]
+        public void Both_readers_map_an_appointment_in_any_culture_and_leave_new_time_proposals_allowed(string p_strFormat)
+        {
+            PSTReaderManager objReader;
+            Assert.True(PSTReaderManager.CheckFileFormat(ScanTests.Fixture("unicode_none.pst"), out objReader));
+            Assert.True(objReader.Open(ScanTests.Fixture("unicode_none.pst"), false, true));
+            Folder objRoot;
+            Assert.True(objReader.GetFolderObject(out objRoot, "290"));
+            AppointmentItem objAppt = (AppointmentItem)ScanTests.Item(objRoot, "Calendar", 0);
+            objReader.Close();
+
+            PSTReaderManager.m_StrFileFormat = p_strFormat;
+            PSTReaderManager.setFileFormat(ref objReader);
+            RDOAppointmentItem objRDOAppt = new RDOAppointmentItem();
+            System.Globalization.CultureInfo objCulture = Thread.CurrentThread.CurrentCulture;
+            // A culture whose calendar cannot read the "no date" text 1/1/4500 12:00:00 AM.
+            Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("ar-SA");
+            try
+            {
+                Assert.True(objReader.AppointmentItemToRDOAppt(objAppt, ref objRDOAppt));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = objCulture;
+            }
+            Assert.Equal("Planning meeting|Room 4|" + objAppt.Start, objRDOAppt.Subject + "|" + objRDOAppt.Location + "|" + objRDOAppt.Start);
+            // The source allows proposals, so PidLidAppointmentNotAllowPropose stays unset.
+            Assert.Null(objRDOAppt.Fields["http://schemas.microsoft.com/mapi/id/{00062002-0000-0000-C000-000000000046}/825A000B"]);
+        }
     }
 }

@@ -130,6 +130,9 @@ namespace OSTRecovery.Tests
                 MainControl objMain = Scan(Fixture("unicode_permute.ost"), frm);
                 Grid(objMain, objMain.folderTree.Nodes[0], "Inbox");
 
+                // The preview deletes the pictures it wrote at the next preview, and no other file.
+                string strOther = Path.Combine(Path.GetTempPath(), "other.txt");
+                File.WriteAllText(strOther, "");
                 var objPlain = Preview(objMain, 0);
                 Assert.Equal(new[] { "Alice Example", "Bob Example", "Carol Example", "Quarterly report",
                                      new DateTime(2024, 3, 4, 9, 0, 0, DateTimeKind.Utc).ToLocalTime().ToString() },
@@ -151,6 +154,7 @@ namespace OSTRecovery.Tests
                              StartTests.Field<Label>(objPreview, "lblAttachments").Text);
 
                 var objRtf = Preview(objMain, 2);
+                Assert.Equal("False|True", File.Exists(strLogo) + "|" + File.Exists(strOther));
                 Assert.StartsWith("{\\rtf1\\ansi\\ansicpg1252", objRtf.RTFBody);
                 Assert.Equal("This is a rich text note.\r\nSecond line of the rich text note.\r\n", objRtf.Body);
 
@@ -162,7 +166,7 @@ namespace OSTRecovery.Tests
             });
         }
 
-        private static object Item(Folder p_objRoot, string p_strFolder, int p_iIndex)
+        internal static object Item(Folder p_objRoot, string p_strFolder, int p_iIndex)
         {
             for (int i = 0; i < p_objRoot.TotalRecoverableSubfolders; i++)
             {
