@@ -849,7 +849,7 @@ namespace PrinoVex.Recovery.Email
                             prevPercentComp = percentCompleted;
                         }
 
-                        //buffer read overlap issue resolved
+                        //buffers read overlap
                         if (PSTReaderManager.m_fileSize - PSTReaderManager.m_fileStream.Position > 511)
                         {
                             // Stepping back 511 bytes makes consecutive buffers overlap, so a
@@ -999,7 +999,7 @@ namespace PrinoVex.Recovery.Email
                             }
                             prevPercentComp = iPercentCompleted;
                         }
-                        //buffer read overlap issue resolved
+                        //buffers read overlap
                         if (tp.endPos - (fstream.Position - 1) > 2)
                         {
                             // Stepping back one byte lets the next chunk see a 2-byte marker whose

@@ -406,7 +406,7 @@ namespace PrinoVex.Recovery.Email
                 return false;
             }
 
-            //Added for Issue Fix where folder is not found in subfolder list
+            //for a folder that is not found in the subfolder list
             addMissingRootFolder();
 
             foreach (long id in m_allFolderIDList)
