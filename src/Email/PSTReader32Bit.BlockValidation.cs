@@ -151,9 +151,9 @@ namespace PrinoVex.Recovery.Email
                         try
                         {
                             m_iThreadProgressBar = m_iThreadProgressBar + (iPerent - iPrevPerent);
-                            if (at != null)
+                            if (m_objItemFound != null)
                             {
-                                at(m_iThreadProgressBar, 0);
+                                m_objItemFound(m_iThreadProgressBar, 0);
                             }
                         }
                         finally
@@ -459,9 +459,9 @@ namespace PrinoVex.Recovery.Email
                 }
                 // The step values from 21 to 35 only increase, so the progress display moves
                 // forward even when checks are skipped.
-                if (at != null)
+                if (m_objItemFound != null)
                 {
-                    at(21, 0);
+                    m_objItemFound(21, 0);
                 }
 
                 #endregion Index  objects
@@ -472,9 +472,9 @@ namespace PrinoVex.Recovery.Email
                 {
                     result = false;
                 }
-                if (at != null)
+                if (m_objItemFound != null)
                 {
-                    at(22, 0);
+                    m_objItemFound(22, 0);
                 }
 
                 #endregion Desc objects
@@ -485,9 +485,9 @@ namespace PrinoVex.Recovery.Email
                 {
                     result = false;
                 }
-                if (at != null)
+                if (m_objItemFound != null)
                 {
-                    at(25, 0);
+                    m_objItemFound(25, 0);
                 }
                 
                 #endregion NormalBC objects
@@ -498,9 +498,9 @@ namespace PrinoVex.Recovery.Email
                 {
                     result = false;
                 }
-                if (at != null)
+                if (m_objItemFound != null)
                 {
-                    at(26, 0);
+                    m_objItemFound(26, 0);
                 }
                 #endregion Compressible objects
 
@@ -510,9 +510,9 @@ namespace PrinoVex.Recovery.Email
                 {
                     result = false;
                 }
-                if (at != null)
+                if (m_objItemFound != null)
                 {
-                    at(28, 0);
+                    m_objItemFound(28, 0);
                 }
                 #endregion Normal7C objects
 
@@ -522,9 +522,9 @@ namespace PrinoVex.Recovery.Email
                 {
                     result = false;
                 }
-                if (at != null)
+                if (m_objItemFound != null)
                 {
-                    at(29, 0);
+                    m_objItemFound(29, 0);
                 }
                 #endregion Compressible7C objects
 
@@ -534,9 +534,9 @@ namespace PrinoVex.Recovery.Email
                 {
                     result = false;
                 }
-                if (at != null)
+                if (m_objItemFound != null)
                 {
-                    at(31, 0);
+                    m_objItemFound(31, 0);
                 }
                 #endregion XBlocks
 
@@ -546,9 +546,9 @@ namespace PrinoVex.Recovery.Email
                 {
                     result = false;
                 }
-                if (at != null)
+                if (m_objItemFound != null)
                 {
-                    at(32, 0);
+                    m_objItemFound(32, 0);
                 }
                 
                 #endregion XXBlocks objects
@@ -559,9 +559,9 @@ namespace PrinoVex.Recovery.Email
                 {
                     result = false;
                 }
-                if (at != null)
+                if (m_objItemFound != null)
                 {
-                    at(33, 0);
+                    m_objItemFound(33, 0);
                 }
                 
                 #endregion SLBlocks objects
@@ -572,16 +572,16 @@ namespace PrinoVex.Recovery.Email
                 {
                     result = false;
                 }
-                if (at != null)
+                if (m_objItemFound != null)
                 {
-                    at(34, 0);
+                    m_objItemFound(34, 0);
                 }
                 
                 #endregion SIBlocks objects
 
-                if (at != null)
+                if (m_objItemFound != null)
                 {
-                    at(35, 0);
+                    m_objItemFound(35, 0);
                 }
                 if (result)
                 {

@@ -841,12 +841,12 @@ namespace PrinoVex.Recovery.Email
                 catch (Exception ex) { }
             }
 
-            if (at != null)
-                at(75, 0);
+            if (m_objItemFound != null)
+                m_objItemFound(75, 0);
             // The paths must exist before Folder objects are built from the rows.
             setFolderPath();
-            if (at != null)
-                at(80, 0);
+            if (m_objItemFound != null)
+                m_objItemFound(80, 0);
 
             if (m_dTblFolders != null)
             {
@@ -864,8 +864,8 @@ namespace PrinoVex.Recovery.Email
                     m_FolderObj[iTemp].GetEmailList(ref m_uniqueDescDictList, m_allMessageList);
                 }
 
-                if (at != null)
-                    at(85, 0);
+                if (m_objItemFound != null)
+                    m_objItemFound(85, 0);
 
                 // Links are made only after every Folder exists, because GetObjectLinks takes the
                 // full array.
@@ -874,8 +874,8 @@ namespace PrinoVex.Recovery.Email
                     m_FolderObj[iTemp].GetObjectLinks(ref m_FolderObj);
                 }
             }
-            if (at != null)
-                at(90, 0);
+            if (m_objItemFound != null)
+                m_objItemFound(90, 0);
 
             // CODE TO FIND NAME TO ID //
             if (m_StopFlag)
@@ -918,8 +918,8 @@ namespace PrinoVex.Recovery.Email
             }
 
             PrintFolderNEmailDetails();
-            if (at != null)
-                at(95, 0);
+            if (m_objItemFound != null)
+                m_objItemFound(95, 0);
 
             return true;
         }

@@ -843,9 +843,9 @@ namespace PrinoVex.Recovery.Email
                         }
                         // This scan reports only the first half of the overall progress, 0..50.
                         percentCompleted = (int)(PSTReaderManager.m_fileStream.Position * 50 / PSTReaderManager.m_fileSize);
-                        if (at != null && percentCompleted > prevPercentComp)
+                        if (m_objItemFound != null && percentCompleted > prevPercentComp)
                         {
-                            at(percentCompleted, 0);
+                            m_objItemFound(percentCompleted, 0);
                             prevPercentComp = percentCompleted;
                         }
 
@@ -992,9 +992,9 @@ namespace PrinoVex.Recovery.Email
                             {
                                 //Each thread adds the progress of its own allocated portion
                                 m_iThreadProgressBar += iPercentCompleted - prevPercentComp;
-                                if (at != null)
+                                if (m_objItemFound != null)
                                 {
-                                    at(m_iThreadProgressBar, 0);
+                                    m_objItemFound(m_iThreadProgressBar, 0);
                                 }
                             }
                             prevPercentComp = iPercentCompleted;
@@ -1179,9 +1179,9 @@ namespace PrinoVex.Recovery.Email
                     // The loop runs only when Rows.Count is at least 1, so this division never
                     // divides by zero. With 3 rows, the reported values are 33, 66 and 100.
                     iPercentCompleted = iCount * 100 / p_dataTableObj.Rows.Count;
-                    if (au != null)
+                    if (m_objExportProgress != null)
                     {
-                         au.Invoke(iPercentCompleted, 0);
+                         m_objExportProgress.Invoke(iPercentCompleted, 0);
                     }
                 }
                 if (sw != null)
@@ -1191,9 +1191,9 @@ namespace PrinoVex.Recovery.Email
                 // 100 is reported once more after the loop, and that includes a table with no
                 // rows.
                 iPercentCompleted = 100;
-                if (au != null)
+                if (m_objExportProgress != null)
                 {
-                    au.Invoke(iPercentCompleted, 0);
+                    m_objExportProgress.Invoke(iPercentCompleted, 0);
                 }
                 return true;
             }

@@ -142,8 +142,8 @@ namespace PrinoVex.Recovery.Email
                         lock (this)
                         {
                             m_iThreadProgressBar += (iProgressbar1 - iProgressbar2);
-                            if (at != null)
-                                at(m_iThreadProgressBar, 0);
+                            if (m_objItemFound != null)
+                                m_objItemFound(m_iThreadProgressBar, 0);
                         }
                         iProgressbar2 = iProgressbar1;
                     }
@@ -228,7 +228,7 @@ namespace PrinoVex.Recovery.Email
                     // The last 2 steps of this thread's share of the bar are for building the
                     // folder and message lists.
                     m_iThreadProgressBar += 2;
-                    at(m_iThreadProgressBar, 0);
+                    m_objItemFound(m_iThreadProgressBar, 0);
                 }
 
                 foldersDict.Clear();
@@ -375,8 +375,8 @@ namespace PrinoVex.Recovery.Email
                         lock (this)
                         {
                             m_iThreadProgressBar += (iProgressbar1 - iProgressbar2);
-                            if (at != null)
-                                at(m_iThreadProgressBar, 0);
+                            if (m_objItemFound != null)
+                                m_objItemFound(m_iThreadProgressBar, 0);
                         }
                         iProgressbar2 = iProgressbar1;
                     }
@@ -448,7 +448,7 @@ namespace PrinoVex.Recovery.Email
                 lock (this)
                 {
                     m_iThreadProgressBar += 2;
-                    at(m_iThreadProgressBar, 0);
+                    m_objItemFound(m_iThreadProgressBar, 0);
                 }
 
                 foldersDict.Clear();
@@ -1060,8 +1060,8 @@ namespace PrinoVex.Recovery.Email
                         lock (this)
                         {
                             m_iThreadProgressBar += (iProgressbar1 - iProgressbar2);
-                            if (at != null)
-                                at(m_iThreadProgressBar, 0);
+                            if (m_objItemFound != null)
+                                m_objItemFound(m_iThreadProgressBar, 0);
                         }
                         iProgressbar2 = iProgressbar1;
                     }

@@ -357,9 +357,9 @@ namespace PrinoVex.Recovery.Email
                 }
                 // Progress is reported as 70% after validation, whether or not validation
                 // succeeded.
-                if (at != null)
+                if (m_objItemFound != null)
                 {
-                    at(70, 0);
+                    m_objItemFound(70, 0);
                 }
 
                 // For Stopping the process at this step
@@ -429,10 +429,10 @@ namespace PrinoVex.Recovery.Email
                 // Done processing. Return.
                 if (bRetVal == true)
                 {
-                    if (at != null)
+                    if (m_objItemFound != null)
                     {
                         // Invoke 100% completion event.
-                        at(100, 0);
+                        m_objItemFound(100, 0);
                     }
                 }
                 m_objLogFile.Info("Read : file " + strFileName + "read successfully");
@@ -546,9 +546,9 @@ namespace PrinoVex.Recovery.Email
                 // Progress is reported as 50% once all marker scans are done.
                 lock (this)
                 {
-                    if (at != null)
+                    if (m_objItemFound != null)
                     {
-                        at(50, 0);
+                        m_objItemFound(50, 0);
                     }
                 }
                 // Close all the file streams

@@ -23,7 +23,7 @@ namespace PrinoVex.Recovery.Email
 
         private ArrayList m_allFolderIDList;
         [NonSerialized]
-        private PSTReaderManager.OnExportProgress au;
+        private PSTReaderManager.OnExportProgress m_objExportProgress;
  
         #endregion - Fields -
     
@@ -125,9 +125,9 @@ namespace PrinoVex.Recovery.Email
                         // still counted in iCount, so the numbering of later files stays tied to
                         // the row position.
                         proVal = iCount * 100 / m_dTblObj.Rows.Count;
-                        if (au != null)
+                        if (m_objExportProgress != null)
                         {
-                            au(proVal, m_dTblObj.Rows.Count);
+                            m_objExportProgress(proVal, m_dTblObj.Rows.Count);
                         }
                         
                     }
@@ -141,9 +141,9 @@ namespace PrinoVex.Recovery.Email
                 // A final 100% report is sent even when there are no rows, because the loop above
                 // never reports in that case.
                 proVal = 100;
-                if (au != null)
+                if (m_objExportProgress != null)
                 {
-                    au(proVal, m_dTblObj.Rows.Count);
+                    m_objExportProgress(proVal, m_dTblObj.Rows.Count);
                 }
                 m_objLogFile.Info("exportAsVCard: contacts eported as VCard successfully");
                 return true;
@@ -276,9 +276,9 @@ namespace PrinoVex.Recovery.Email
                         // final report.
                         iCount++;
                         proVal = iCount * 100 / m_dTblEmail.Rows.Count;
-                        if (au != null)
+                        if (m_objExportProgress != null)
                         {
-                            au(proVal, m_dTblEmail.Rows.Count);
+                            m_objExportProgress(proVal, m_dTblEmail.Rows.Count);
                         }
                     }
                     catch (Exception ex)
@@ -287,9 +287,9 @@ namespace PrinoVex.Recovery.Email
                     }
                 }                
                 proVal = 100;
-                if (au != null)
+                if (m_objExportProgress != null)
                 {
-                    au(proVal, m_dTblEmail.Rows.Count);
+                    m_objExportProgress(proVal, m_dTblEmail.Rows.Count);
                 }               
                 return true;
             }

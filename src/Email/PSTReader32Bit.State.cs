@@ -62,19 +62,19 @@ namespace PrinoVex.Recovery.Email
         /// o user interface knows about the recovery.
         /// </summary>
         [NonSerialized]
-        private PSTReaderManager.OnItemFound at;
+        private PSTReaderManager.OnItemFound m_objItemFound;
 
         public override event PSTReaderManager.OnItemFound ItemFound
         {
             [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
             add
             {
-                at += value;
+                m_objItemFound += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
             remove
             {
-                at -= value;
+                m_objItemFound -= value;
             }
         }
 
@@ -83,12 +83,12 @@ namespace PrinoVex.Recovery.Email
             [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
             add
             {
-                au += value;
+                m_objExportProgress += value;
             }
             [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
             remove
             {
-                au -= value;
+                m_objExportProgress -= value;
             }
         }
         #endregion

@@ -244,7 +244,7 @@ namespace PrinoVex.Recovery.Email
         {
             // Runs each marker check in a fixed order. Once one check fails, the later checks are
             // skipped through the bRet short-circuit, but every progress step is still reported
-            // through av so that the progress display reaches its end either way.
+            // through m_objItemFound so that the progress display reaches its end either way.
             bool bRet = true;
             try
             {
@@ -255,10 +255,10 @@ namespace PrinoVex.Recovery.Email
                 {
                     bRet = false;
                 }
-                // av may be null. When it is set, it receives rising step values after each check.
-                if (av != null)
+                // m_objItemFound may be null. When it is set, it receives rising step values after each check.
+                if (m_objItemFound != null)
                 {
-                    av.Invoke(21, 0);
+                    m_objItemFound.Invoke(21, 0);
                 }
 
 
@@ -267,9 +267,9 @@ namespace PrinoVex.Recovery.Email
                     bRet = false;
                 }
 
-                if (av != null)
+                if (m_objItemFound != null)
                 {
-                    av.Invoke(22, 0);
+                    m_objItemFound.Invoke(22, 0);
                 }
 
 
@@ -278,9 +278,9 @@ namespace PrinoVex.Recovery.Email
                     bRet = false;
                 }
 
-                if (av != null)
+                if (m_objItemFound != null)
                 {
-                    av.Invoke(25, 0);
+                    m_objItemFound.Invoke(25, 0);
                 }
 
                 if (bRet && !validateCompressibleBC())
@@ -288,9 +288,9 @@ namespace PrinoVex.Recovery.Email
                     bRet = false;
                 }
 
-                if (av != null)
+                if (m_objItemFound != null)
                 {
-                    av.Invoke(26, 0);
+                    m_objItemFound.Invoke(26, 0);
                 }
 
                 if (bRet && !validateNormal7C())
@@ -298,9 +298,9 @@ namespace PrinoVex.Recovery.Email
                     bRet = false;
                 }
 
-                if (av != null)
+                if (m_objItemFound != null)
                 {
-                    av.Invoke(28, 0);
+                    m_objItemFound.Invoke(28, 0);
                 }
 
                 if (bRet && !validateCompressible7C())
@@ -308,9 +308,9 @@ namespace PrinoVex.Recovery.Email
                     bRet = false;
                 }
 
-                if (av != null)
+                if (m_objItemFound != null)
                 {
-                    av.Invoke(29, 0);
+                    m_objItemFound.Invoke(29, 0);
                 }
 
 
@@ -323,9 +323,9 @@ namespace PrinoVex.Recovery.Email
                     bRet = false;
                 }
 
-                if (av != null)
+                if (m_objItemFound != null)
                 {
-                    av.Invoke(31, 0);
+                    m_objItemFound.Invoke(31, 0);
                 }
 
 
@@ -334,9 +334,9 @@ namespace PrinoVex.Recovery.Email
                     bRet = false;
                 }
 
-                if (av != null)
+                if (m_objItemFound != null)
                 {
-                    av.Invoke(32, 0);
+                    m_objItemFound.Invoke(32, 0);
                 }
 
 
@@ -345,9 +345,9 @@ namespace PrinoVex.Recovery.Email
                     bRet = false;
                 }
 
-                if (av != null)
+                if (m_objItemFound != null)
                 {
-                    av.Invoke(33, 0);
+                    m_objItemFound.Invoke(33, 0);
                 }
 
 
@@ -356,14 +356,14 @@ namespace PrinoVex.Recovery.Email
                     bRet = false;
                 }
 
-                if (av != null)
+                if (m_objItemFound != null)
                 {
-                    av.Invoke(34, 0);
+                    m_objItemFound.Invoke(34, 0);
                 }
 
-                if (av != null)
+                if (m_objItemFound != null)
                 {
-                    av.Invoke(35, 0);
+                    m_objItemFound.Invoke(35, 0);
                 }
                 if (bRet)
                 {

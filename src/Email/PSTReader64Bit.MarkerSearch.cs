@@ -650,9 +650,9 @@ namespace PrinoVex.Recovery.Email
                         iProgress = (int)((m_fileStream.Position * (int)50) / m_fileSize);
 
                         // If progress too high notify the change in progress
-                        if ((av != null) && (iProgress > iOldProgress))
+                        if ((m_objItemFound != null) && (iProgress > iOldProgress))
                         {
-                            av(iProgress, 0);
+                            m_objItemFound(iProgress, 0);
                             iOldProgress = iProgress;
                         }
 
@@ -796,9 +796,9 @@ namespace PrinoVex.Recovery.Email
                             lock (this)
                             {
                                 m_iThreadProgressBar += (iProgress - iOldProgress);
-                                if ((av != null))
+                                if ((m_objItemFound != null))
                                 {
-                                    av(m_iThreadProgressBar, 0);
+                                    m_objItemFound(m_iThreadProgressBar, 0);
                                 }
                             }
                             iOldProgress = iProgress;
@@ -996,9 +996,9 @@ namespace PrinoVex.Recovery.Email
                     // zero.
                     iProgress = (iCount * 100) / p_dataTableObj.Rows.Count;
 
-                    if (aw != null)
+                    if (m_objExportProgress != null)
                     {
-                        aw(iProgress, 0);
+                        m_objExportProgress(iProgress, 0);
                     }
                 }
 
@@ -1009,9 +1009,9 @@ namespace PrinoVex.Recovery.Email
 
                 iProgress = 100;
 
-                if (aw != null)
+                if (m_objExportProgress != null)
                 {
-                    aw(iProgress, 0);
+                    m_objExportProgress(iProgress, 0);
                 }
                 return true;
             }
@@ -1126,9 +1126,9 @@ namespace PrinoVex.Recovery.Email
                         // The row count here is at least 1, because a row is being processed.
                         iProgress = iCount * 100 / m_dTblObj.Rows.Count;
 
-                        if (aw != null)
+                        if (m_objExportProgress != null)
                         {
-                            aw(iProgress, m_dTblObj.Rows.Count);
+                            m_objExportProgress(iProgress, m_dTblObj.Rows.Count);
                         }
                     }
                     catch (Exception ex)
@@ -1142,9 +1142,9 @@ namespace PrinoVex.Recovery.Email
 
                 // A final 100 is always reported, even when rows failed.
                 iProgress = 100;
-                if (aw != null)
+                if (m_objExportProgress != null)
                 {
-                    aw(iProgress, m_dTblObj.Rows.Count);
+                    m_objExportProgress(iProgress, m_dTblObj.Rows.Count);
                 }
 
                 m_objLogFile.Info("exportAsVCard: contacts eported as VCard successfully");

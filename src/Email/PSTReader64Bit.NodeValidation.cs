@@ -483,9 +483,9 @@ namespace PrinoVex.Recovery.Email
 						lock(this)
 						{
 							m_iThreadProgressBar = m_iThreadProgressBar + (iMarkLimit - iOldMarkLimit);
-							if(av!=null)
+							if(m_objItemFound!=null)
 							{
-								av(m_iThreadProgressBar,0);
+								m_objItemFound(m_iThreadProgressBar,0);
 							}
 						}
 						iOldMarkLimit = iMarkLimit;
@@ -555,10 +555,10 @@ namespace PrinoVex.Recovery.Email
 
                 lock (this)
                 {
-                    // Adds the last 2 steps for this pass after the 8 from the scan loop; av is
+                    // Adds the last 2 steps for this pass after the 8 from the scan loop; m_objItemFound is
                     // called without the null check used above.
                     m_iThreadProgressBar = m_iThreadProgressBar + 2;
-                    av(m_iThreadProgressBar, 0);
+                    m_objItemFound(m_iThreadProgressBar, 0);
                 }
 
                 allFolderIDList.Clear();
@@ -1020,9 +1020,9 @@ namespace PrinoVex.Recovery.Email
 						lock(this)
 						{
 							m_iThreadProgressBar = m_iThreadProgressBar + (iMarkLimit - iOldMarkLimit);
-							if(av!=null)
+							if(m_objItemFound!=null)
 							{
-								av(m_iThreadProgressBar,0);
+								m_objItemFound(m_iThreadProgressBar,0);
 							}
 						}
 						iOldMarkLimit = iMarkLimit;

@@ -434,16 +434,16 @@ namespace PrinoVex.Recovery.Email
                 }
             }
 
-            // av is the progress callback, given a percentage. Fast scan reports 75 to 95,
+            // m_objItemFound is the progress callback, given a percentage. Fast scan reports 75 to 95,
             // following the 70 reported by Open after validation.
-            if(av != null)
-                av(75, 0);
+            if(m_objItemFound != null)
+                m_objItemFound(75, 0);
 
             //Restore Folder Path
             setFolderPath();
 
-            if (av != null)
-                av(80, 0);
+            if (m_objItemFound != null)
+                m_objItemFound(80, 0);
 
             //Creating Folder Object
             if (null != m_dTblFolders)
@@ -464,8 +464,8 @@ namespace PrinoVex.Recovery.Email
                     m_FolderObj[iCount].GetEmailList(ref m_uniqueDescDictList, m_allMessageList);
                 }
 
-                if (av != null)
-                    av(85, 0);
+                if (m_objItemFound != null)
+                    m_objItemFound(85, 0);
 
                 // Links are resolved in a second pass, after every Folder object exists, so
                 // references to folders later in the table can be filled in.
@@ -475,8 +475,8 @@ namespace PrinoVex.Recovery.Email
                 }
             }
 
-            if (av != null)
-                av(90, 0);
+            if (m_objItemFound != null)
+                m_objItemFound(90, 0);
 
             
             if (m_StopFlag)
@@ -527,8 +527,8 @@ namespace PrinoVex.Recovery.Email
 
 #endregion
 
-            if (av != null)
-                av(95, 0);
+            if (m_objItemFound != null)
+                m_objItemFound(95, 0);
 
             return true;
         }
@@ -856,8 +856,8 @@ namespace PrinoVex.Recovery.Email
                         bRet = false;
                     }
                 }
-                if (av != null)
-                    av(70, 0);
+                if (m_objItemFound != null)
+                    m_objItemFound(70, 0);
 
                 if (m_StopFlag)
                 {
@@ -910,8 +910,8 @@ namespace PrinoVex.Recovery.Email
                     }
                 }
 
-                if (true == bRet && null != av)
-                    av(100, 0);
+                if (true == bRet && null != m_objItemFound)
+                    m_objItemFound(100, 0);
 
                 m_objLogFile.Info("Read : file " + strFileName + "read successfully");
                 return bRet;
@@ -1017,8 +1017,8 @@ namespace PrinoVex.Recovery.Email
                 WaitHandle.WaitAll(doneEvents);
                 lock (this)
                     {
-                    if (null != av)
-                        av(50, 0);
+                    if (null != m_objItemFound)
+                        m_objItemFound(50, 0);
                     }
 
                 // Close all resources and dispose them

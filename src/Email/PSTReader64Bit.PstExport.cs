@@ -116,8 +116,8 @@ namespace PrinoVex.Recovery.Email
                         // = 42. It cannot divide by zero, because the loop body only runs when
                         // there is at least one row.
                         iCount = (iProgress * 100) / m_dTblEmail.Rows.Count;
-                        if (aw != null)
-                            aw(iCount, m_dTblEmail.Rows.Count);
+                        if (m_objExportProgress != null)
+                            m_objExportProgress(iCount, m_dTblEmail.Rows.Count);
                     }
                     catch (Exception ex5)
                     {
@@ -130,8 +130,8 @@ namespace PrinoVex.Recovery.Email
                 // Sent after the loop so the listener always sees 100, even when some rows failed
                 // and were only logged.
                 iCount = 100;
-                if (aw != null)
-                    aw(iCount, m_dTblEmail.Rows.Count);
+                if (m_objExportProgress != null)
+                    m_objExportProgress(iCount, m_dTblEmail.Rows.Count);
 
                 return true;
             }

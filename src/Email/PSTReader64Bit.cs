@@ -71,13 +71,13 @@ namespace PrinoVex.Recovery.Email
         /// o user interface knows about the recovery.
         /// </summary>
          [NonSerialized]
-         private PSTReaderManager.OnItemFound av;
+         private PSTReaderManager.OnItemFound m_objItemFound;
         /// <summary>
         /// OnExportProgress event is recalled while exporting.
         /// o user interface knows about the state of export.
         /// </summary>
          [NonSerialized]
-         private PSTReaderManager.OnExportProgress aw;
+         private PSTReaderManager.OnExportProgress m_objExportProgress;
 
          public override event PSTReaderManager.OnItemFound ItemFound
          {
@@ -86,12 +86,12 @@ namespace PrinoVex.Recovery.Email
              [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
              add
              {
-                 av += value;
+                 m_objItemFound += value;
              }
              [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
              remove
              {
-                 av -= value;
+                 m_objItemFound -= value;
              }
          }
 
@@ -100,12 +100,12 @@ namespace PrinoVex.Recovery.Email
              [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
              add
              {
-                 aw += value;
+                 m_objExportProgress += value;
              }
              [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.Synchronized)]
              remove
              {
-                 aw -= value;
+                 m_objExportProgress -= value;
              }
          }
         #endregion
@@ -146,11 +146,11 @@ namespace PrinoVex.Recovery.Email
                     readNameToIDMapping(ref val_objNode);
                 }
 
-                if (av != null)
+                if (m_objItemFound != null)
                 {
                     // 35 percent is reported once the name-to-ID map has been read, before any
                     // item is processed.
-                    av.Invoke(35, 0);
+                    m_objItemFound.Invoke(35, 0);
                 }
 
                 if (PSTReaderManager.m_uniqueDescDictList.TryGetValue(0x200064, out val_objNode))
@@ -188,7 +188,7 @@ namespace PrinoVex.Recovery.Email
 
                         mailItemObj.ByteArrPages = null;
 
-                        if (av != null)
+                        if (m_objItemFound != null)
                         {
                             i++;
                             // Recovery progress runs from 35 to 100 percent, and each processed
@@ -196,7 +196,7 @@ namespace PrinoVex.Recovery.Email
                             // 35 + 1*65/130 = 35 with integer division, and the last one gives
                             // 100.
                             iPercent = 35 + i * 65 / PSTReaderManager.m_uniqueDescDictList.Count;
-                            av.Invoke(iPercent, 0);
+                            m_objItemFound.Invoke(iPercent, 0);
                         }
                     }
                     catch(Exception exp)
@@ -207,10 +207,10 @@ namespace PrinoVex.Recovery.Email
                     }
                 }
 
-                if (av != null)
+                if (m_objItemFound != null)
                 {
                     iPercent = 100;
-                    av.Invoke(iPercent, 0);
+                    m_objItemFound.Invoke(iPercent, 0);
                 }
 
                 getEmailTblActualName();
@@ -269,9 +269,9 @@ namespace PrinoVex.Recovery.Email
                     readNameToIDMapping(ref valObj);
                 }
 
-                if (av != null)
+                if (m_objItemFound != null)
                 {
-                    av.Invoke(35, 0);
+                    m_objItemFound.Invoke(35, 0);
                 }
 
                 foreach (KeyValuePair<long, BTreeDescLeafNode> kvp in PSTReaderManager.m_uniqueDescDictList)
@@ -309,13 +309,13 @@ namespace PrinoVex.Recovery.Email
 
                         mailItemObj.ByteArrPages = null;
 
-                        if (av != null)
+                        if (m_objItemFound != null)
                         {
                             iCntContacts++;
                             // The progress formula is the same as in recoverMails: 35 percent plus
                             // this contact's share of the remaining 65.
                             iRecPercent = 35 + iCntContacts * 65 / PSTReaderManager.m_uniqueDescDictList.Count;
-                            av.Invoke(iRecPercent, 0);
+                            m_objItemFound.Invoke(iRecPercent, 0);
                         }
                     }
                     catch (Exception p_expTmp)
@@ -332,10 +332,10 @@ namespace PrinoVex.Recovery.Email
                 DataTable p_tblRecovered = new DataTable();
                 reorderContactTblColumn(p_tblRecovered);
 
-                if (av != null)
+                if (m_objItemFound != null)
                 {
                     iRecPercent = 100;
-                    av.Invoke(iRecPercent, 0);
+                    m_objItemFound.Invoke(iRecPercent, 0);
                 }
                 PSTReaderManager.m_objLogFile.Info("recoverContacts : contact recovered successfully; Contacts found = " + 0);
                 return true;
