@@ -266,7 +266,12 @@ namespace PrinoVex.Recovery.Email
                                         if (lOffset >= 0 && lOffset < ((MessageItem.PageData)p_contItemObj.PDataPages[lNo]).IndexArray.Count)
                                         {
                                             lBegin = (Int32)(((MessageItem.PageData)p_contItemObj.PDataPages[lNo]).IndexArray[lOffset]);
-                                            lEnd = (Int32)(((MessageItem.PageData)p_contItemObj.PDataPages[lNo]).IndexArray[lOffset + 1]);
+                                            // As above, the last entry of a page has no successor.
+                                            lEnd = lBegin;
+                                            if (lOffset + 1 < ((MessageItem.PageData)p_contItemObj.PDataPages[lNo]).IndexArray.Count)
+                                            {
+                                                lEnd = (Int32)(((MessageItem.PageData)p_contItemObj.PDataPages[lNo]).IndexArray[lOffset + 1]);
+                                            }
                                             lSize = lEnd - lBegin;
                                             stmArrArr.Seek((long)lBegin, SeekOrigin.Begin);
                                             _r.Data = brArrArr.ReadBytes(lSize);
