@@ -244,9 +244,9 @@ namespace PrinoVex.Recovery.Email
             try
             {
                 m_fileStream.Seek(p_IndexNodeObj.Offset, System.IO.SeekOrigin.Begin);
-                /* short signature = */ m_BinaryReader.ReadInt16();
-                // List block header: 2 bytes skipped, a ushort entry count, then 4 more bytes
-                // skipped. After that come the entry count's 4-byte ids.
+                int iLevel = (m_BinaryReader.ReadInt16() >> 8) & 0xFF;
+                // List block header: the type byte and the level byte, a ushort entry count, then
+                // 4 more bytes skipped. After that come the entry count's 4-byte ids.
                 dwRecordCount = m_BinaryReader.ReadInt16() & 0xFFFF;                
                 /* int shListId = */ m_BinaryReader.ReadInt32();
 
@@ -297,13 +297,19 @@ namespace PrinoVex.Recovery.Email
 
                     foreach (BTreeIndexLeafNode tNode in arrFoundIndexNodes)
                     {
-                        // A block that fails to decode is skipped without notice, so the joined
-                        // page can be shorter than the sum of the listed blocks. An empty page
+                        // A block that fails to decode fails the whole list, as a joined page
+                        // without it would put the later blocks at wrong offsets. An empty page
                         // from a size mismatch adds nothing.
-                        if (decryptNodePageSimple(p_iEncryption, tNode, ref byteArr))
+                        // An XXBLOCK (level 2) lists XBLOCKs, each joined from its own blocks.
+                        if (iLevel == 2 ? readListArrayBlock(p_iEncryption, tNode, ref p_contItemObj, ref byteArr) :
+                            decryptNodePageSimple(p_iEncryption, tNode, ref byteArr))
                         {
                             saveArr.Add(byteArr);
                             saveArrLength += byteArr.Length;
+                        }
+                        else
+                        {
+                            return false;
                         }
                     }
 
@@ -519,7 +525,8 @@ namespace PrinoVex.Recovery.Email
 
                 // The 0x0201 and 0x0101 checks run before the marker checks. A block that matches
                 // one of them is given code 4 or 3 even if its second ushort also equals a marker
-                // value.
+                // value. An XBLOCK (0x0101) holds any value longer than the 8180 data bytes of one
+                // block.
                 if (wPageType == (int)0x0201 &&
                     dwIndexOffset > 8351780 &&
                     dwIndexOffset <= 4292814920L &&
@@ -529,7 +536,7 @@ namespace PrinoVex.Recovery.Email
                     bFoundType = true;
                 }
                 else if (wPageType == (int)0x0101 &&
-                         dwIndexOffset > 8192 &&
+                         dwIndexOffset > 8180 &&
                          dwIndexOffset <= 8351780 &&
                          Rep_wPageType > 0 && Rep_wPageType <= 1021)
                 {

@@ -183,7 +183,7 @@ namespace PrinoVex.Recovery.Email
         }
 
         /// <summary>
-        /// Makes m_dTblEmail a new, empty table for recoverMails.
+        /// Makes m_dTblEmail a new, empty table for recoverMails and recoverContacts.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool initMailTable()

@@ -289,9 +289,9 @@ namespace PrinoVex.Recovery.Email
                     byte[] byteArrTempBuffer = new byte[0];
                     foreach (BTreeIndexLeafNode l_TempIndexNodeObj in l_TempIndexNodeArrayObj)
                     {
-                        // A block that fails to decode is skipped, so the joined page is shorter
-                        // and later blocks shift forward. A size mismatch adds an empty array and
-                        // contributes 0 bytes.
+                        // A block that fails to decode fails the whole list, as a joined page
+                        // without it would put the later blocks at wrong offsets. A size mismatch
+                        // adds an empty array and contributes 0 bytes.
                         if (decryptNodePageSimple(
                             p_iEncryption,
                             l_TempIndexNodeObj,
@@ -301,6 +301,10 @@ namespace PrinoVex.Recovery.Email
                             arrListDecrypedContainerBytes.Add(byteArrTempBuffer);
                             iTotalBytes += byteArrTempBuffer.Length;
                             // stuff is decrypted perfectly.
+                        }
+                        else
+                        {
+                            return false;
                         }
                     }
                     // The output is sized to the exact sum of the decoded lengths. For example,
@@ -516,10 +520,11 @@ namespace PrinoVex.Recovery.Email
 
                 // A first word of 0x0201 with a length and second word inside these ranges is
                 // reported as type 4. The 0x0101 branch below reports type 3 for a smaller length
-                // range. Both are tested before the plain signatures because they are read from
-                // the same header words.
+                // range: an XBLOCK holds a value longer than the 8176 data bytes of one block, in
+                // up to 1021 blocks. Both are tested before the plain signatures because they are
+                // read from the same header words.
                 if (l_iBytecount == 0x0201 &&
-                    l_ILength > 8351780 &&
+                    l_ILength > 8347696 &&
                     l_ILength <= 4292814920L &&
                     l_iCRCValue > 0 &&
                     l_iCRCValue <= 0x202)
@@ -528,8 +533,8 @@ namespace PrinoVex.Recovery.Email
                     l_bRet = true;
                 }
                 else if (l_iBytecount == 0x0101 &&
-                        l_ILength > 0x2000 &&
-                        l_ILength <= 8351780 &&
+                        l_ILength > 8176 &&
+                        l_ILength <= 8347696 &&
                         l_iCRCValue > 0 &&
                         l_iCRCValue <= 0x03FD)
                 {

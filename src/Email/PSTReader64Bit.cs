@@ -153,9 +153,9 @@ namespace PrinoVex.Recovery.Email
                     m_objItemFound.Invoke(35, 0);
                 }
 
-                if (PSTReaderManager.m_uniqueDescDictList.TryGetValue(0x200064, out val_objNode))
+                foreach (KeyValuePair<long, BTreeDescLeafNode> kvp in PSTReaderManager.m_uniqueDescDictList)
                 {
-
+                    val_objNode = kvp.Value;
                     try
                     {
                         iOffset = 0;
@@ -215,8 +215,7 @@ namespace PrinoVex.Recovery.Email
 
                 getEmailTblActualName();
 
-                DataTable p_tblRecovered = new DataTable();
-                reorderEmailTblColumn(p_tblRecovered);
+                reorderEmailTblColumn(PSTReaderManager.m_dTblEmail);
 
                 // The count written to the log is always 0.
                 PSTReaderManager.m_objLogFile.Info("recoverMails : contact recovered successfully; Emails found = " + 0);
@@ -264,6 +263,11 @@ namespace PrinoVex.Recovery.Email
             try
             {
 
+                if (!initMailTable())
+                {
+                    return false;
+                }
+
                 if (PSTReaderManager.m_uniqueDescDictList.TryGetValue(0x61, out valObj))
                 {
                     readNameToIDMapping(ref valObj);
@@ -307,6 +311,9 @@ namespace PrinoVex.Recovery.Email
                             }
                         }
 
+                        DataTable p_tblAttachment = new DataTable();
+                        addRowToTable(ref mailItemObj, iOffset, p_tblAttachment);
+
                         mailItemObj.ByteArrPages = null;
 
                         if (m_objItemFound != null)
@@ -326,11 +333,9 @@ namespace PrinoVex.Recovery.Email
                     }
                 }
 
-                DataTable p_tblAttachment = new DataTable();
-                getContTblActualName(p_tblAttachment);
+                getContTblActualName(PSTReaderManager.m_dTblEmail);
 
-                DataTable p_tblRecovered = new DataTable();
-                reorderContactTblColumn(p_tblRecovered);
+                reorderContactTblColumn(PSTReaderManager.m_dTblEmail);
 
                 if (m_objItemFound != null)
                 {

@@ -236,8 +236,8 @@ namespace PrinoVex.Recovery.Email
 
                     // A charset declared in the HTML with no stored code page means the raw bytes
                     // are decoded with that charset and converted to UTF-8 before being assigned.
-                    // An unknown charset name makes GetEncoding throw, and the catch then leaves
-                    // HTMLBody unset.
+                    // With no raw bytes, or a charset name this system does not know, the catch
+                    // assigns the decoded HTML string instead.
                     if (charSet != "" && p_EmailItemObj.InternetCodepage == 0)
                     {
                         p_RDOMailObj.HTMLBody = System.Text.Encoding.UTF8.GetString(System.Text.Encoding.Convert(System.Text.Encoding.GetEncoding(charSet), System.Text.Encoding.UTF8, p_EmailItemObj.ByteArrHtmlBody));
@@ -258,7 +258,7 @@ namespace PrinoVex.Recovery.Email
                 }
                 catch (Exception)
                 {
-
+                    p_RDOMailObj.HTMLBody = p_EmailItemObj.HTMLBody;
                 }
 
                 // Importance is copied only when it is in the range 0 to 2.
@@ -560,13 +560,19 @@ namespace PrinoVex.Recovery.Email
             if (distListItem.Attachments != null && distListItem.Attachments.Count > 0)
             {
                 RDOAttachment rdoAttachment = null;
-                // Each attachment is added from its byte content. Unlike journal items, there is
-                // no skip for empty or embedded attachments, and any exception from one attachment
-                // is swallowed silently.
+                // Each attachment is added from its byte content, an embedded item by the embedded
+                // helper. Unlike journal items, there is no skip for empty attachments, and any
+                // exception from one attachment is swallowed silently.
                 foreach (Attachment objAttach in distListItem.Attachments)
                 {
                     try
                     {
+                        if (objAttach.IsEmbedded && objAttach.EmbeddedMessage != null)
+                        {
+                            object objList = rdoDistLstObj;
+                            MapToRDOEmbeddedAttachmentObject((int)RecoverableItemsTypes.DISTLISTITEM, ref objList, ref rdoAttachment, objAttach);
+                            continue;
+                        }
                         rdoAttachment = rdoDistLstObj.Attachments.Add(objAttach.AsArray,
                                                                 objAttach.Type,
                                                                 objAttach.Position,

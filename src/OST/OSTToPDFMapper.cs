@@ -121,9 +121,15 @@ namespace PrinoVex.Recovery.OST
                         }
                         else
                         {
-                            // Encoding.GetEncoding throws for an unknown name; that ends the whole
-                            // conversion through the outer catch, and the method returns false.
-                            objEncoding = System.Text.Encoding.GetEncoding(sencode);
+                            // A charset name this system does not know is read as UTF-8 too.
+                            try
+                            {
+                                objEncoding = System.Text.Encoding.GetEncoding(sencode);
+                            }
+                            catch (ArgumentException)
+                            {
+                                objEncoding = System.Text.Encoding.GetEncoding("utf-8");
+                            }
                         }
 
                         str = objEncoding.GetString(p_objOstMail.ByteArrHtmlBody);

@@ -267,6 +267,12 @@ namespace OSTRecovery.Tests
             Assert.Equal(new[] { "Inner note", "Dana Contact" }, arrEmbedded.Select(p => p.Message.Subject));
             Assert.Equal("Inner body", arrEmbedded[0].Message.TextBody.TrimEnd());
             Directory.Delete(Path.GetDirectoryName(strFile), true);
+
+            // A charset the HTML names that cannot be applied (no raw bytes here) leaves the HTML text.
+            EmailItem objCharset = new EmailItem(4, Row("1a", "IPM.Note", "1013", "<meta charset=\"utf-8\"><p>Caf\u00e9</p>"), null, null);
+            RDOMail objCharsetMail = new RDOMail();
+            Assert.True(objReader.EmailItemToRDOMail(objCharset, ref objCharsetMail, true));
+            Assert.Equal("<meta charset=\"utf-8\"><p>Caf\u00e9</p>", objCharsetMail.HTMLBody);
         }
 
         [Fact]
@@ -292,6 +298,18 @@ namespace OSTRecovery.Tests
             Assert.Equal("IPM.DistList|Team List|Team List", objList.MessageClass + "|" + objList.Subject + "|" + objList.DLName);
             Assert.Equal(new[] { "Alice Example <alice@example.com>", "Bob Example <bob@example.com>" },
                 StartTests.Field<List<string[]>>(objList, "m_lstMembers").Select(m => m[0] + " <" + m[1] + ">"));
+
+            // An item attached to the list goes in whole, as an embedded item.
+            ((DistListItem)objItem).Attachments = new ArrayList
+            {
+                new Attachment { IsEmbedded = true, EmbeddedMessage = new EmailItem(2, Row("1a", "IPM.Note", "37", "Inner note"), null, null), Type = 5 }
+            };
+            objList = new RDODistListItem();
+            Assert.True(objReader.DistListItemToRDODistLst((DistListItem)objItem, ref objList));
+            string strFile = Path.Combine(NewDir(), "list.eml");
+            objList.SaveAs(strFile, rdoSaveAsType.olRFC822);
+            Assert.Equal("Inner note", MimeMessage.Load(strFile).Attachments.OfType<MessagePart>().Single().Message.Subject);
+            Directory.Delete(Path.GetDirectoryName(strFile), true);
         }
 
         [Theory]

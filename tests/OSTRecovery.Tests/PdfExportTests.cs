@@ -170,6 +170,7 @@ namespace OSTRecovery.Tests
         [InlineData(0, "windows-1252", 1252)]        // no code page: the charset the HTML names
         [InlineData(1252, "utf-8", 1252)]            // the item's code page before the named charset
         [InlineData(0, null, 65001)]                 // neither: UTF-8
+        [InlineData(0, "x-unknown", 65001)]          // a charset this system does not know: UTF-8
         public void The_HTML_body_is_read_in_the_items_code_page_else_in_the_charset_it_names_else_as_UTF8(int p_iCodePage, string p_strCharset, int p_iBytes)
         {
             string strHtml = "<html><head>" + (p_strCharset == null ? "" : "<meta http-equiv=\"Content-Type\" content=\"text/html; charset=" + p_strCharset + "\">") +

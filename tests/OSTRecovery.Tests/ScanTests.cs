@@ -259,30 +259,71 @@ namespace OSTRecovery.Tests
             Directory.Delete(strDir, true);
         }
 
-        private static byte[] Decode(string p_strMethod, byte[] p_arrEncoded, long p_lngBlockID)
+        /// <summary> Calls the reader's own p_strMethod with p_arrArgs, its file holding p_arrFile and p_arrBlocks. </summary>
+        private static bool CallOnFile(string p_strFormat, byte[] p_arrFile, string p_strMethod, object[] p_arrArgs,
+            params BTreeIndexLeafNode[] p_arrBlocks)
         {
             string strFile = Path.GetTempFileName();
-            File.WriteAllBytes(strFile, p_arrEncoded);
+            File.WriteAllBytes(strFile, p_arrFile);
             PSTReaderManager objReader = null;
-            PSTReaderManager.m_StrFileFormat = "Outlook 2003/2007/2010 File format detected";
+            PSTReaderManager.m_StrFileFormat = p_strFormat;
             PSTReaderManager.setFileFormat(ref objReader);
+            foreach (BTreeIndexLeafNode objBlock in p_arrBlocks)
+            {
+                PSTReaderManager.m_uniqueIndexDictList[objBlock.Id] = objBlock;
+            }
             try
             {
                 PSTReaderManager.m_fileStream = new FileStream(strFile, FileMode.Open, FileAccess.Read);
                 PSTReaderManager.m_BinaryReader = new BinaryReader(PSTReaderManager.m_fileStream);
-                BTreeIndexLeafNode objNode = new BTreeIndexLeafNode { Id = p_lngBlockID, Offset = 0, Size = (short)p_arrEncoded.Length };
-                byte[] arrPage = null;
-                object[] arrArgs = { p_strMethod == "permute" ? 1 : 2, objNode, arrPage };
-                // decryptNodePageSimple is how every block of the reader is decoded.
-                Assert.True((bool)objReader.GetType().GetMethod("decryptNodePageSimple", BindingFlags.NonPublic | BindingFlags.Instance)
-                    .Invoke(objReader, arrArgs));
-                return (byte[])arrArgs[2];
+                return (bool)objReader.GetType().GetMethod(p_strMethod, BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(objReader, p_arrArgs);
             }
             finally
             {
                 objReader.Close();
                 File.Delete(strFile);
             }
+        }
+
+        private static byte[] Decode(string p_strMethod, byte[] p_arrEncoded, long p_lngBlockID)
+        {
+            BTreeIndexLeafNode objNode = new BTreeIndexLeafNode { Id = p_lngBlockID, Offset = 0, Size = (short)p_arrEncoded.Length };
+            byte[] arrPage = null;
+            object[] arrArgs = { p_strMethod == "permute" ? 1 : 2, objNode, arrPage };
+            // decryptNodePageSimple is how every block of the reader is decoded.
+            Assert.True(CallOnFile("Outlook 2003/2007/2010 File format detected", p_arrEncoded, "decryptNodePageSimple", arrArgs));
+            return (byte[])arrArgs[2];
+        }
+
+        [Theory]
+        [InlineData("Outlook 2003/2007/2010 File format detected", 8180)]   // a Unicode block holds 8176 data bytes
+        [InlineData("Outlook 97-2000 File format detected", 8184)]          // an ANSI block 8180
+        public void A_value_just_over_one_block_is_known_by_its_XBLOCK(string p_strFormat, int p_iTotal)
+        {
+            // XBLOCK ([MS-PST] 2.2.2.8.3.2.1): btype 1, cLevel 1, 2 entries, lcbTotal, then the block ids.
+            byte[] arrXBlock = new byte[24];
+            new byte[] { 1, 1, 2, 0 }.CopyTo(arrXBlock, 0);
+            BitConverter.GetBytes(p_iTotal).CopyTo(arrXBlock, 4);
+            object[] arrArgs = { 0, new BTreeIndexLeafNode { Id = 0x52, Offset = 0, Size = 24 } };
+            Assert.True(CallOnFile(p_strFormat, arrXBlock, "getEncryptionType", arrArgs));
+            Assert.Equal(3, arrArgs[0]);                                        // read as a list of blocks
+        }
+
+        [Fact]
+        public void The_32_bit_reader_joins_a_value_through_its_XXBLOCK_and_XBLOCKs()
+        {
+            // XXBLOCK 0x6 over XBLOCK 0xA over the data blocks 0x8 ("abc") and 0xC ("def"), with 4-byte ids.
+            byte[] arrFile = new byte[48];
+            new byte[] { 1, 2, 1, 0, 6, 0, 0, 0, 0xA, 0, 0, 0 }.CopyTo(arrFile, 0);
+            new byte[] { 1, 1, 2, 0, 6, 0, 0, 0, 8, 0, 0, 0, 0xC, 0, 0, 0 }.CopyTo(arrFile, 16);
+            new byte[] { (byte)'a', (byte)'b', (byte)'c', (byte)'d', (byte)'e', (byte)'f' }.CopyTo(arrFile, 32);
+            BTreeIndexLeafNode objTop = new BTreeIndexLeafNode { Id = 6, Offset = 0, Size = 12 };
+            object[] arrArgs = { 0, objTop, new MessageItem(), null };
+            Assert.True(CallOnFile("Outlook 97-2000 File format detected", arrFile, "readListArrayBlock", arrArgs, objTop,
+                new BTreeIndexLeafNode { Id = 0xA, Offset = 16, Size = 16 },
+                new BTreeIndexLeafNode { Id = 8, Offset = 32, Size = 3 }, new BTreeIndexLeafNode { Id = 0xC, Offset = 35, Size = 3 }));
+            Assert.Equal("abcdef", System.Text.Encoding.ASCII.GetString((byte[])arrArgs[3]));
         }
 
         [Fact]
